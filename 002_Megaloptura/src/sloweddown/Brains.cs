@@ -1,0 +1,22 @@
+using Cortex;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Megaloptura;
+
+namespace sloweddown
+{
+    public class Brains : PowerUpBrain
+    {
+        protected override void WeWereHit()
+        {
+            // Unlike the slowed-down result of the random pickup, this sets no timer and shows no
+            // meter.
+            CortexPostOffice.SendMail("sloweddownphrase", "sloweddown", 1, 0, "Show Slowed Down");
+            CortexPostOffice.SendMail("pusher", "sloweddown", 1, 0, "We hit a power up");
+            GameGuts.bPowerUpSpawned[8] = false;
+            GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.SlowedDown;
+        }
+    }
+}
