@@ -10,9 +10,12 @@ using Microsoft.Xna.Framework.Media;
 using Cortex3D;
 
 // Required to go full screen
+#if WINDOWS
 using System.Windows.Forms;
+#endif
 
 using System.Reflection;
+using System.Runtime.InteropServices;
 
 namespace Cortex
 {
@@ -43,6 +46,12 @@ namespace Cortex
         int nEngineMailbox = -1;
         int nAudioMailbox = -1;
         private bool bGraphicsSet = false;
+
+#if !WINDOWS
+        // Window.Handle is the SDL window that MonoGame creates.
+        [DllImport("libSDL2-2.0.so.0")]
+        static extern void SDL_MinimizeWindow(IntPtr window);
+#endif
 
         public CortexEngine()
         {
@@ -212,7 +221,7 @@ namespace Cortex
             AudioCategory catMusic, catSound;
             try
             {
-                CortexGlobals.audio = new AudioEngine("content\\audio\\cortex.xgs");
+                CortexGlobals.audio = new AudioEngine("Content\\Audio\\cortex.xgs");
             }
             catch (Exception ex)
             {
@@ -260,9 +269,11 @@ namespace Cortex
             CortexGlobals.gameMickey.bUsesMouseCursor = false;
 
             // Remove minimize box for full screen
+#if WINDOWS
             Form TheGameForm = (Form)Form.FromHandle(Window.Handle);
             TheGameForm.MinimizeBox = false;
             TheGameForm.ControlBox = false;
+#endif
             Window.Title = "Bluefield Studio - " + CortexGlobals.sGameName;
             CortexGlobals.InitializeCameras();
             base.Initialize();
@@ -441,8 +452,12 @@ namespace Cortex
                                 case 3: // Minimize game
 
                                     // Optional minimize the game window to get back to desktop
+#if WINDOWS
                                     Form TheGameForm = (Form)Form.FromHandle(Window.Handle);
                                     TheGameForm.WindowState = FormWindowState.Minimized;
+#else
+                                    SDL_MinimizeWindow(Window.Handle);
+#endif
 
                                     break;
 

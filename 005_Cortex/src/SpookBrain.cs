@@ -44,44 +44,44 @@ namespace Cortex
             {
                 CortexMessage message = CortexPostOffice.MailBoxes[inst.nMailbox].Messages[i];
 
-                if (message.nFuncType == (int)CortexCommands.Show)
+                if (message.nFuncType == (int)SpriteCommand.ShowSprite)
                 {
                     inst.bVisible = true;
                 }
-                else if (message.nFuncType == (int)CortexCommands.Hide)
+                else if (message.nFuncType == (int)SpriteCommand.HideSprite)
                 {
                     inst.bVisible = false;
                 }
-                else if (message.nFuncType == (int)CortexCommands.FadeOn)
+                else if (message.nFuncType == (int)SpriteCommand.FadeOn)
                 {
                     inst.fFadeState = (float)FadeState.FadeOn;
                 }
-                else if (message.nFuncType == (int)CortexCommands.FadeOff)
+                else if (message.nFuncType == (int)SpriteCommand.FadeOff)
                 {
                     inst.fFadeState = (float)FadeState.FadeOff;
                 }
-                else if (message.nFuncType == (int)CortexCommands.FadeBlackOn)
+                else if (message.nFuncType == (int)SpriteCommand.FadeFromBlack)
                 {
                     inst.fFadeBlackState = (float)FadeBlackState.FadeFromBlack;
                 }
-                else if (message.nFuncType == (int)CortexCommands.FadeBlackOff)
+                else if (message.nFuncType == (int)SpriteCommand.FadeToBlack)
                 {
                     inst.fFadeBlackState = (float)FadeBlackState.FadeToBlack;
                 }
-                else if (message.nFuncType == (int)CortexCommands.MoveTo)
+                else if (message.nFuncType == (int)SpriteCommand.Move)
                 {
                     // Despite the command name, the parameters are added to the position as an
                     // offset rather than setting it.
                     inst.position.X += message.nParamA;
                     inst.position.Y += message.nParamB;
                 }
-                else if (message.nFuncType == (int)CortexCommands.Resize)
+                else if (message.nFuncType == (int)SpriteCommand.Scale)
                 {
                     // Resize sets the scale factors directly from the float parameters.
                     inst.scale.X = message.fParamA;
                     inst.scale.Y = message.fParamB;
                 }
-                else if (message.nFuncType == (int)CortexCommands.SetSortDepth)
+                else if (message.nFuncType == (int)SpriteCommand.ChangeDepth)
                 {
                     inst.fSortDepth = (float)message.fParamA;
                 }

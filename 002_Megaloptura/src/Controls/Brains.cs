@@ -23,42 +23,42 @@ namespace Controls
 		{
             GameFunction menuToggle = new GameFunction("Menu Toggle", true, false, false);
             menuToggle.MapToKey(Microsoft.Xna.Framework.Input.Keys.Escape, true);
-            menuToggle.MapXBoxButton(XBoxButtons.Back, true);
+            menuToggle.MapXBoxButton(XBoxButtons.Button_Back, true);
             CortexGlobals.AddFunction(menuToggle);
 
             GameFunction moveUpDown = new GameFunction("Move Up Input", true, false, false);
             moveUpDown.MapToKey(Microsoft.Xna.Framework.Input.Keys.Up, true);
-            moveUpDown.MapXBoxButton(XBoxButtons.DPadUp, true);
+            moveUpDown.MapXBoxButton(XBoxButtons.DPad_Up, true);
             CortexGlobals.AddFunction(moveUpDown);
 
             GameFunction moveDownDown = new GameFunction("Move Down Input", true, false, false);
             moveDownDown.MapToKey(Microsoft.Xna.Framework.Input.Keys.Down, true);
-            moveDownDown.MapXBoxButton(XBoxButtons.DPadDown, true);
+            moveDownDown.MapXBoxButton(XBoxButtons.DPad_Down, true);
             CortexGlobals.AddFunction(moveDownDown);
 
             GameFunction menuLeftDown = new GameFunction("Move Left Input", true, false, false);
-            menuLeftDown.MapXBoxButton(XBoxButtons.DPadLeft, true);
+            menuLeftDown.MapXBoxButton(XBoxButtons.DPad_Left, true);
             menuLeftDown.MapToKey(Microsoft.Xna.Framework.Input.Keys.Left, true);
             CortexGlobals.AddFunction(menuLeftDown);
 
             GameFunction menuRightDown = new GameFunction("Move Right Input", true, false, false);
-            menuRightDown.MapXBoxButton(XBoxButtons.DPadRight, true);
+            menuRightDown.MapXBoxButton(XBoxButtons.DPad_Right, true);
             menuRightDown.MapToKey(Microsoft.Xna.Framework.Input.Keys.Right, true);
             CortexGlobals.AddFunction(menuRightDown);
 
-            // Only LeftThumbstickLeft is mapped, yet the handler reads both stick axes from
+            // Only Stick_Left is mapped, yet the handler reads both stick axes from
             // CortexGlobals.LeftJoystick once this function fires.
             GameFunction thumbStick = new GameFunction("ThumbStick Input", true, false, false);
-            thumbStick.MapXBoxButton(XBoxButtons.LeftThumbstickLeft, true);
+            thumbStick.MapXBoxButton(XBoxButtons.Stick_Left, true);
             CortexGlobals.AddFunction(thumbStick);
 
             GameFunction enterKeyDown = new GameFunction("Execute Input", true, false, false);
             enterKeyDown.MapToKey(Microsoft.Xna.Framework.Input.Keys.Enter, true);
-            enterKeyDown.MapXBoxButton(XBoxButtons.A, true);
+            enterKeyDown.MapXBoxButton(XBoxButtons.Button_A, true);
             CortexGlobals.AddFunction(enterKeyDown);
 
             GameFunction xboxStartButtonDown = new GameFunction("Start Game", true, false, false);
-            xboxStartButtonDown.MapXBoxButton(XBoxButtons.Start, true);
+            xboxStartButtonDown.MapXBoxButton(XBoxButtons.Button_Start, true);
             CortexGlobals.AddFunction(xboxStartButtonDown);
 
             // Space is mapped with false where the other keys use true, and the same holds for the
@@ -69,11 +69,11 @@ namespace Controls
             CortexGlobals.AddFunction(spacebarDown);
 
             GameFunction rightTrigger = new GameFunction("Right Trigger", true, false, false);
-            rightTrigger.MapXBoxButton(XBoxButtons.RightTrigger, false);
+            rightTrigger.MapXBoxButton(XBoxButtons.Trigger_Right, false);
             CortexGlobals.AddFunction(rightTrigger);
 
             GameFunction buttonA = new GameFunction("Button A", true, false, false);
-            buttonA.MapXBoxButton(XBoxButtons.A, false);
+            buttonA.MapXBoxButton(XBoxButtons.Button_A, false);
             CortexGlobals.AddFunction(buttonA);
 
             // Either Control key or button B triggers a nuke in play, or starts the game when
@@ -81,7 +81,7 @@ namespace Controls
             GameFunction nukeKeyDown = new GameFunction("Nuke Input", true, false, false);
             nukeKeyDown.MapToKey(Microsoft.Xna.Framework.Input.Keys.LeftControl, true);
             nukeKeyDown.MapToKey(Microsoft.Xna.Framework.Input.Keys.RightControl, true);
-            nukeKeyDown.MapXBoxButton(XBoxButtons.B, true);
+            nukeKeyDown.MapXBoxButton(XBoxButtons.Button_B, true);
             CortexGlobals.AddFunction(nukeKeyDown);
 		}
 

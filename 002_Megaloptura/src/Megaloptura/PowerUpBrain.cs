@@ -292,7 +292,7 @@ namespace Megaloptura
             ((PowerUpData)instance.extra).nFadeTimer--;
             if (((PowerUpData)instance.extra).nFadeTimer <= 0)
             {
-                instance.fFadeState = (int)eFadeStates.FadingOff;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = State_DeadNGone;
                 instance.bNewState = true;
             }
@@ -339,13 +339,13 @@ namespace Megaloptura
                 {
                     while (data.instances[i].position.Y > GameGuts.fPusherStartPos)
                     {
-                        data.instances[i].position.Y += 1f;
+                        data.instances[i].position.Y -= 1f;
                     }
                 }
             }
-            // NoFade means the fade started in State_FadeAway has finished, or that none was
+            // None means the fade started in State_FadeAway has finished, or that none was
             // started.
-            if (instance.fFadeState == (int)eFadeStates.NoFade)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 // Uses the column recorded at spawn, not the one derived from X.
                 GameGuts.bPUSpawnedCol[((PowerUpData)instance.extra).nPUColumn] = false;

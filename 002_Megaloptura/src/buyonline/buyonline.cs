@@ -3,7 +3,6 @@ using System.Diagnostics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using CortexSprites;
 
 using Megaloptura;
 using Cortex;
@@ -167,7 +166,7 @@ namespace buyonline
         public void State_LaunchBrowser(ref SpriteData data, ref SpriteInstance instance)
         {
             // Opens the store page with the system's default handler for the address.
-            Process.Start(@"http://www.game-store.example/buy.aspx");
+            Process.Start(new ProcessStartInfo(@"http://www.game-store.example/buy.aspx") { UseShellExecute = true });
             // After the page is opened, tells the controls to exit.
             CortexPostOffice.SendMail("cortex","Controls",1,10,"Exit",null,0,0,0,0);
             // Cleared so that one press opens the page only once.

@@ -62,7 +62,7 @@ namespace crippledphrase
         {
             instance.Scale(20f, 20f);
             instance.SetAlphaTint(0, 0, 0, 0);
-            instance.fFadeState = (int)eFadeStates.FadingOn;
+            instance.fFadeState = (int)FadeState.FadeOn;
             // nHealth is reused as a 30-update hold, half a second at 60 updates per second.
             instance.nHealth = 30;
             Crippled.PlayCue("Crippled");
@@ -80,7 +80,7 @@ namespace crippledphrase
                 instance.Scale(1f, 1f);
             }
             // Waits until both the engine fade and the shrink have finished.
-            if ((instance.fFadeState == (int)eFadeStates.NoFade) && (instance.scale.X == 1f))
+            if ((instance.fFadeState == (int)FadeState.None) && (instance.scale.X == 1f))
             {
                 instance.currState = Waiting;
                 instance.bNewState = true;
@@ -96,7 +96,7 @@ namespace crippledphrase
             }
             else
             {
-                instance.fFadeState = (int)eFadeStates.FadingOff;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = FadeCrippledOff;
                 instance.bNewState = true;
             }
@@ -107,7 +107,7 @@ namespace crippledphrase
             // Keeps growing until the fade reports done, and only then is the phrase hidden.
             instance.scale.X += fScaleRate;
             instance.scale.Y += fScaleRate;
-            if (instance.fFadeState == (int)eFadeStates.NoFade)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 instance.currState = Neutral;
                 instance.bNewState = true;

@@ -40,7 +40,6 @@ namespace explodingbullets
                 myNewInst.extra = animVars;
                 myNewInst.currState = State_Exploding;
                 myNewInst.bNewState = true;
-                data.instances.Add(myNewInst);
             }
             else if (currMessage.sParamA == "I am dead")
             {

@@ -27,12 +27,12 @@ namespace highscoresdigits
 
             string sHighScoresPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
             // Scores are stored in the per-user local application data folder.
-            sHighScoresPath += "\\Megaloptura";
+            sHighScoresPath += Path.DirectorySeparatorChar + "Megaloptura";
 
             if (!Directory.Exists(sHighScoresPath))
                 Directory.CreateDirectory(sHighScoresPath);
 
-            sHighScoresPath += "\\megamegamega.duh";
+            sHighScoresPath += Path.DirectorySeparatorChar + "megamegamega.duh";
 
             if (File.Exists(sHighScoresPath))
             {
@@ -123,7 +123,7 @@ namespace highscoresdigits
             // and its row index moved past, so it can count up later.
             for (int i = 0; i < HighGameScores.HighScoresArray.Count; i++)
             {
-                if (HighGameScores.HighScoresArray[nScoresIndex].nHighScore != GameGuts.nSavedScore)
+                if (HighGameScores.HighScoresArray[nScoresIndex].nHighScore != GameGuts.nSavedScore || (nPlaceAtIndex != -1 && nScoresIndex != nPlaceAtIndex))
                 {
                     nDisplayHighScore = HighGameScores.HighScoresArray[nScoresIndex].nHighScore;
                     ShowScores(ref data);

@@ -381,7 +381,7 @@ namespace megabug
             //Hit Pusher?
             else if (instance.position.Y >= GameGuts.fPusherY[((MegaBugData)instance.extra).nSpawnColumn])
             {
-                CortexPostOffice.SendMail("pushers", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("pusher", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
             }
 
             instance.position.Y -= 40f;
@@ -413,7 +413,7 @@ namespace megabug
             //Hit Pusher?
             if (instance.position.Y >= GameGuts.fPusherY[((MegaBugData)instance.extra).nSpawnColumn])
             {
-                CortexPostOffice.SendMail("pushers", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("pusher", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
             }
 
             CheckForBulletsCollision(ref data, ref instance);
@@ -440,7 +440,7 @@ namespace megabug
             //Hit Pusher?
             if (instance.position.Y >= GameGuts.fPusherY[((MegaBugData)instance.extra).nSpawnColumn])
             {
-                CortexPostOffice.SendMail("pushers", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("pusher", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
             }
 
             CheckForBulletsCollision(ref data, ref instance);
@@ -467,7 +467,7 @@ namespace megabug
             //Hit Pusher?
             if (instance.position.Y >= GameGuts.fPusherY[((MegaBugData)instance.extra).nSpawnColumn])
             {
-                CortexPostOffice.SendMail("pushers", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("pusher", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
             }
 
             CheckForBulletsCollision(ref data, ref instance);
@@ -495,7 +495,7 @@ namespace megabug
             //Hit Pusher?
             else if (instance.position.Y >= GameGuts.fPusherY[((MegaBugData)instance.extra).nSpawnColumn])
             {
-                CortexPostOffice.SendMail("pushers", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("pusher", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
             }
 
             CheckForBulletsCollision(ref data, ref instance);
@@ -535,7 +535,7 @@ namespace megabug
                 instance.bNewState = true;
                 instance.nFramesPerSec = 60;
                 instance.nFrame = 0;
-                CortexPostOffice.SendMail("pushers", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("pusher", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
             }
             else if (instance.nFrame < 15)
             {

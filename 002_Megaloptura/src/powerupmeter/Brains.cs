@@ -66,7 +66,7 @@ namespace powerupmeter
             }
             // Alpha starts at zero so the fade on begins fully transparent.
             instance.SetAlphaTint(0, 0, 0, 0);
-            instance.fFadeState = (int)eFadeStates.FadingOn;
+            instance.fFadeState = (int)FadeState.FadeOn;
             instance.currState = State_UpdateMeter;
             instance.bNewState = true;
         }
@@ -101,7 +101,7 @@ namespace powerupmeter
         private void State_FadeMeterOff(ref SpriteData data, ref SpriteInstance instance)
         {
             // Clears bPowerUpMeter every time, including when the meter was never shown.
-            instance.fFadeState = (int)eFadeStates.FadingOff;
+            instance.fFadeState = (int)FadeState.FadeOff;
             GameGuts.bPowerUpMeter = false;
             instance.currState = State_Neutral;
             instance.bNewState = true;
