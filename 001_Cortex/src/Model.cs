@@ -134,7 +134,18 @@ namespace Cortex
 
                     for (int nMesh = 0; nMesh < model.Meshes.Count; nMesh++)
                     {
-                        if (CortexGlobals.Cameras[CortexGlobals.nCurCamera].data.viewFrustum.Intersects(model.Meshes[nMesh].BoundingSphere))
+                        // XNA uses row vectors, so the transforms apply left to right:
+                        // bone, then rotation, scale, and finally translation to the
+                        // instance position.
+                        Matrix world =
+                                transforms[model.Meshes[nMesh].ParentBone.Index] *
+                                Matrix.CreateFromYawPitchRoll(data.instances[nModel].rotation.Y,
+                                data.instances[nModel].rotation.X,
+                                data.instances[nModel].rotation.Z) *
+                                Matrix.CreateScale(data.instances[nModel].scale) *
+                                Matrix.CreateTranslation(data.instances[nModel].position);
+
+                        if (InView(model.Meshes[nMesh].BoundingSphere, world))
                         {
                             for (int i = 0; i < model.Meshes[nMesh].Effects.Count; i++)
                             {
@@ -145,16 +156,7 @@ namespace Cortex
                                 effect.EnableDefaultLighting();
                                 effect.PreferPerPixelLighting = true;
 
-                                // XNA uses row vectors, so the transforms apply left to right:
-                                // bone, then rotation, scale, and finally translation to the
-                                // instance position.
-                                effect.World =
-                                        transforms[model.Meshes[nMesh].ParentBone.Index] *
-                                        Matrix.CreateFromYawPitchRoll(data.instances[nModel].rotation.Y,
-                                        data.instances[nModel].rotation.X,
-                                        data.instances[nModel].rotation.Z) *
-                                        Matrix.CreateScale(data.instances[nModel].scale) *
-                                        Matrix.CreateTranslation(data.instances[nModel].position);
+                                effect.World = world;
 
                                 effect.View = CortexGlobals.Cameras[CortexGlobals.nCurCamera].data.cameraViewMatrix;
                                 effect.Projection = CortexGlobals.Cameras[CortexGlobals.nCurCamera].data.cameraProjectionMatrix;                                
@@ -166,6 +168,16 @@ namespace Cortex
                 }
 
             }
+        }
+
+        /// <summary>
+        /// A mesh's bounding sphere is given in the model's own space; it is moved by the
+        /// instance's world matrix before it is tested against the current camera's view, so an
+        /// instance is culled where it stands and not where the model's origin is.
+        /// </summary>
+        public static bool InView(BoundingSphere meshSphere, Matrix world)
+        {
+            return CortexGlobals.Cameras[CortexGlobals.nCurCamera].data.viewFrustum.Intersects(meshSphere.Transform(world));
         }
 
         public void Update(GameTime gameTime)

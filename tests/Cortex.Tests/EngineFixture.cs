@@ -77,7 +77,9 @@ namespace Cortex.Tests
         public EngineFixture()
         {
             TestState.Reset();
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "cortex-tests-" + Environment.ProcessId));
+            string sDataHome = Path.Combine(Path.GetTempPath(), "cortex-tests-" + Environment.ProcessId);
+            Directory.CreateDirectory(sDataHome);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", sDataHome);
 
             engine = new TestEngine();
             engine.RunOneFrame();
