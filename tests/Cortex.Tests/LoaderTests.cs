@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Xml;
 using Cortex;
@@ -68,11 +69,20 @@ namespace Cortex.Tests
         }
 
         [Fact]
-        public void AMissingGameFileEndsWithTheLoadersMessage()
+        public void TheProgramEndsWithTheLoadersMessageOnABrokenGameFile()
         {
-            CortexGlobals.sGameFile = Path.Combine(Path.GetTempPath(), "no-such-game.mind");
-            Assert.ThrowsAny<Exception>(() => CortexGameLoader.LoadGame());
-            Assert.Contains("Unknown error loading game file.", CortexError.sErrorText);
+            string sDir = Directory.CreateTempSubdirectory("cortex-broken").FullName;
+            File.WriteAllText(Path.Combine(sDir, "game.mind"), "<game>" + sHeader.Replace("<copyright>c</copyright>", "") + "</game>");
+            ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Cortex.dll") + "\"");
+            start.WorkingDirectory = sDir;
+            start.RedirectStandardError = true;
+            using (Process engine = Process.Start(start))
+            {
+                string sError = engine.StandardError.ReadToEnd();
+                Assert.True(engine.WaitForExit(60000));
+                Assert.Equal(1, engine.ExitCode);
+                Assert.Contains("Header - Copyright missing.", sError);
+            }
         }
     }
 }
