@@ -6,7 +6,7 @@
             engine's logo Content/NeuronLogo.png (550x175). MonoGame loads <name>.png when
             <name>.xnb is missing.
   audio     Content/Audio/cortex.xgs with the categories "Default" and "Music"; for each sound id
-            Content/Audio/<id>.xwb (bank "<id>", one silent 0.1 s wave) and <id>.xsb holding the
+            Content/Audio/<id>.xwb (bank "<id>", one silent 10 ms wave) and <id>.xsb holding the
             cues in CUES below, all in "Default".
   songs     for each audio zone track, Content/<track>.xnb naming the silent Ogg Vorbis
             Content/<track>.ogg beside it.
@@ -56,9 +56,9 @@ def png(w, h, rgb):
             + chunk(b"IDAT", pixels) + chunk(b"IEND", b""))
 
 
-def colour(name):  # a light colour per asset; never magenta
+def colour(name):  # a light colour per asset; green stays high, so it is never magenta
     h = zlib.crc32(name.encode())
-    return (150 + h % 100, 150 + (h >> 8) % 100, 150 + (h >> 16) % 100)
+    return (150 + h % 100, 190 + (h >> 8) % 60, 150 + (h >> 16) % 100)
 
 
 # ---- XACT (layouts in shared/notes/CONTENT.md) ----
@@ -73,7 +73,7 @@ def xgs(categories):
     return head + recs + names
 
 
-def xwb(bank, seconds=0.1, rate=22050):
+def xwb(bank, seconds=0.01, rate=22050):
     pcm = bytes(2 * int(rate * seconds))
     fmt = 0 | (1 << 2) | (rate << 5) | (2 << 23) | (1 << 31)  # PCM, mono, block align 2, 16-bit
     segs = [(52, 84), (136, 24), (0, 0), (0, 0), (160, len(pcm))]
