@@ -19,6 +19,8 @@ namespace Cortex.Tests
         {
             GameTime gameTime = new GameTime(TimeSpan.FromSeconds(dTotalSeconds), TimeSpan.FromSeconds(1 / 60.0));
             dTotalSeconds += 1 / 60.0;
+            // As the game loop does each tick: frees the sounds that have finished.
+            FrameworkDispatcher.Update();
             Update(gameTime);
             Draw(gameTime);
         }
@@ -63,6 +65,15 @@ namespace Cortex.Tests
         {
             CortexPostOffice.SendMail("cortex", "test", 1, 1, sAreaID);
             Frame();
+        }
+
+        /// <summary>
+        /// An area already loaded is not loaded again, so another goes first: new brains.
+        /// </summary>
+        public void Enter(string sAreaID)
+        {
+            LoadArea("intro");
+            LoadArea(sAreaID);
         }
     }
 

@@ -117,6 +117,8 @@ namespace bonus
                     CortexPostOffice.SendMail("Cortex", "bonus", 1, 1, "BuyNow", null, 0, 0, 0, 0);
                     GameGuts.ResetGame();
                     GameGuts.bInTheGame = false;
+                    // Over from here, as at game over, so a held Space cannot skip BuyNow.
+                    GameGuts.bDemoIsOver = true;
                 
                 }
                 

@@ -198,6 +198,9 @@ namespace gameover
                 //Finish reseting the game
                 GameGuts.ResetGame();
                 GameGuts.bInTheGame = false;
+                // Over from here, not only once BuyNow loads: a Space held in between would start
+                // a game and skip BuyNow.
+                GameGuts.bDemoIsOver = true;
  
                 instance.currState = Neutral;
                 instance.bNewState = true;

@@ -236,6 +236,9 @@ namespace pusher
 		/// </summary>
 		public override void Update(ref SpriteData data, ref SpriteInstance instance)
 		{
+			if (CortexGlobals.bMenuActive)
+				return;
+
 			instance.currState(ref data, ref instance);
 
 			if (data.instances[7] == instance)
