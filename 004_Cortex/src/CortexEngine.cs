@@ -258,8 +258,9 @@ namespace Cortex
             // Get video mode setup info
             GetGraphicsInfo();
 
-            // More stable this way! Don't change it unless you test it first.
-            IsFixedTimeStep = false;
+            // 60 frames a second, as vsync gave on XNA's hardware: a brain's global mail lasts until its
+            // next Think, and each other brain must update once in that time (else bullets and nukes miss).
+            IsFixedTimeStep = true;
 
             // Stick in brains to control the input and game
             ImplantControlBrain();

@@ -23,8 +23,6 @@ namespace Cortex.Tests
         public AttractTests(EngineFixture fixture)
         {
             this.fixture = fixture;
-            // The high-score screen leaves its row index behind when it is left before it ends.
-            GameGuts.nHighScoresIndex = 0;
             CortexGlobals.bMenuActive = false;
             GameGuts.bInTheGame = false;
             GameGuts.bDemoIsOver = false;

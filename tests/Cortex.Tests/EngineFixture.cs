@@ -63,6 +63,9 @@ namespace Cortex.Tests
         /// </summary>
         public void LoadArea(string sAreaID)
         {
+            // The high-score screen, shown once per run in the game, keeps its row index until it
+            // ends; tests leave it midway.
+            Megaloptura.GameGuts.nHighScoresIndex = 0;
             CortexPostOffice.SendMail("cortex", "test", 1, 1, sAreaID);
             Frame();
         }

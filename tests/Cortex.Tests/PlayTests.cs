@@ -1,12 +1,16 @@
 using System;
-using System.IO;
 using System.Linq;
+using System.Threading;
 using Cortex;
 using Megaloptura;
+using Microsoft.Xna.Framework;
 using Xunit;
 
 namespace Cortex.Tests
 {
+    /// <summary>
+    /// EarthColony played from the keys' functions: pushers, bugs, lives, waves, power-ups, nukes.
+    /// </summary>
     [Collection("Engine")]
     public class PlayTests
     {
@@ -16,39 +20,205 @@ namespace Cortex.Tests
 
         public PlayTests(EngineFixture fixture) { this.fixture = fixture; }
 
-        [Fact]
-        public void ExplorePlay()
+        static SpriteInstance Inst(string sID, int nIndex = 0) { return TestEngine.Sprite(sID).data.instances[nIndex]; }
+
+        /// <summary>
+        /// A new game in EarthColony, entered from the splash as the game does (an area already loaded
+        /// is not loaded again), with no power-ups unless one is asked for.
+        /// </summary>
+        void Begin(int nPowerUp = 0)
         {
-            if (Environment.GetEnvironmentVariable("PLAYX") == null) return;
-            var log = new StringWriter();
-            try
+            foreach (CortexMailbox box in CortexPostOffice.MailBoxes) { box.Messages.Clear(); }
+            CortexPostOffice.GlobalMailBox.Messages.Clear();
+            flashfade.Brains.BugLocationsArray.Clear();
+            CortexGlobals.bMenuActive = false;
+            for (int i = 0; i < GameGuts.nNumberOfPushers; i++) { GameGuts.Columns[i] = new GameColumn(); }
+            GameGuts.ResetGame();
+            GameGuts.nPUFrequency = new int[9];
+            GameGuts.nPUFrequency[nPowerUp] = 100;
+            GameGuts.nSecondActivePusher = -1;
+            GameGuts.bCrippledPusher = GameGuts.bWaveComplete = GameGuts.bNukeExploding = false;
+            GameGuts.bSpawnedCrippler = GameGuts.bSpawnedDblPusher = false;
+            GameGuts.bInTheGame = true;
+            engine.LoadArea("EarthSplashScreen");
+            engine.LoadArea("EarthColony");
+        }
+
+        /// <summary>
+        /// Frames until bDone. bRealTime spaces them out, with the dispatcher update Game.Tick gives,
+        /// so sounds end and free their OpenAL sources as in the game: a nuke's explosions start
+        /// more cues than there are sources when the frames come much faster than the sounds end.
+        /// </summary>
+        bool Run(Func<bool> bDone, int nMaxFrames, bool bRealTime = false)
+        {
+            return engine.RunUntil(() =>
             {
-                for (int i = 0; i < 8; i++) { GameGuts.Columns[i] = new GameColumn(); }
-                GameGuts.ResetGame();
-                GameGuts.nPUFrequency = new int[9] { 11, 11, 11, 11, 11, 11, 11, 11, 11 };
-                GameGuts.bInTheGame = true;
-                engine.LoadArea("EarthColony");
-                string sState = "";
-                for (int f = 0; f < 60 * 240; f++)
+                if (bRealTime) { Thread.Sleep(8); FrameworkDispatcher.Update(); }
+                return bDone();
+            }, nMaxFrames);
+        }
+
+        /// <summary>
+        /// One frame of the game's own loop, Game.Tick, left undrawn to be quick.
+        /// </summary>
+        void Tick()
+        {
+            engine.SuppressDraw();
+            engine.RunOneFrame();
+        }
+
+        /// <summary>
+        /// Left and Right to the column at fX, then Space held until bDone.
+        /// </summary>
+        bool PushAt(float fX, Func<bool> bDone, int nMaxFrames)
+        {
+            int nColumn = ((int)fX - GameGuts.nStartColumn) / GameGuts.nColumnWidth;
+            while (GameGuts.nActivePusher != nColumn)
+            {
+                controls.ActivateFunc(GameGuts.nActivePusher < nColumn ? "Move Right Input" : "Move Left Input");
+            }
+            return Run(() => { controls.ActivateFunc("SpaceBar Input"); return bDone(); }, nMaxFrames);
+        }
+
+        /// <summary>
+        /// Once the banner is over and spawning has begun, the wave's next bug spawns at once.
+        /// </summary>
+        void SpawnNow()
+        {
+            Assert.True(Run(() => GameGuts.nLastSpawnTimer > 0 && !GameGuts.bBetweenLevels, 300));
+            GameGuts.nLastSpawnTimer = 1000;
+            engine.Frame();
+        }
+
+        [Fact]
+        public void PushersWrapBugsAreSquishedOrCostALifeAndTheWaveEndsWithItsBonus()
+        {
+            Begin();
+            GameGuts.WaveConfigArray[0].nBugsPerWave = 1;
+            GameGuts.WaveConfigArray[1].nBugsPerWave = 1;
+            GameGuts.WaveConfigArray[1].nBugFrequency = new[] { 100, 0, 0 };
+
+            controls.ActivateFunc("Move Left Input");
+            Assert.Equal(2, GameGuts.nActivePusher);
+            for (int i = 0; i < 3; i++) { controls.ActivateFunc("Move Left Input"); }
+            Assert.Equal(7, GameGuts.nActivePusher);
+            controls.ActivateFunc("Move Right Input");
+            Assert.Equal(0, GameGuts.nActivePusher);
+
+            // The wave's one beetle walks down (from half way, to be quick) to the parked pushers:
+            // a life is lost.
+            SpawnNow();
+            SpriteInstance beetle = TestEngine.Sprite("beetle").data.instances.Single();
+            beetle.position.Y = 300;
+            Assert.True(Run(() => GameGuts.nLives == 2, 300));
+            Assert.True(beetle.position.Y >= GameGuts.fPusherStartPos);
+            Assert.True(Inst("flashscreen").bVisible);
+            Assert.True(Inst("lives", 0).bVisible);
+            Assert.False(Inst("lives", 1).bVisible);
+            Assert.Equal(0u, GameGuts.nScore);
+
+            // The next round's beetle meets the pusher held up in its column and is squished.
+            Assert.True(Run(() => Inst("wave").bVisible, 100));
+            Assert.True(Run(() => GameGuts.nBugCount == 0, 300));
+            SpawnNow();
+            beetle = TestEngine.Sprite("beetle").data.instances.Single();
+            Assert.True(PushAt(beetle.position.X, () => GameGuts.nKilledBugs == 1, 600));
+            Assert.True(Inst("pusher", GameGuts.nActivePusher).position.Y < GameGuts.fPusherStartPos - 80);
+            Assert.Single(TestEngine.Sprite("squishedbeetle").data.instances);
+            Assert.Equal(25u, GameGuts.nScore);
+            Assert.True(Run(() => GameGuts.nDisplayScore == 25, 30));
+            Assert.Equal(new[] { 0, 0, 0, 0, 2, 5 }, TestEngine.Sprite("score").data.instances.Select(d => d.nFrame));
+
+            // Its bugs dead, the wave ends: the bonus, then the next wave's banner.
+            Assert.True(Run(() => Inst("bonus").bVisible, 60));
+            Assert.Equal(2, GameGuts.nWave);
+            Assert.True(Run(() => Inst("wave").bVisible, 600));
+            Assert.True(GameGuts.nScore > 25);
+            Assert.Equal(1, GameGuts.nBugCount);
+            Assert.Empty(TestEngine.Sprite("megabug").data.instances.Concat(TestEngine.Sprite("grubworm").data.instances));
+        }
+
+        [Fact]
+        public void EachPowerUpIsCollectedShowsItsPhraseAndRunsItsMeterAndANukeKillsEveryBug()
+        {
+            var kinds = new (string sKind, string sPhrase, GameGuts.PowerUpType eNow)[] {
+                ("crippler", "crippledphrase", GameGuts.PowerUpType.Crippler), ("speedup", "speedupphrase", GameGuts.PowerUpType.SpeedUp),
+                ("extranuke", "ugottanuke", GameGuts.PowerUpType.None), ("extralife", "extralifephrase", GameGuts.PowerUpType.None),
+                ("guns", "locknloadphrase", GameGuts.PowerUpType.Guns), ("doublepusher", "doublewall", GameGuts.PowerUpType.DoublePusher),
+                ("randompu", null, GameGuts.PowerUpType.None), ("sloweddown", "sloweddownphrase", GameGuts.PowerUpType.SlowedDown) };
+            for (int k = 0; k < kinds.Length; k++)
+            {
+                string sKind = kinds[k].sKind;
+                Begin(k + 1);
+                GameGuts.WaveConfigArray[0].nMaxBugWeight = 0;
+                GameGuts.bWaitState = false;
+
+                // A bug's spawn brings the chosen kind; the pusher pushed up into it collects it.
+                GameGuts.GeneratePU();
+                engine.Frame();
+                SpriteInstance powerUp = Inst(sKind);
+                Assert.True(PushAt(powerUp.position.X, () => !powerUp.bVisible, 400), sKind);
+                engine.Frame();
+                Assert.Equal(1, kinds.Count(p => p.sPhrase != null && Inst(p.sPhrase).bVisible));
+                Assert.Equal(GameGuts.nPowerUpTimer > 0, Inst("powerupmeter").bVisible);
+                if (sKind != "randompu")
                 {
-                    // aim: lowest attacking beetle
-                    var bugs = TestEngine.Sprite("beetle").data.instances.Where(b => b.bVisible).ToList();
-                    if (bugs.Count > 0)
+                    Assert.True(Inst(kinds[k].sPhrase).bVisible, sKind);
+                    Assert.Equal(kinds[k].eNow, GameGuts.nCurrentPowerUp);
+                    Assert.Equal(kinds[k].eNow > GameGuts.PowerUpType.Crippler, GameGuts.nPowerUpTimer > 0);
+                    Assert.Equal(sKind == "extranuke" ? 1 : 0, GameGuts.nNukes);
+                    Assert.Equal(sKind == "extralife" ? 4 : 3, GameGuts.nLives);
+                }
+
+                if (sKind == "guns")
+                {
+                    // Space fires: a bullet rises from the pusher and strikes the beetle coming down.
+                    int nColumn = GameGuts.nActivePusher;
+                    Assert.True(Run(() => Inst("pusher", nColumn).nFrame == 4, 100));
+                    CortexPostOffice.SendMail("beetle", "GameGuts", 1, 0, "spawn", null, nColumn, 0, GameGuts.nStartColumn + nColumn * GameGuts.nColumnWidth, 300);
+                    float fFirstShotY = 0;
+                    Assert.True(PushAt(powerUp.position.X, () =>
                     {
-                        var low = bugs.OrderByDescending(b => b.position.Y).First();
-                        int col = ((int)low.position.X - 111) / 79;
-                        if (col != GameGuts.nActivePusher && f % 4 == 0)
-                            controls.ActivateFunc(col > GameGuts.nActivePusher ? "Move Right Input" : "Move Left Input");
-                        else if (col == GameGuts.nActivePusher && low.position.Y > 200)
-                            controls.ActivateFunc("SpaceBar Input");
-                    }
+                        if (fFirstShotY == 0 && TestEngine.Sprite("bullets").data.instances.Count > 0) { fFirstShotY = Inst("bullets").position.Y; }
+                        return GameGuts.nKilledBugs == 1;
+                    }, 300));
+                    Assert.True(fFirstShotY > GameGuts.fPusherStartPos);
+                    Assert.True(Inst("beetle").position.Y < GameGuts.fPusherStartPos);
+                    Assert.NotEmpty(TestEngine.Sprite("explodingbullets").data.instances);
+
+                    // The meter steps every 3 seconds, and the guns end when the time is up.
+                    int nMeterFrame = Inst("powerupmeter").nFrame;
+                    GameGuts.nPowerUpTimer = 181;
                     engine.Frame();
-                    string s = $"area {TestEngine.sArea} score {GameGuts.nScore} lives {GameGuts.nLives} nukes {GameGuts.nNukes} wave {GameGuts.nWave} bugs {GameGuts.nBugCount}/{GameGuts.nKilledBugs}/{GameGuts.nBugsPerWave} pu {GameGuts.nCurrentPowerUp} wait {GameGuts.bWaitState} lost {GameGuts.bPlayerLost} bonus {GameGuts.nBonus}";
-                    if (s != sState) { sState = s; log.WriteLine(f + " " + s); }
+                    Assert.Equal(nMeterFrame + 1, Inst("powerupmeter").nFrame);
+                    GameGuts.nPowerUpTimer = 1;
+                    Assert.True(Run(() => !Inst("powerupmeter").bVisible && Inst("pusher", nColumn).nFrame < 3, 60));
+                    Assert.Equal(GameGuts.PowerUpType.None, GameGuts.nCurrentPowerUp);
+                }
+                if (sKind == "extranuke")
+                {
+                    // Ctrl with the nuke held, in the game's own frames (Game.Tick, 60 a second):
+                    // the flash, every bug on the board answers the blast, explosions, and all die.
+                    Assert.True(Inst("nukes").bVisible);
+                    GameGuts.nPUFrequency = new int[9];
+                    GameGuts.WaveConfigArray[0].nMaxBugWeight = GameGuts.nMaxBugWeight = 10;
+                    for (int i = 0; i < 3; i++) { SpawnNow(); }
+                    GameGuts.nMaxBugWeight = 0;
+                    int nBugs = GameGuts.nBugCount;
+                    Assert.True(nBugs >= 3);
+                    for (int i = 0; i < 40; i++) { Tick(); }
+                    controls.ActivateFunc("Nuke Input");
+                    for (int i = 0; i < 3000 && !Inst("flashfade").bVisible; i++) { Tick(); }
+                    for (int i = 0; i < 5; i++) { Tick(); }
+                    Assert.True(Inst("flashfade").bVisible);
+                    Assert.Equal(nBugs, flashfade.Brains.BugLocationsArray.Count);
+                    Assert.Equal(0, GameGuts.nNukes);
+                    Assert.False(Inst("nukes").bVisible);
+                    Assert.True(Run(() => TestEngine.Sprite("nuke_explosion").data.instances.Count > 0, 30, true));
+                    Assert.True(Run(() => GameGuts.nKilledBugs == nBugs, 250, true));
+                    Assert.Equal(3, GameGuts.nLives);
                 }
             }
-            catch (Exception ex) { log.WriteLine(ex.ToString()); }
-            File.WriteAllText("/tmp/play_explore.log", log.ToString());
         }
     }
 }
