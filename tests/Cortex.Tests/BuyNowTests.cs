@@ -35,17 +35,10 @@ namespace Cortex.Tests
             GameGuts.bBuyNow = true;
         }
 
-
-
         void Press(string sFunc)
         {
             controls.ActivateFunc(sFunc);
             engine.RunUntil(() => false, 2);
-        }
-
-        static SpriteInstance Inst(string sSprite)
-        {
-            return TestEngine.Sprite(sSprite).data.instances[0];
         }
 
         [Fact]
@@ -81,13 +74,13 @@ namespace Cortex.Tests
         {
             engine.Enter("BuyNow");
             GameGuts.nSavedScore = GameGuts.nDisplayScore = 700;
-            Assert.True(engine.RunUntil(() => Inst("buyonline").fFadeState == 0, 200));
+            Assert.True(engine.RunUntil(() => TestEngine.Inst("buyonline").fFadeState == 0, 200));
             Press("Move Down Input");
             Assert.False(GameGuts.bBuyNow);
-            Assert.Equal(new[] { 0, 1 }, new[] { Inst("buyonline").nFrame, Inst("playagain").nFrame });
+            Assert.Equal(new[] { 0, 1 }, new[] { TestEngine.Inst("buyonline").nFrame, TestEngine.Inst("playagain").nFrame });
             Press("Move Up Input");
             Assert.True(GameGuts.bBuyNow);
-            Assert.Equal(new[] { 1, 0 }, new[] { Inst("buyonline").nFrame, Inst("playagain").nFrame });
+            Assert.Equal(new[] { 1, 0 }, new[] { TestEngine.Inst("buyonline").nFrame, TestEngine.Inst("playagain").nFrame });
             Press("Move Down Input");
             Press("SpaceBar Input");
             Assert.True(engine.RunUntil(() => TestEngine.sArea == "earthsplashscreen", 100));

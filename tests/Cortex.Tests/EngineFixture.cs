@@ -48,6 +48,11 @@ namespace Cortex.Tests
             get { return ((CortexPlayArea)CortexGlobals.PlayAreas[CortexGlobals.nPlayIndex]).sID; }
         }
 
+        public static SpriteInstance Inst(string sID, int nIndex = 0)
+        {
+            return Sprite(sID).data.instances[nIndex];
+        }
+
         public static CortexSprite Sprite(string sID)
         {
             foreach (PlayAreaContainer container in ((CortexPlayArea)CortexGlobals.PlayAreas[CortexGlobals.nPlayIndex]).Containers)

@@ -25,8 +25,6 @@ namespace Cortex.Tests
             CortexGlobals.bMenuActive = false;
         }
 
-
-
         /// <summary>
         /// Each key's function, then the frames a volume button stays lit.
         /// </summary>
@@ -39,14 +37,9 @@ namespace Cortex.Tests
             }
         }
 
-        static SpriteInstance Inst(string sSprite)
-        {
-            return TestEngine.Sprite(sSprite).data.instances[0];
-        }
-
         static bool Selected(string sSprite)
         {
-            return Inst(sSprite).nFrame % 2 == 1;
+            return TestEngine.Inst(sSprite).nFrame % 2 == 1;
         }
 
         [Fact]
@@ -55,25 +48,25 @@ namespace Cortex.Tests
             engine.Enter("credits");
             Press("Menu Toggle");
             Assert.True(CortexGlobals.bMenuActive);
-            Assert.True(Selected("soundfx") && Inst("soundfx").bVisible);
+            Assert.True(Selected("soundfx") && TestEngine.Inst("soundfx").bVisible);
             Press("Move Up Input");
             Assert.True(Selected("quit"));
             Press("Move Down Input");
             Assert.True(Selected("soundfx"));
 
             Press("Move Up Input", "Execute Input");
-            Assert.True(Inst("yousure").bVisible && Selected("no_sprite"));
-            Assert.False(Inst("quit").bVisible);
+            Assert.True(TestEngine.Inst("yousure").bVisible && Selected("no_sprite"));
+            Assert.False(TestEngine.Inst("quit").bVisible);
             Press("Move Left Input");
             Assert.True(Selected("yes_sprite") && !Selected("no_sprite"));
             Press("Move Right Input");
             Assert.True(Selected("no_sprite"));
             Press("Execute Input");
-            Assert.False(Inst("yousure").bVisible);
-            Assert.True(Inst("quit").bVisible && CortexGlobals.bMenuActive);
+            Assert.False(TestEngine.Inst("yousure").bVisible);
+            Assert.True(TestEngine.Inst("quit").bVisible && CortexGlobals.bMenuActive);
 
             Press("Execute Input", "Move Right Input", "Menu Toggle");
-            Assert.False(Inst("yousure").bVisible);
+            Assert.False(TestEngine.Inst("yousure").bVisible);
             Assert.True(Selected("quit") && CortexGlobals.bMenuActive);
 
             Press("Execute Input", "Move Left Input");
@@ -91,9 +84,9 @@ namespace Cortex.Tests
             {
                 engine.LoadArea(sArea);
                 Press("Menu Toggle");
-                Assert.True(CortexGlobals.bMenuActive && Inst("soundfx").bVisible);
+                Assert.True(CortexGlobals.bMenuActive && TestEngine.Inst("soundfx").bVisible);
                 Press("Menu Toggle");
-                Assert.False(CortexGlobals.bMenuActive || Inst("soundfx").bVisible);
+                Assert.False(CortexGlobals.bMenuActive || TestEngine.Inst("soundfx").bVisible);
             }
             engine.Enter("EarthColony");
             Assert.True(engine.RunUntil(() => TestEngine.Sprite("background").data.instances[0].currState.Method.Name == "State_Spawn", 600));
@@ -111,17 +104,17 @@ namespace Cortex.Tests
             CortexGlobals.fSoundVolume = CortexGlobals.fMusicVolume = 0.5f;
             Press("Move Left Input");
             Assert.Equal(0.4f, CortexGlobals.fSoundVolume, 3);
-            Assert.Equal(4, Inst("soundbar").nFrame);
+            Assert.Equal(4, TestEngine.Inst("soundbar").nFrame);
             Press("Move Right Input", "Move Right Input", "Move Down Input", "Move Right Input");
-            Assert.Equal(6, Inst("soundbar").nFrame);
+            Assert.Equal(6, TestEngine.Inst("soundbar").nFrame);
             Assert.Equal(0.6f, MediaPlayer.Volume, 3);
-            Assert.Equal(6, Inst("musicbar").nFrame);
+            Assert.Equal(6, TestEngine.Inst("musicbar").nFrame);
             Press("Move Left Input");
             Assert.Equal(0.5f, CortexGlobals.fMusicVolume, 3);
 
             Press("Move Down Input", "Execute Input");
             Assert.True(CortexGlobals.graphics.IsFullScreen);
-            Assert.Equal(3, Inst("fullscreen").nFrame);
+            Assert.Equal(3, TestEngine.Inst("fullscreen").nFrame);
             Press("Execute Input");
             Assert.False(CortexGlobals.bFullscreen || CortexGlobals.graphics.IsFullScreen);
             Assert.Equal(held, Where());

@@ -20,8 +20,6 @@ namespace Cortex.Tests
 
         public PlayTests(EngineFixture fixture) { this.fixture = fixture; }
 
-        static SpriteInstance Inst(string sID, int nIndex = 0) { return TestEngine.Sprite(sID).data.instances[nIndex]; }
-
         /// <summary>
         /// A new game in EarthColony, entered from the splash as the game does (an area already loaded
         /// is not loaded again), with no power-ups unless one is asked for.
@@ -45,15 +43,15 @@ namespace Cortex.Tests
         }
 
         /// <summary>
-        /// Frames until bDone. bRealTime spaces them out, with the dispatcher update Game.Tick gives,
-        /// so sounds end and free their OpenAL sources as in the game: a nuke's explosions start
+        /// Frames until bDone. bRealTime spaces them out, so that, with the dispatcher update each frame gives,
+        /// sounds end and free their OpenAL sources as in the game: a nuke's explosions start
         /// more cues than there are sources when the frames come much faster than the sounds end.
         /// </summary>
         bool Run(Func<bool> bDone, int nMaxFrames, bool bRealTime = false)
         {
             return engine.RunUntil(() =>
             {
-                if (bRealTime) { Thread.Sleep(8); FrameworkDispatcher.Update(); }
+                if (bRealTime) { Thread.Sleep(8); }
                 return bDone();
             }, nMaxFrames);
         }
@@ -112,27 +110,27 @@ namespace Cortex.Tests
             beetle.position.Y = 300;
             Assert.True(Run(() => GameGuts.nLives == 2, 300));
             Assert.True(beetle.position.Y >= GameGuts.fPusherStartPos);
-            Assert.True(Inst("flashscreen").bVisible);
-            Assert.True(Inst("lives", 0).bVisible);
-            Assert.False(Inst("lives", 1).bVisible);
+            Assert.True(TestEngine.Inst("flashscreen").bVisible);
+            Assert.True(TestEngine.Inst("lives", 0).bVisible);
+            Assert.False(TestEngine.Inst("lives", 1).bVisible);
             Assert.Equal(0u, GameGuts.nScore);
 
             // The next round's beetle meets the pusher held up in its column and is squished.
-            Assert.True(Run(() => Inst("wave").bVisible, 100));
+            Assert.True(Run(() => TestEngine.Inst("wave").bVisible, 100));
             Assert.True(Run(() => GameGuts.nBugCount == 0, 300));
             SpawnNow();
             beetle = TestEngine.Sprite("beetle").data.instances.Single();
             Assert.True(PushAt(beetle.position.X, () => GameGuts.nKilledBugs == 1, 600));
-            Assert.True(Inst("pusher", GameGuts.nActivePusher).position.Y < GameGuts.fPusherStartPos - 80);
+            Assert.True(TestEngine.Inst("pusher", GameGuts.nActivePusher).position.Y < GameGuts.fPusherStartPos - 80);
             Assert.Single(TestEngine.Sprite("squishedbeetle").data.instances);
             Assert.Equal(25u, GameGuts.nScore);
             Assert.True(Run(() => GameGuts.nDisplayScore == 25, 30));
             Assert.Equal(new[] { 0, 0, 0, 0, 2, 5 }, TestEngine.Sprite("score").data.instances.Select(d => d.nFrame));
 
             // Its bugs dead, the wave ends: the bonus, then the next wave's banner.
-            Assert.True(Run(() => Inst("bonus").bVisible, 60));
+            Assert.True(Run(() => TestEngine.Inst("bonus").bVisible, 60));
             Assert.Equal(2, GameGuts.nWave);
-            Assert.True(Run(() => Inst("wave").bVisible, 600));
+            Assert.True(Run(() => TestEngine.Inst("wave").bVisible, 600));
             Assert.True(GameGuts.nScore > 25);
             Assert.Equal(1, GameGuts.nBugCount);
             Assert.Empty(TestEngine.Sprite("megabug").data.instances.Concat(TestEngine.Sprite("grubworm").data.instances));
@@ -156,14 +154,14 @@ namespace Cortex.Tests
                 // A bug's spawn brings the chosen kind; the pusher pushed up into it collects it.
                 GameGuts.GeneratePU();
                 engine.Frame();
-                SpriteInstance powerUp = Inst(sKind);
+                SpriteInstance powerUp = TestEngine.Inst(sKind);
                 Assert.True(PushAt(powerUp.position.X, () => !powerUp.bVisible, 400), sKind);
                 engine.Frame();
-                Assert.Equal(1, kinds.Count(p => p.sPhrase != null && Inst(p.sPhrase).bVisible));
-                Assert.Equal(GameGuts.nPowerUpTimer > 0, Inst("powerupmeter").bVisible);
+                Assert.Equal(1, kinds.Count(p => p.sPhrase != null && TestEngine.Inst(p.sPhrase).bVisible));
+                Assert.Equal(GameGuts.nPowerUpTimer > 0, TestEngine.Inst("powerupmeter").bVisible);
                 if (sKind != "randompu")
                 {
-                    Assert.True(Inst(kinds[k].sPhrase).bVisible, sKind);
+                    Assert.True(TestEngine.Inst(kinds[k].sPhrase).bVisible, sKind);
                     Assert.Equal(kinds[k].eNow, GameGuts.nCurrentPowerUp);
                     Assert.Equal(kinds[k].eNow > GameGuts.PowerUpType.Crippler, GameGuts.nPowerUpTimer > 0);
                     Assert.Equal(sKind == "extranuke" ? 1 : 0, GameGuts.nNukes);
@@ -174,32 +172,32 @@ namespace Cortex.Tests
                 {
                     // Space fires: a bullet rises from the pusher and strikes the beetle coming down.
                     int nColumn = GameGuts.nActivePusher;
-                    Assert.True(Run(() => Inst("pusher", nColumn).nFrame == 4, 100));
+                    Assert.True(Run(() => TestEngine.Inst("pusher", nColumn).nFrame == 4, 100));
                     CortexPostOffice.SendMail("beetle", "GameGuts", 1, 0, "spawn", null, nColumn, 0, GameGuts.nStartColumn + nColumn * GameGuts.nColumnWidth, 300);
                     float fFirstShotY = 0;
                     Assert.True(PushAt(powerUp.position.X, () =>
                     {
-                        if (fFirstShotY == 0 && TestEngine.Sprite("bullets").data.instances.Count > 0) { fFirstShotY = Inst("bullets").position.Y; }
+                        if (fFirstShotY == 0 && TestEngine.Sprite("bullets").data.instances.Count > 0) { fFirstShotY = TestEngine.Inst("bullets").position.Y; }
                         return GameGuts.nKilledBugs == 1;
                     }, 300));
                     Assert.True(fFirstShotY > GameGuts.fPusherStartPos);
-                    Assert.True(Inst("beetle").position.Y < GameGuts.fPusherStartPos);
+                    Assert.True(TestEngine.Inst("beetle").position.Y < GameGuts.fPusherStartPos);
                     Assert.NotEmpty(TestEngine.Sprite("explodingbullets").data.instances);
 
                     // The meter steps every 3 seconds, and the guns end when the time is up.
-                    int nMeterFrame = Inst("powerupmeter").nFrame;
+                    int nMeterFrame = TestEngine.Inst("powerupmeter").nFrame;
                     GameGuts.nPowerUpTimer = 181;
                     engine.Frame();
-                    Assert.Equal(nMeterFrame + 1, Inst("powerupmeter").nFrame);
+                    Assert.Equal(nMeterFrame + 1, TestEngine.Inst("powerupmeter").nFrame);
                     GameGuts.nPowerUpTimer = 1;
-                    Assert.True(Run(() => !Inst("powerupmeter").bVisible && Inst("pusher", nColumn).nFrame < 3, 60));
+                    Assert.True(Run(() => !TestEngine.Inst("powerupmeter").bVisible && TestEngine.Inst("pusher", nColumn).nFrame < 3, 60));
                     Assert.Equal(GameGuts.PowerUpType.None, GameGuts.nCurrentPowerUp);
                 }
                 if (sKind == "extranuke")
                 {
                     // Ctrl with the nuke held, in the game's own frames (Game.Tick, 60 a second):
                     // the flash, every bug on the board answers the blast, explosions, and all die.
-                    Assert.True(Inst("nukes").bVisible);
+                    Assert.True(TestEngine.Inst("nukes").bVisible);
                     GameGuts.nPUFrequency = new int[9];
                     GameGuts.WaveConfigArray[0].nMaxBugWeight = GameGuts.nMaxBugWeight = 10;
                     for (int i = 0; i < 3; i++) { SpawnNow(); }
@@ -208,12 +206,12 @@ namespace Cortex.Tests
                     Assert.True(nBugs >= 3);
                     for (int i = 0; i < 40; i++) { Tick(); }
                     controls.ActivateFunc("Nuke Input");
-                    for (int i = 0; i < 3000 && !Inst("flashfade").bVisible; i++) { Tick(); }
+                    for (int i = 0; i < 3000 && !TestEngine.Inst("flashfade").bVisible; i++) { Tick(); }
                     for (int i = 0; i < 5; i++) { Tick(); }
-                    Assert.True(Inst("flashfade").bVisible);
+                    Assert.True(TestEngine.Inst("flashfade").bVisible);
                     Assert.Equal(nBugs, flashfade.Brains.BugLocationsArray.Count);
                     Assert.Equal(0, GameGuts.nNukes);
-                    Assert.False(Inst("nukes").bVisible);
+                    Assert.False(TestEngine.Inst("nukes").bVisible);
                     Assert.True(Run(() => TestEngine.Sprite("nuke_explosion").data.instances.Count > 0, 30, true));
                     Assert.True(Run(() => GameGuts.nKilledBugs == nBugs, 250, true));
                     Assert.Equal(3, GameGuts.nLives);
