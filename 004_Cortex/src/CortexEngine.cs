@@ -139,9 +139,9 @@ namespace Cortex
             int nXStretched;
             if (CortexGlobals.nGameHeight != CortexGlobals.nScreenHeight)
             {
-                // The scale comes from height alone, so the picture always fills the screen
-                // vertically and keeps the game's aspect ratio. Example: a 1080 screen with a 720
-                // game gives 1.5.
+                // The scale comes from height, so the picture fills the screen vertically and
+                // keeps the game's aspect ratio, unless that makes it too wide (below). Example: a
+                // 1080 screen with a 720 game gives 1.5.
                 CortexGlobals.fScaleFactor = (float)CortexGlobals.nScreenHeight / (float)CortexGlobals.nGameHeight;
                 nXStretched = System.Convert.ToInt32(CortexGlobals.nGameWidth * CortexGlobals.fScaleFactor);
             }
@@ -149,6 +149,12 @@ namespace Cortex
             {
                 CortexGlobals.fScaleFactor = 1.0f;
                 nXStretched = CortexGlobals.nGameWidth;
+            }
+            // A game wider than the screen at that scale is scaled to the screen's width instead.
+            if (nXStretched > CortexGlobals.nScreenWidth)
+            {
+                CortexGlobals.fScaleFactor = (float)CortexGlobals.nScreenWidth / (float)CortexGlobals.nGameWidth;
+                nXStretched = CortexGlobals.nScreenWidth;
             }
             // Centers the scaled picture horizontally and leaves black bars at the sides. Example:
             // on a 1920x1080 screen with a 1280x720 game, the scale is 1.5, the stretched width is
@@ -290,8 +296,9 @@ namespace Cortex
             // Create a new SpriteBatch, which can be used to draw textures.
             CortexGlobals.spriteBatch = new SpriteBatch(GraphicsDevice);
 
-            // Setup fullscreen buffer, if required
-            if (CortexGlobals.bFullscreen || CortexGlobals.bSwitchable)
+            // Setup fullscreen buffer, if required: also on a screen that SetGraphicsMode will
+            // force to fullscreen.
+            if (CortexGlobals.bFullscreen || CortexGlobals.bSwitchable || CortexGlobals.nScreenHeight <= CortexGlobals.nGameHeight)
             {
                 // Create a new render target in the native resolution
                 CortexGlobals.gameBuffer = new RenderTarget2D(GraphicsDevice,
@@ -444,8 +451,7 @@ namespace Cortex
                                         }
                                         // Draw picks its render path from bFullscreen. The
                                         // fullscreen path needs gameBuffer, which LoadContent
-                                        // creates only when the game started fullscreen or
-                                        // switchable.
+                                        // creates when the game is switchable.
                                         SetGraphicsMode();
                                     }
                                     break;
@@ -885,9 +891,9 @@ namespace Cortex
                 {
                     if (CortexGlobals.currAudioZone != null) { MediaPlayer.Stop(); }
                     CortexGlobals.currAudioZone = TargetZone;
-                    // The song is loaded through this area's ContentManager. Unloading this area
-                    // releases the content that was loaded through it.
-                    CortexGlobals.currSoundtrack = Content.Load<Song>(TargetZone.sMusic);
+                    // The song is loaded through the game's ContentManager, not this area's, so that
+                    // unloading an area of the same zone leaves it playing.
+                    CortexGlobals.currSoundtrack = thisGame.Content.Load<Song>(TargetZone.sMusic);
                     MediaPlayer.IsRepeating = true;
                     MediaPlayer.Play(CortexGlobals.currSoundtrack);
                 }

@@ -135,10 +135,11 @@ namespace Cortex
 
 				throw err;
 			}
-
-			// The reader is closed only on success; any exception above leaves the loop by
-			// rethrowing before this point.
-			if ( Reader != null ) Reader.Close();
+			finally
+			{
+				// Closed whether the file loaded or not.
+				if ( Reader != null ) Reader.Close();
+			}
 		}
 
 		private static void ParsingHeader( ref XmlTextReader Reader )
@@ -759,8 +760,8 @@ namespace Cortex
 		}
 
 		/// <summary>
-		/// Parses one play area and its containers; the identifier is required, and the finished
-		/// play area is not stored anywhere by this method.
+		/// Parses one play area and its containers; the identifier is required. The play area's
+		/// constructor has already added it to the global list.
 		/// </summary>
 		private static void ParsingPlayarea( ref XmlTextReader Reader )
 		{
@@ -787,10 +788,8 @@ namespace Cortex
 						    break;
                             
 						case "starthere":
-							// The "starthere" flag records the index of the last play area already
-							// in the global list, not this one; this play area is never added to
-							// that list here. With two areas loaded before it, Count is 2 and the
-							// index stored is 1.
+							// The "starthere" flag records this play area's index: its constructor
+							// has already added it to the global list, so it is the last one there.
 							CortexGlobals.nPlayIndex = CortexGlobals.PlayAreas.Count - 1;
 							break;
 

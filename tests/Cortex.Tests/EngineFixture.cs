@@ -38,6 +38,11 @@ namespace Cortex.Tests
             return bDone();
         }
 
+        public void ReadGraphicsInfo()
+        {
+            GetGraphicsInfo();
+        }
+
         public bool bExitAsked
         {
             get { return (bool)typeof(Game).GetField("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this); }

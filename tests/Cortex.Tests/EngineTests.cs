@@ -1,3 +1,6 @@
+using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using Cortex;
 using Microsoft.Xna.Framework;
@@ -47,6 +50,46 @@ namespace Cortex.Tests
             Assert.Equal("credits", TestEngine.sArea);
             Assert.True(MediaPlayer.State == MediaState.Playing);
             Assert.False(engine.bExitAsked);
+        }
+
+        [Fact]
+        public void AGameWiderThanTheScreenIsScaledToTheScreensWidth()
+        {
+            int nGameWidth = CortexGlobals.nGameWidth;
+            try
+            {
+                CortexGlobals.nGameWidth = CortexGlobals.nScreenWidth * 2;
+                engine.ReadGraphicsInfo();
+                Assert.Equal(0.5f, CortexGlobals.fScaleFactor);
+                Assert.Equal(0.0f, CortexGlobals.screenLocation.X);
+            }
+            finally
+            {
+                CortexGlobals.nGameWidth = nGameWidth;
+                engine.ReadGraphicsInfo();
+            }
+        }
+
+        [Fact]
+        public void AWindowedGameThatCannotSwitchRunsFullscreenOnAScreenNoTallerThanIt()
+        {
+            string sDir = Directory.CreateTempSubdirectory("cortex-short-screen").FullName;
+            string sGame = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "game.mind"));
+            File.WriteAllText(Path.Combine(sDir, "game.mind"), sGame.Replace("<switchable>yes</switchable>", "<switchable>no</switchable>"));
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "Neuron.dll"), Path.Combine(sDir, "Neuron.dll"));
+            ProcessStartInfo start = new ProcessStartInfo("xvfb-run", "-a -s \"-screen 0 800x600x24\" dotnet \""
+                + Path.Combine(AppContext.BaseDirectory, "Cortex.dll") + "\"");
+            start.WorkingDirectory = sDir;
+            start.RedirectStandardError = true;
+            using (Process game = Process.Start(start))
+            {
+                // The logo is drawn, scaled, through the fullscreen buffer for as long as it lasts.
+                bool bEnded = game.WaitForExit(8000);
+                game.Kill(true);
+                string sError = game.StandardError.ReadToEnd();
+                Assert.False(bEnded, sError);
+                Assert.DoesNotContain("Exception", sError);
+            }
         }
 
         [Fact]

@@ -151,6 +151,21 @@ namespace Cortex.Tests
             Assert.Equal(0.4f, CortexGlobals.fMusicVolume);
             Assert.Equal(0.4f, MediaPlayer.Volume, 3);
             Assert.Equal(MediaState.Playing, MediaPlayer.State);
+
+            // Two areas in one zone: the song plays on as the first is unloaded, and again when asked.
+            AudioZone zone = CortexGlobals.AudioZones.Find(z => z.sAreas.Contains("credits"));
+            zone.sAreas.Add("intro");
+            try
+            {
+                engine.LoadArea("credits");
+                engine.LoadArea("intro");
+                Assert.Equal(MediaState.Playing, MediaPlayer.State);
+                CortexPostOffice.SendMail("audio", "test", 1, 22);
+                CortexPostOffice.SendMail("audio", "test", 1, 19);
+                engine.Frame();
+                Assert.Equal(MediaState.Playing, MediaPlayer.State);
+            }
+            finally { zone.sAreas.Remove("intro"); }
         }
     }
 }
