@@ -115,5 +115,17 @@ namespace Cortex.Tests
             }
             GameGuts.nSavedScore = 0;
         }
+
+        [Fact]
+        public void AZeroScoreOnATableHoldingZeroEndsTheScreen()
+        {
+            uint[] nTable = { 15000, 13000, 11000, 9000, 0 };
+            for (int i = 0; i < 5; i++) { HighGameScores.HighScoresArray[i].nHighScore = nTable[i]; }
+            File.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Megaloptura", "megamegamega.duh"));
+            GameGuts.nSavedScore = 0;
+
+            engine.LoadArea("highscores");
+            Assert.True(engine.RunUntil(() => TestEngine.sArea == "credits", 60 * 30));
+        }
     }
 }

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Cortex;
 using Megaloptura;
 using Microsoft.Xna.Framework;
@@ -134,6 +136,127 @@ namespace Cortex.Tests
             Assert.True(GameGuts.nScore > 25);
             Assert.Equal(1, GameGuts.nBugCount);
             Assert.Empty(TestEngine.Sprite("megabug").data.instances.Concat(TestEngine.Sprite("grubworm").data.instances));
+
+            // Faded out, the bonus banner rests.
+            SpriteInstance bonus = TestEngine.Inst("bonus");
+            Assert.True(Run(() => !bonus.bVisible && bonus.fFadeState == 0, 300));
+            float fScale = bonus.scale.X;
+            engine.Frame();
+            Assert.Equal(fScale, bonus.scale.X);
+        }
+
+        /// <summary>
+        /// A bug of the kind spawned in the column, as GameGuts spawns it.
+        /// </summary>
+        SpriteInstance Spawn(string sKind, int nColumn, float fY = 300)
+        {
+            CortexPostOffice.SendMail(sKind, "GameGuts", 1, 0, "spawn", null, nColumn, 0, GameGuts.nStartColumn + nColumn * GameGuts.nColumnWidth, fY);
+            engine.Frame();
+            return TestEngine.Sprite(sKind).data.instances.Last();
+        }
+
+        void Shoot(SpriteInstance bug, int nColumn)
+        {
+            CortexPostOffice.SendMail("global", "bullets", 1, 0, null, null, 0, nColumn, bug.position.X, bug.position.Y - 10);
+        }
+
+        static string State(SpriteInstance instance)
+        {
+            return instance.currState.Method.Name;
+        }
+
+        /// <summary>
+        /// Puts the instance in its brain's state of that name.
+        /// </summary>
+        static void Enter(SpriteInstance instance, string sState)
+        {
+            instance.currState = (AtomataState<SpriteData, SpriteInstance>)Delegate.CreateDelegate(
+                typeof(AtomataState<SpriteData, SpriteInstance>), instance.currState.Target, sState);
+        }
+
+        [Fact]
+        public void RecoilingBugsAreStillShotOrNukedAndRecoilAgainWhenHitAtTheirRecoilsEnd()
+        {
+            foreach (var bug in new[] { ("megabug", 19), ("grubworm", 30) })
+            {
+                Begin();
+                SpriteInstance inst = Spawn(bug.Item1, 2);
+
+                // A bullet in the recoil's last step knocks it back again; a nuke in the step before
+                // it waits for its explosion.
+                Enter(inst, "State_Frame19");
+                Shoot(inst, 2);
+                engine.Frame();
+                Assert.Equal("State_KnockBack", State(inst));
+                inst.nFramesPerSec = 60;
+                Enter(inst, "State_Frame17");
+                CortexPostOffice.SendMail("global", "flashfade", 1, 0, "kaboom");
+                engine.Frame();
+                Assert.Equal("State_WaitingForExplosion", State(inst));
+
+                // Shot while it waits in its last recoil frame, it recoils again from the start.
+                Enter(inst, "State_WaitingToReset");
+                inst.nFrame = bug.Item2;
+                Shoot(inst, 2);
+                engine.Frame();
+                Assert.True(Run(() => State(inst) == "State_Frame17", 600), bug.Item1);
+                Assert.True(inst.position.Y > 0);
+            }
+        }
+
+        [Fact]
+        public void ADeadWormTakesOnlyItselfFromTheBoardAndItsColumnsWeight()
+        {
+            Begin();
+            SpriteInstance dying = Spawn("grubworm", 2);
+            Spawn("grubworm", 5);
+            SpriteInstance newer = Spawn("grubworm", 2);
+            GameGuts.Columns[2].nBugWeight = 6;
+            List<SpriteInstance> worms = TestEngine.Sprite("grubworm").data.instances;
+
+            Enter(dying, "State_Dieing");
+            dying.bNewState = true;
+            Assert.True(Run(() => !worms.Contains(dying), 300));
+            engine.Frame();
+            Assert.Equal(2, worms.Count);
+            Assert.Contains(newer, worms);
+            Assert.Equal(3, GameGuts.Columns[2].nBugWeight);
+        }
+
+        [Fact]
+        public void APowerUpShotByTwoBulletsAtOnceIsHitOnceAndOneBelowThePusherLineIsCleared()
+        {
+            Begin(4);
+            GameGuts.WaveConfigArray[0].nMaxBugWeight = 0;
+            GameGuts.bWaitState = false;
+            GameGuts.GeneratePU();
+            engine.Frame();
+            SpriteInstance powerUp = TestEngine.Inst("extralife");
+            SpriteData data = TestEngine.Sprite("extralife").data;
+            PowerUpBrain brain = (PowerUpBrain)powerUp.currState.Target;
+
+            // Two bullets of its column past it in one update, with lives at their cap: 50 points once.
+            GameGuts.nLives = 4;
+            int nColumn = (int)(powerUp.position.X - GameGuts.nStartColumn) / GameGuts.nColumnWidth;
+            Shoot(powerUp, nColumn);
+            Shoot(powerUp, nColumn);
+            brain.Update(ref data, ref powerUp);
+            Assert.Equal(50u, GameGuts.nScore);
+
+            // The wave over, one below the pusher line is moved up to it as it goes.
+            Assert.True(Run(() => data.instances.Count == 0, 10));
+            GameGuts.nLives = 3;
+            GameGuts.GeneratePU();
+            engine.Frame();
+            powerUp = TestEngine.Sprite("extralife").data.instances.Last();
+            powerUp.position.Y = GameGuts.fPusherStartPos + 20;
+            GameGuts.bWaveComplete = true;
+            try
+            {
+                Assert.True(Task.Run(() => { for (int i = 0; i < 40; i++) { brain.Update(ref data, ref powerUp); } }).Wait(10000));
+            }
+            finally { GameGuts.bWaveComplete = false; }
+            Assert.Equal(GameGuts.fPusherStartPos, powerUp.position.Y);
         }
 
         [Fact]

@@ -248,7 +248,7 @@ namespace Megaloptura
                 for (int i = 0; i < CortexPostOffice.GlobalMailBox.Messages.Count; ++i)
                 {
                     // A bullet message from the same column whose Y is at or below this power-up's
-                    // Y counts as a hit. Several bullet messages can match in one update.
+                    // Y counts as a hit. The first that matches is the only hit of this update.
                     if (((CortexPostOffice.GlobalMailBox.Messages[i].sFrom == "bullets") && (nInstColumn == CortexPostOffice.GlobalMailBox.Messages[i].nParamB) && (instance.position.Y >= CortexPostOffice.GlobalMailBox.Messages[i].fParamB)))
                     {
                         // Kill bullets just for sure
@@ -270,6 +270,7 @@ namespace Megaloptura
                         }
                         instance.currState = State_DeadNGone;
                         instance.bNewState = true;
+                        break;
                     }
                 }
             }

@@ -121,7 +121,8 @@ namespace bonus
                     GameGuts.bDemoIsOver = true;
                 
                 }
-                
+                instance.currState = Neutral;
+                instance.bNewState = true;
             }
         }
  

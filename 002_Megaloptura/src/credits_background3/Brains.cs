@@ -91,12 +91,13 @@ namespace credits_background3
 
         private void State_FadeOff(ref SpriteData data, ref SpriteInstance instance)
         {
-            // After the fade-out this state stays active, so "intro" is mailed again on every
-            // update while fade state is 0.
+            // After the fade-out "intro" is mailed once, and the state goes to Neutral.
             if (instance.fFadeState == 0)
             {
                 instance.bVisible = false;
                 CortexPostOffice.SendMail("cortex", "credits_background2", 1, 1, "intro", null, 0, 0, 0, 0);
+                instance.currState = State_Neutral;
+                instance.bNewState = true;
             }
         }
     }

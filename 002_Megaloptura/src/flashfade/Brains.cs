@@ -89,7 +89,7 @@ namespace flashfade
                 FlashFadeData animVars = new FlashFadeData();
                 data.instances[i].extra = animVars;
                 data.instances[i].currState = State_Neutral;
-                data.instances[0].bNewState = true;
+                data.instances[i].bNewState = true;
             }
         }
 

@@ -60,7 +60,7 @@ namespace flashscreen
                 data.instances[i].currState = State_Neutral;
                 
                 //Ensure we know to run the new code first
-                data.instances[0].bNewState = true;
+                data.instances[i].bNewState = true;
             }
         }
 
@@ -118,6 +118,8 @@ namespace flashscreen
                 rRandom = new Random(gGuid.GetHashCode());
                 // Upper bound is exclusive: 10 to 15 points.
                 nExplodeCount = rRandom.Next(10, 16);
+                // A flash that restarts a running one replaces its points.
+                PusherLocationsArray.Clear();
 
                 //Loop through putting the explosions all over the screen.
                 for (int i = 0; i < nExplodeCount; i++)

@@ -127,8 +127,8 @@ namespace grubworm
 
             if (currMessage.sParamA == "I am dead")
             {
-                // Removes every instance whose ID matches and lowers its column weight; index i
-                // isn't stepped back after a removal, so the next entry gets skipped.
+                // Removes the first instance whose ID matches and lowers its column weight. The ID
+                // is the column, so a worm spawned after it in the same column stays.
                 for (int i = 0; i < data.instances.Count; i++)
                 {
                     if (currMessage.nParamA == data.instances[i].nID)
@@ -137,6 +137,7 @@ namespace grubworm
                             nBugWeight -= nMyWeight;
 
                         data.RemoveInstanceAt(i);
+                        break;
                     }
                 }
             }
@@ -344,9 +345,6 @@ namespace grubworm
             // Plays on each KnockBack entry, and a bullet during knockback re-enters this state
             // and plays it again.
             GrubWormKnockbackSoundBank.PlayCue("GrubWormKnockback");
-            
-            CheckForBulletsCollision(ref data, ref instance);
-            CheckForNukeExplosion(ref data, ref instance);
 
             instance.bNewState = false;
             instance.nFramesPerSec = 3;
@@ -359,14 +357,19 @@ namespace grubworm
                 return;
             }
 
-            // Frames from 0 to 19 jump to 10, the start of the knockback run.
-            if (instance.nFrame < 20)
+            // Frames from 0 to 19, and the recoil's last frames 28 to 30 of a worm hit again, jump
+            // to 10, the start of the knockback run.
+            if (instance.nFrame < 20 || instance.nFrame >= 28)
             {
                 instance.nFrame = 10;
             }
 
             instance.currState = State_Next3Frames;
             instance.bNewState = true;
+
+            // Checked last, so that a bullet or a nuke decides the next state.
+            CheckForBulletsCollision(ref data, ref instance);
+            CheckForNukeExplosion(ref data, ref instance);
         }
 
         /// <summary>
@@ -392,9 +395,6 @@ namespace grubworm
                 instance.bNewState = false;
             }
 
-            CheckForBulletsCollision(ref data, ref instance);
-            CheckForNukeExplosion(ref data, ref instance);
-
             // Recoil: 10, then 10, 4 and 2 pixels over the frame states that follow.
             instance.position.Y -= 10;
             instance.nFrame++;
@@ -403,6 +403,9 @@ namespace grubworm
                 instance.currState = State_Frame17;
                 instance.bNewState = true;
             }
+
+            CheckForBulletsCollision(ref data, ref instance);
+            CheckForNukeExplosion(ref data, ref instance);
         }
 
         public void State_Frame17(ref SpriteData data, ref SpriteInstance instance)
@@ -421,15 +424,15 @@ namespace grubworm
                         null, 0, 0, 0f, 0f);
             }
 
-            CheckForBulletsCollision(ref data, ref instance);
-            CheckForNukeExplosion(ref data, ref instance);
-
             instance.bNewState = false;
 
             instance.position.Y -= 10;
             instance.nFrame++;
             instance.currState = State_Frame18;
             instance.bNewState = true;
+
+            CheckForBulletsCollision(ref data, ref instance);
+            CheckForNukeExplosion(ref data, ref instance);
         }
 
         public void State_Frame18(ref SpriteData data, ref SpriteInstance instance)
@@ -448,15 +451,15 @@ namespace grubworm
                         null, 0, 0, 0f, 0f);
             }
 
-            CheckForBulletsCollision(ref data, ref instance);
-            CheckForNukeExplosion(ref data, ref instance);
-
             instance.bNewState = false;
 
             instance.position.Y -= 4;
             instance.nFrame++;
             instance.currState = State_Frame19;
             instance.bNewState = true;
+
+            CheckForBulletsCollision(ref data, ref instance);
+            CheckForNukeExplosion(ref data, ref instance);
         }
 
         public void State_Frame19(ref SpriteData data, ref SpriteInstance instance)
@@ -475,9 +478,6 @@ namespace grubworm
                         null, 0, 0, 0f, 0f);
             }
 
-            CheckForBulletsCollision(ref data, ref instance);
-            CheckForNukeExplosion(ref data, ref instance);
-
             instance.bNewState = false;
 
             instance.position.Y -= 2;
@@ -487,6 +487,9 @@ namespace grubworm
             // bNewState is left false, so WaitingToReset tests against the pusher from its first
             // tick.
             instance.bNewState = false;
+
+            CheckForBulletsCollision(ref data, ref instance);
+            CheckForNukeExplosion(ref data, ref instance);
         }
 
         /// <summary>

@@ -81,8 +81,7 @@ namespace highscore_background
             else
             {
                 instance.fFadeState = 2;
-                // Waiting never moves on to State_FadeOff; once the fade starts it keeps running
-                // from this state.
+                instance.currState = State_FadeOff;
                 instance.bNewState = true;
             }
         }

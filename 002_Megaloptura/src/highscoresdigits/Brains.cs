@@ -312,9 +312,9 @@ namespace highscoresdigits
             {
                 // The score counts up in steps of 100, then 10, then 1, so the last digits settle
                 // one at a time.
-                if (nDisplayHighScore < HighGameScores.HighScoresArray[nScoresIndex].nHighScore)
+                if (nDisplayHighScore <= HighGameScores.HighScoresArray[nScoresIndex].nHighScore)
                 {
-                    // This can't be true inside the enclosing "less than" check.
+                    // Only a row whose score is 0 is already reached before counting.
                     if (nDisplayHighScore == HighGameScores.HighScoresArray[nScoresIndex].nHighScore)
                     {
                         nShowScoresCount++;

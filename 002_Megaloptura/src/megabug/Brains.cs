@@ -348,16 +348,19 @@ namespace megabug
                 return;
             }
 
-            CheckForBulletsCollision(ref data, ref instance);
-            CheckForNukeExplosion(ref data, ref instance);
-
-            if (instance.nFrame < 14)
+            // Frames below 14, and the recoil's last frames 17 to 19 of a bug hit again, start
+            // the knockback run at 14.
+            if (instance.nFrame < 14 || instance.nFrame >= 17)
             {
                 instance.nFrame = 14;
             }
 
             instance.currState = this.State_Next3Frames;
             instance.bNewState = true;
+
+            // Checked last, so that a bullet or a nuke decides the next state.
+            CheckForBulletsCollision(ref data, ref instance);
+            CheckForNukeExplosion(ref data, ref instance);
         }
 
         /// <summary>
@@ -387,14 +390,14 @@ namespace megabug
             instance.position.Y -= 40f;
             instance.nFrame++;
 
-            CheckForBulletsCollision(ref data, ref instance);
-            CheckForNukeExplosion(ref data, ref instance);
-
             if (instance.nFrame == 17)
             {
                 instance.currState = State_Frame17;
                 instance.bNewState = true;
             }
+
+            CheckForBulletsCollision(ref data, ref instance);
+            CheckForNukeExplosion(ref data, ref instance);
         }
 
         /// <summary>
@@ -416,15 +419,15 @@ namespace megabug
                 CortexPostOffice.SendMail("pusher", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
             }
 
-            CheckForBulletsCollision(ref data, ref instance);
-            CheckForNukeExplosion(ref data, ref instance);
-
             instance.bNewState = false;
             instance.position.Y -= 20f;
             instance.nFrame++;
 
             instance.currState = State_Frame18;
             instance.bNewState = true;
+
+            CheckForBulletsCollision(ref data, ref instance);
+            CheckForNukeExplosion(ref data, ref instance);
         }
 
         public void State_Frame18(ref SpriteData data, ref SpriteInstance instance)
@@ -443,15 +446,15 @@ namespace megabug
                 CortexPostOffice.SendMail("pusher", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
             }
 
-            CheckForBulletsCollision(ref data, ref instance);
-            CheckForNukeExplosion(ref data, ref instance);
-
             instance.bNewState = false;
             instance.position.Y -= 7f;
             instance.nFrame++;
 
             instance.currState = State_Frame19;
             instance.bNewState = true;
+
+            CheckForBulletsCollision(ref data, ref instance);
+            CheckForNukeExplosion(ref data, ref instance);
         }
 
         public void State_Frame19(ref SpriteData data, ref SpriteInstance instance)
@@ -470,9 +473,6 @@ namespace megabug
                 CortexPostOffice.SendMail("pusher", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
             }
 
-            CheckForBulletsCollision(ref data, ref instance);
-            CheckForNukeExplosion(ref data, ref instance);
-
             instance.bNewState = false;
             instance.position.Y -= 3f;
             ((MegaBugData)instance.extra).nPausing = 0;
@@ -481,6 +481,9 @@ namespace megabug
             // bNewState stays false here, so the pusher check in State_WaitingToReset runs from
             // the first tick.
             instance.bNewState = false;
+
+            CheckForBulletsCollision(ref data, ref instance);
+            CheckForNukeExplosion(ref data, ref instance);
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace nuke_explosion
                 Nuke_ExplosionData animVars = new Nuke_ExplosionData();
                 data.instances[i].extra = animVars;
                 data.instances[i].currState = State_Neutral;
-                data.instances[0].bNewState = true;
+                data.instances[i].bNewState = true;
             }
         }
 
@@ -76,9 +76,8 @@ namespace nuke_explosion
                 instance.nFrame += 1;
             }
 
-            // The boom is played while the frame is still 0, so it can repeat on each of the first
-            // three updates.
-            if (instance.nFrame == 0)
+            // The boom is played once, on the first update.
+            if (((Nuke_ExplosionData)instance.extra).nFramesCount == 1)
             {
                 ((Nuke_ExplosionData)instance.extra).PlayNuke_ExplosionSound(ref BoomSoundBank);
             }

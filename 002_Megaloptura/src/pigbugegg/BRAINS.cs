@@ -205,8 +205,6 @@ namespace pigbugegg
                 return;
             }
 
-            CheckForNukeExplosion(ref data, ref instance);
-
             ((PigBugEggData)instance.extra).fStartPosition = instance.position.X;
 
             Guid guid = System.Guid.NewGuid();
@@ -250,6 +248,8 @@ namespace pigbugegg
                 ((pigbugegg.PigBugEggData)(instance.extra)).nColumnToSpawnIn = Megaloptura.GameGuts.nRandom.Next(0, 8);
             }
 
+            // Checked last, so that a blast wins over the move or the hatch picked above.
+            CheckForNukeExplosion(ref data, ref instance);
         }
         public void State_MoveRight(ref SpriteData data, ref SpriteInstance instance)
         {

@@ -120,9 +120,6 @@ namespace playagain
         }                
         public void State_ThrobUp(ref SpriteData data, ref SpriteInstance instance)
         {
-            // Checked before scaling, so the restart happens on the same update the flag is seen.
-            CheckForEntry(ref data, ref instance);
-
             if (bItemGrowing)
             {
                 // Same pulse as the buy option: 1.15 to 0.75 and back, in steps of 0.015.
@@ -137,10 +134,12 @@ namespace playagain
                     instance.bNewState = true;
                 }
             }
+            // Checked after scaling, so the restart happens on the same update the flag is seen
+            // and its Neutral state stands.
+            CheckForEntry(ref data, ref instance);
         }
         public void State_ThrobDown(ref SpriteData data, ref SpriteInstance instance)
         {
-            CheckForEntry(ref data, ref instance);
             instance.scale.X -= fScaleAmt;
             instance.scale.Y -= fScaleAmt;
             if (instance.scale.X <= .75f)
@@ -151,6 +150,7 @@ namespace playagain
                 instance.currState = State_ThrobUp;
                 instance.bNewState = true;
             }
+            CheckForEntry(ref data, ref instance);
         }
         /// <summary>
         /// Runs only from the throb states. The live, saved and displayed scores are all zeroed, so

@@ -807,9 +807,8 @@ namespace pusher
 				GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.None;
 			}
 
-			// Runs after the reset above, so when Guns was active it clears the flag at the None
-			// index.
-			GameGuts.bPowerUpSpawned[(int)GameGuts.nCurrentPowerUp] = false;
+			// The Guns flag is cleared, whichever power-up is current now.
+			GameGuts.bPowerUpSpawned[(int)GameGuts.PowerUpType.Guns] = false;
 			instance.currState = new AtomataState<SpriteData, SpriteInstance>(State_Parked);
 			instance.bNewState = true;
 		}

@@ -95,6 +95,12 @@ namespace randompu
                     }
                     else
                     {
+                        // As in case 1, crippling ends a running or pending double pusher first.
+                        if (GameGuts.nCurrentPowerUp == GameGuts.PowerUpType.DoublePusher || GameGuts.bSpawnedDblPusher)
+                        {
+                            GameGuts.nPowerUpTimer = 0;
+                            GameGuts.bSpawnedDblPusher = false;
+                        }
                         CortexPostOffice.SendMail("crippledphrase", "crippler", 1, 0, "Show Crippled");
                         CortexPostOffice.SendMail("pusher", "crippler", 1, 0, "Player has been crippled");
                         CortexPostOffice.SendMail("powerupmeter", "crippler", 1, 0, "Stop Meter");

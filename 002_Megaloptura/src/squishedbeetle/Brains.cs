@@ -94,6 +94,8 @@ namespace squishedbeetle
 
                 for (int n = 0; n < data.instances.Count; n++)
                 {
+                    // Beetles already splatting keep theirs, so their counters run on.
+                    if (data.instances[n].extra != null) { continue; }
                     SquishedBeetleData newSquishedBeetle = new SquishedBeetleData();
                     data.instances[n].extra = newSquishedBeetle;
                 }

@@ -84,11 +84,11 @@ namespace squishedgrubworm
                 
                 data.instances.Add(newInstance);
 
-                //Create a new data structure and attach it to all instances of this object
+                //Create a new data structure and attach it to each instance of this object that has none
                 for (int i = 0; i < data.instances.Count; i++)
                 {
-                    // Every instance, old ones included, gets a fresh data object here, so
-                    // counters of worms already splatting restart at zero.
+                    // Worms already splatting keep theirs, so their counters run on.
+                    if (data.instances[i].extra != null) { continue; }
                     SquishedGrubWormData vData = new SquishedGrubWormData();
                     data.instances[i].extra = vData;
                 }
@@ -147,9 +147,9 @@ namespace squishedgrubworm
                 return;
             }
 
-            // This check runs only on ticks where the frame did not advance, so the frame can
-            // briefly reach 20 before it is clamped to 19.
-            if (instance.nFrame > 19)
+            // This check runs only on ticks where the frame did not advance, so it catches the
+            // last frame, 19, before a further step could pass the 20-frame sheet.
+            if (instance.nFrame >= 19)
             {
                 instance.nFrame = 19;
 
