@@ -1,5 +1,5 @@
 #!/usr/bin/env python3
-"""Writes the blank placeholder content that 002_Megaloptura/game.mind names (standard library only).
+"""Writes the blank placeholder content that Megaloptura/game.mind names (standard library only).
 
   textures  Content/<assetid>.png: one plain light fill the size of the sprite's sheet
             (frameswide*framewidth + xoffset by frameshigh*frameheight + yoffset), and the
@@ -18,7 +18,7 @@ import struct
 import zlib
 import xml.etree.ElementTree as ET
 
-GAME = os.path.join(os.path.dirname(os.path.abspath(__file__)), "..", "002_Megaloptura")
+GAME = os.path.join(os.path.dirname(os.path.abspath(__file__)), "..", "Megaloptura")
 CONTENT = os.path.join(GAME, "Content")
 
 # Cue names (exact case) that the brains play from each sound id's bank, via PlayCue or GetCue.
