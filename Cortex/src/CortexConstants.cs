@@ -73,26 +73,3 @@ namespace Cortex
         ChangeDepth
     }
 }
-
-namespace Cortex
-{
-    /// <summary>
-    /// Numbers the game's brains pass to the post office and to fFadeState.
-    /// </summary>
-    public static class CortexConstants
-    {
-        public static class ebPostMarkArt
-        {
-            /// <summary>
-            /// The message type the engine acts on, MessageType.Command.
-            /// </summary>
-            public const int ART_CLOSED_ENVELOPE = 1;
-        }
-
-        public static class ebFadeStates
-        {
-            public const int NONE = 0;
-            public const int FADE_OUT = 2;
-        }
-    }
-}

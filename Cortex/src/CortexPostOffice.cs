@@ -90,7 +90,7 @@ namespace Cortex
         /// <summary>
         /// Mail to "global" goes to the global box; mail to a name no box has is dropped.
         /// </summary>
-        public static void SendMail(string sTo, string sFrom, int nMsgType, uint nFuncType,
+        public static void SendMail(string sTo, string sFrom, int nMsgType, int nFuncType,
             string sParamA = null, string sParamB = null, int nParamA = 0, int nParamB = 0,
             float fParamA = 0.0f, float fParamB = 0.0f)
         {
@@ -98,7 +98,7 @@ namespace Cortex
             newMessage.sTo = sTo;
             newMessage.sFrom = sFrom;
             newMessage.nMsgType = nMsgType;
-            newMessage.nFuncType = (int)nFuncType;
+            newMessage.nFuncType = nFuncType;
             newMessage.sParamA = sParamA;
             newMessage.sParamB = sParamB;
             newMessage.nParamA = nParamA;

@@ -374,7 +374,7 @@ namespace highscoresdigits
                     data.instances[i].nHealth = 60;
                 }
                 // After the fade, control goes on to the credits.
-                CortexPostOffice.SendMail("cortex", "highscoredigits", 1, (uint)1, "credits");
+                CortexPostOffice.SendMail("cortex", "highscoredigits", 1, 1, "credits");
                 // The shared row index is reset so a later visit starts at the top row.
                 GameGuts.nHighScoresIndex = 0;
                 nDisplayHighScore = 0;

@@ -189,18 +189,18 @@ namespace pigbug
 
                     //Flash screen here to show player has been crushed
                     //Tell the pusher we are dead here
-                    CortexPostOffice.SendMail("pusher", "pigbug", CortexConstants.ebPostMarkArt.ART_CLOSED_ENVELOPE, 0, "Player has lost a life");
+                    CortexPostOffice.SendMail("pusher", "pigbug", (int)MessageType.Command, 0, "Player has lost a life");
 
                     //Execute the Courtroom whitening effect
-                    CortexPostOffice.SendMail("flashscreen", "pigbug", CortexConstants.ebPostMarkArt.ART_CLOSED_ENVELOPE, 0, "Flash the screen");
+                    CortexPostOffice.SendMail("flashscreen", "pigbug", (int)MessageType.Command, 0, "Flash the screen");
 
                     //Tell the lives counter we lost one
-                    CortexPostOffice.SendMail("lives", "pigbug", CortexConstants.ebPostMarkArt.ART_CLOSED_ENVELOPE, 0, "Player lost a life");
+                    CortexPostOffice.SendMail("lives", "pigbug", (int)MessageType.Command, 0, "Player lost a life");
                 }
                 else
                 {
                     //Tell the pusher that we severed here
-                    CortexPostOffice.SendMail("pusher", "pigbug", CortexConstants.ebPostMarkArt.ART_CLOSED_ENVELOPE, 0, "We hit a bug");
+                    CortexPostOffice.SendMail("pusher", "pigbug", (int)MessageType.Command, 0, "We hit a bug");
                     // Being severed by the pusher scores and spawns remains in the same way as a
                     // bullet kill does.
                     instance.currState = State_Dieing;
@@ -290,7 +290,7 @@ namespace pigbug
                         && (instance.position.Y >= (CortexPostOffice.GlobalMailBox.Messages[i].fParamB - (nMyHeight + 33))))
                     {
                         //Ask the powerup to remove itself
-                        CortexPostOffice.SendMail(CortexPostOffice.GlobalMailBox.Messages[i].sFrom, "pigbug", CortexConstants.ebPostMarkArt.ART_CLOSED_ENVELOPE, 0, "Pop Yourself", null, CortexPostOffice.GlobalMailBox.Messages[i].nParamA);
+                        CortexPostOffice.SendMail(CortexPostOffice.GlobalMailBox.Messages[i].sFrom, "pigbug", (int)MessageType.Command, 0, "Pop Yourself", null, CortexPostOffice.GlobalMailBox.Messages[i].nParamA);
                     }
                 }//if (CortexPostOffice.GlobalMailBox.Messages[i].sFrom == "crippler")
             }//for (int i = 0; i < PostOffice.GlobalMailBox.Messages.Count; i++)
@@ -320,10 +320,10 @@ namespace pigbug
                         && (instance.position.Y >= CortexPostOffice.GlobalMailBox.Messages[i].fParamB))
                     {
                         //Send mail to bullet so it can remove itself
-                        CortexPostOffice.SendMail("bullets", "pigbug", CortexConstants.ebPostMarkArt.ART_CLOSED_ENVELOPE, 0, "Bullets are dead", null, CortexPostOffice.GlobalMailBox.Messages[i].nParamA);
+                        CortexPostOffice.SendMail("bullets", "pigbug", (int)MessageType.Command, 0, "Bullets are dead", null, CortexPostOffice.GlobalMailBox.Messages[i].nParamA);
 
                         //Ask spark gun to spwan some exploding bullets
-                        CortexPostOffice.SendMail("explodingbullets", "pigbug", CortexConstants.ebPostMarkArt.ART_CLOSED_ENVELOPE, 0, "spawn exploding bullets", null, CortexPostOffice.GlobalMailBox.Messages[i].nParamA, 0, instance.position.X, instance.position.Y);
+                        CortexPostOffice.SendMail("explodingbullets", "pigbug", (int)MessageType.Command, 0, "spawn exploding bullets", null, CortexPostOffice.GlobalMailBox.Messages[i].nParamA, 0, instance.position.X, instance.position.Y);
 
                         //Put myself into the dieing state
                         instance.currState = State_Dieing;
@@ -349,7 +349,7 @@ namespace pigbug
                 if (CortexPostOffice.GlobalMailBox.Messages[i].sParamA == "kaboom")
                 {
                     //Send our ID and location to the flash and fade for eventual animation
-                    CortexPostOffice.SendMail("flashfade", "pigbug", CortexConstants.ebPostMarkArt.ART_CLOSED_ENVELOPE, 0, "Here we are", null, instance.nID, 0, instance.position.X, instance.position.Y - 34);
+                    CortexPostOffice.SendMail("flashfade", "pigbug", (int)MessageType.Command, 0, "Here we are", null, instance.nID, 0, instance.position.X, instance.position.Y - 34);
 
                     //Put it into the waiting for explosion phase
                     instance.currState = State_WaitingForExplosion;
@@ -443,7 +443,7 @@ namespace pigbug
                 //Our Location
                 //Our ID so PigBug can remove us
                 //Our Original Column
-                CortexPostOffice.SendMail("squishedpigbug", "pigbug", CortexConstants.ebPostMarkArt.ART_CLOSED_ENVELOPE, 0, "spawn", null, instance.nID, ((PigBugData)instance.extra).nSpawnColumn, instance.position.X, instance.position.Y);
+                CortexPostOffice.SendMail("squishedpigbug", "pigbug", (int)MessageType.Command, 0, "spawn", null, instance.nID, ((PigBugData)instance.extra).nSpawnColumn, instance.position.X, instance.position.Y);
 
                 // Clearing the flag makes sure the scoring, the column release and the remains
                 // spawn each happen only once per death.
@@ -460,7 +460,7 @@ namespace pigbug
             if (((PigBugData)instance.extra).nPausing <= 0)
             {
                 //Just hide him quickly
-                instance.fFadeState = CortexConstants.ebFadeStates.FADE_OUT;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = State_DeadNGone;
                 instance.bNewState = true;
             }//if (((PigBugData)instance.extra).nPausing <= 0)
@@ -472,7 +472,7 @@ namespace pigbug
             // whether this branch fires before nPausing runs out.
             if (instance.nHealth <= 0)
             {
-                instance.fFadeState = CortexConstants.ebFadeStates.FADE_OUT;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = State_DeadNGone;
                 instance.bNewState = true;
             }
@@ -482,11 +482,11 @@ namespace pigbug
         //PIGBUG IS NOW DEAD
         public void State_DeadNGone(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == CortexConstants.ebFadeStates.NONE)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 // The mail is addressed to the pigbug brain itself, which matches the instance by
                 // nID and removes it.
-                CortexPostOffice.SendMail("pigbug", instance.sInstID, CortexConstants.ebPostMarkArt.ART_CLOSED_ENVELOPE, 0, "I am dead", null, instance.nID);
+                CortexPostOffice.SendMail("pigbug", instance.sInstID, (int)MessageType.Command, 0, "I am dead", null, instance.nID);
             }
         }
 
@@ -503,7 +503,7 @@ namespace pigbug
             instance.nHealth--;
             if (instance.nHealth <= 0)
             {
-                instance.fFadeState = CortexConstants.ebFadeStates.FADE_OUT;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = State_DeadNGone;
                 instance.bNewState = true;
             }

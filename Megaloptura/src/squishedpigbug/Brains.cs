@@ -180,7 +180,7 @@ namespace squishedpigbug
             {
                 // From here the remains wait for the fade to finish before they report themselves
                 // dead.
-                instance.fFadeState = CortexConstants.ebFadeStates.FADE_OUT;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = State_FadeSquishOff;
                 instance.bNewState = true;
             }
@@ -190,9 +190,9 @@ namespace squishedpigbug
         public void State_FadeSquishOff(ref SpriteData data, ref SpriteInstance instance)
         {
             // The message repeats on every tick until the instance is removed.
-            if (instance.fFadeState == CortexConstants.ebFadeStates.NONE)
+            if (instance.fFadeState == (int)FadeState.None)
             {
-                CortexPostOffice.SendMail("squishedpigbug", instance.sInstID, CortexConstants.ebPostMarkArt.ART_CLOSED_ENVELOPE, 0, "I am dead", null, instance.nID);
+                CortexPostOffice.SendMail("squishedpigbug", instance.sInstID, (int)MessageType.Command, 0, "I am dead", null, instance.nID);
             }
         }
     }//public class Brains : CortexBrain
