@@ -358,8 +358,8 @@ namespace Cortex
                 {
                     CortexGlobals.bGamePaused = false;
                     // Send post office msgs to resume music and audio sounds
-                    CortexPostOffice.SendMail("audio", "cortex", 1, 11, null, null, 0, 0, 0.0f, 0.0f);
-                    CortexPostOffice.SendMail("audio", "cortex", 1, 13, null, null, 0, 0, 0.0f, 0.0f);
+                    CortexPostOffice.SendMail("audio", "cortex", (int)MessageType.Command, (int)CommandFunc.SoundOn, null, null, 0, 0, 0.0f, 0.0f);
+                    CortexPostOffice.SendMail("audio", "cortex", (int)MessageType.Command, (int)CommandFunc.MusicOn, null, null, 0, 0, 0.0f, 0.0f);
                 }
 
                 // Pull in all of the input data

@@ -94,7 +94,7 @@ namespace Cortex
                     break;
                 case (int)ScenePhase.MoveOn:
                     //yah!  here we go!
-                    CortexPostOffice.SendMail("Cortex", "Logo", (int)MessageType.Command, (int)CommandFunc.LoadPlayArea, null, null, (int)1, 0, 0.0f, 0.0f);
+                    CortexPostOffice.SendMail("Cortex", "Logo", (int)MessageType.Command, (int)CommandFunc.LoadPlayArea, null, null, 1, 0, 0.0f, 0.0f);
 
                     break;
                 default:

@@ -278,7 +278,7 @@ namespace Controls
                     if (!CortexGlobals.bMenuActive && !GameGuts.bInTheGame)
                     {
                         GameGuts.bInTheGame = true;
-                        CortexPostOffice.SendMail("Cortex", "Controls", 1, 1, "EarthSplashScreen");
+                        CortexPostOffice.SendMail("Cortex", "Controls", (int)MessageType.Command, (int)CommandFunc.LoadPlayArea, "EarthSplashScreen");
                     }
                     break;
                 case "Execute Input":
@@ -290,7 +290,7 @@ namespace Controls
                             {
                                 // Confirming Yes in the quit prompt asks cortex to exit. Any other
                                 // choice closes the prompt and stays in the menu.
-                                CortexPostOffice.SendMail("cortex", "Controls", 1, 10, "Exit");
+                                CortexPostOffice.SendMail("cortex", "Controls", (int)MessageType.Command, (int)CommandFunc.ExitGame, "Exit");
                             }
                             else
                             {
@@ -305,7 +305,7 @@ namespace Controls
                             // changed with left and right instead.
                             if (Menu.eMenuSelected == MenuSelection.FullScrn)
                             {
-                                CortexPostOffice.SendMail("cortex", "Controls", 1, 2, "Fullscreen");
+                                CortexPostOffice.SendMail("cortex", "Controls", (int)MessageType.Command, (int)CommandFunc.FullscreenToggle, "Fullscreen");
                             }
                             else if (Menu.eMenuSelected == MenuSelection.Quit)
                             {
@@ -364,7 +364,7 @@ namespace Controls
                         if (!CortexGlobals.bMenuActive && !GameGuts.bInTheGame)
                         {
                             GameGuts.bInTheGame = true;
-                            CortexPostOffice.SendMail("Cortex", "Controls", 1, 1, "EarthSplashScreen");
+                            CortexPostOffice.SendMail("Cortex", "Controls", (int)MessageType.Command, (int)CommandFunc.LoadPlayArea, "EarthSplashScreen");
                         }
                     }
                     else

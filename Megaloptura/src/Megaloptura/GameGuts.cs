@@ -404,7 +404,7 @@ namespace Megaloptura
                 }
     
                 // Spawn message carries column, x and a start y of -10.
-                CortexPostOffice.SendMail(sBugName, "GameGuts", 1, 0, "spawn", null, nSpawnCol, 0, nSpawnX, -10);
+                CortexPostOffice.SendMail(sBugName, "GameGuts", (int)MessageType.Command, 0, "spawn", null, nSpawnCol, 0, nSpawnX, -10);
     
                 nBugCount++;
                 // Each bug spawned gives one chance at a power-up.
@@ -529,7 +529,7 @@ namespace Megaloptura
                     break;
             }
 
-            CortexPostOffice.SendMail(sPUName, "GameGuts", 1, 0, "spawn", null, 0, nPUSpawnCol, nSpawnX, nSpawnY);
+            CortexPostOffice.SendMail(sPUName, "GameGuts", (int)MessageType.Command, 0, "spawn", null, 0, nPUSpawnCol, nSpawnX, nSpawnY);
         }
 
         /// <summary>

@@ -117,14 +117,14 @@ namespace Megaloptura
             {
                 for (int i = 0; i < data.instances.Count; ++i)
                 {
-                    CortexPostOffice.SendMail(data.sID, data.instances[i].sInstID, 1, 0, "Pop Yourself", null, data.instances[i].nID);
+                    CortexPostOffice.SendMail(data.sID, data.instances[i].sInstID, (int)MessageType.Command, 0, "Pop Yourself", null, data.instances[i].nID);
                     instance.currState = State_Neutral;
                     instance.bNewState = true;
                 }
             }
             // Reports this instance's nID and position to the global mailbox on every throb
             // update.
-            CortexPostOffice.SendMail("global", data.sID, 1, 0, null, null, instance.nID, 0, instance.position.X, instance.position.Y);
+            CortexPostOffice.SendMail("global", data.sID, (int)MessageType.Command, 0, null, null, instance.nID, 0, instance.position.X, instance.position.Y);
             // Decrement timer that kills powerup if player doesn't collect it
             ((PowerUpData)instance.extra).nPUTimer--;
 
@@ -147,7 +147,7 @@ namespace Megaloptura
         }
         private void State_ThrobDown(ref SpriteData data, ref SpriteInstance instance)
         {
-            CortexPostOffice.SendMail("global", data.sID, 1, 0, null, null, instance.nID, 0, instance.position.X, instance.position.Y);
+            CortexPostOffice.SendMail("global", data.sID, (int)MessageType.Command, 0, null, null, instance.nID, 0, instance.position.X, instance.position.Y);
             // Decrement timer that kills powerup if player doesn't collect it
             ((PowerUpData)instance.extra).nPUTimer--;
 
@@ -181,7 +181,7 @@ namespace Megaloptura
                 {
                     for (int ibNum = 0; ibNum < data.instances.Count; ++ibNum)
                     {
-                        CortexPostOffice.SendMail(data.sID, data.instances[ibNum].sInstID, 1, 0, "Pop Yourself", null, data.instances[ibNum].nID);
+                        CortexPostOffice.SendMail(data.sID, data.instances[ibNum].sInstID, (int)MessageType.Command, 0, "Pop Yourself", null, data.instances[ibNum].nID);
                         instance.currState = State_Neutral;
                         instance.bNewState = true;
                     }
@@ -232,7 +232,7 @@ namespace Megaloptura
                     WeWereHit();
                     ((PowerUpData)instance.extra).nPUTimer = 0;
                     GameGuts.nPowerUpTimer = 30 * 60; // power up lasts for 30 seconds
-                    CortexPostOffice.SendMail("powerupmeter", "powerupbrain", 1, 0, "Show Meter", null);
+                    CortexPostOffice.SendMail("powerupmeter", "powerupbrain", (int)MessageType.Command, 0, "Show Meter", null);
                 }
                 else
                 {
@@ -252,9 +252,9 @@ namespace Megaloptura
                     if (((CortexPostOffice.GlobalMailBox.Messages[i].sFrom == "bullets") && (nInstColumn == CortexPostOffice.GlobalMailBox.Messages[i].nParamB) && (instance.position.Y >= CortexPostOffice.GlobalMailBox.Messages[i].fParamB)))
                     {
                         // Kill bullets just for sure
-                        CortexPostOffice.SendMail("bullets", "Megaloptura", 1, 0, "Bullets are dead", null, CortexPostOffice.GlobalMailBox.Messages[i].nParamA);
+                        CortexPostOffice.SendMail("bullets", "Megaloptura", (int)MessageType.Command, 0, "Bullets are dead", null, CortexPostOffice.GlobalMailBox.Messages[i].nParamA);
                         // Spawn explosion for bullets
-                        CortexPostOffice.SendMail("explodingbullets", "Megaloptura", 1, 0, "spawn exploding bullets", null, CortexPostOffice.GlobalMailBox.Messages[i].nParamA, 0, instance.position.X, instance.position.Y);
+                        CortexPostOffice.SendMail("explodingbullets", "Megaloptura", (int)MessageType.Command, 0, "spawn exploding bullets", null, CortexPostOffice.GlobalMailBox.Messages[i].nParamA, 0, instance.position.X, instance.position.Y);
                         // Reset the column spawned bool
                         GameGuts.bPUSpawnedCol[nInstColumn] = false;
                         // Have the power up pop and show the phrase associated with the power up type
@@ -265,7 +265,7 @@ namespace Megaloptura
                         if (((instance.sInstID.Contains("extralife") == false) && (instance.sInstID.Contains("extranuke") == false) && (instance.sInstID.Contains("crippler") == false) && (instance.sInstID.Contains("random") == false)))
                         {
                             GameGuts.nPowerUpTimer = 30 * 60; // power up lasts for 30 seconds
-                            CortexPostOffice.SendMail("powerupmeter", "powerupbrain", 1, 0, "Show Meter", null);
+                            CortexPostOffice.SendMail("powerupmeter", "powerupbrain", (int)MessageType.Command, 0, "Show Meter", null);
                             GameGuts.bPowerUpMeter = true;
                         }
                         instance.currState = State_DeadNGone;
@@ -351,7 +351,7 @@ namespace Megaloptura
                 // Uses the column recorded at spawn, not the one derived from X.
                 GameGuts.bPUSpawnedCol[((PowerUpData)instance.extra).nPUColumn] = false;
                 GameGuts.Columns[((PowerUpData)instance.extra).nPUColumn].nPowerUpWeight = 0;
-                CortexPostOffice.SendMail(data.sID, instance.sInstID, 1, 0, "I am dead", null, instance.nID);
+                CortexPostOffice.SendMail(data.sID, instance.sInstID, (int)MessageType.Command, 0, "I am dead", null, instance.nID);
                 // bRandomized is shared by all instances and is cleared when any one of them dies.
                 bRandomized = false;
                 instance.currState = State_Neutral;

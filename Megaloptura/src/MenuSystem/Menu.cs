@@ -21,8 +21,8 @@ namespace MenuSystem
         {
             // ActivateMenu sends code 4 to cortex and code 1 to tinter, so these calls must stay
             // paired with it.
-            CortexPostOffice.SendMail("cortex", "MenuSystem", (int)MessageType.Command, 5);
-            CortexPostOffice.SendMail("tinter", "MenuSystem", (int)MessageType.Command, 2);
+            CortexPostOffice.SendMail("cortex", "MenuSystem", (int)MessageType.Command, (int)CommandFunc.DeactivateMenu);
+            CortexPostOffice.SendMail("tinter", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.HideSprite);
             HideMainMenuSprites();
             eMenuSelected = MenuSelection.SoundFX;
         }
@@ -31,8 +31,8 @@ namespace MenuSystem
         public static void ActivateMenu()
         {
             // This does not reset eMenuSelected. That reset happens when the menu is closed.
-            CortexPostOffice.SendMail("cortex", "MenuSystem", (int)MessageType.Command, 4);
-            CortexPostOffice.SendMail("tinter", "MenuSystem", (int)MessageType.Command, 1);
+            CortexPostOffice.SendMail("cortex", "MenuSystem", (int)MessageType.Command, (int)CommandFunc.ActivateMenu);
+            CortexPostOffice.SendMail("tinter", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.ShowSprite);
             ShowMainMenuSprites();
 
         }//public void ActivateMenu()
@@ -63,21 +63,21 @@ namespace MenuSystem
         /// </summary>
         private static void HideQuitMenuSprites()
         {
-            CortexPostOffice.SendMail("yousure", "MenuSystem", (int)MessageType.Command, 2);
+            CortexPostOffice.SendMail("yousure", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.HideSprite);
 
-            CortexPostOffice.SendMail("yes_sprite", "MenuSystem", (int)MessageType.Command, 2);
-            CortexPostOffice.SendMail("slash", "MenuSystem", (int)MessageType.Command, 2);
-            CortexPostOffice.SendMail("no_sprite", "MenuSystem", (int)MessageType.Command, 2);
+            CortexPostOffice.SendMail("yes_sprite", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.HideSprite);
+            CortexPostOffice.SendMail("slash", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.HideSprite);
+            CortexPostOffice.SendMail("no_sprite", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.HideSprite);
 
         }
 
         private static void ShowQuitMenuSprites()
         {
-            CortexPostOffice.SendMail("yousure", "MenuSystem", (int)MessageType.Command, 1);
+            CortexPostOffice.SendMail("yousure", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.ShowSprite);
 
-            CortexPostOffice.SendMail("yes_sprite", "MenuSystem", (int)MessageType.Command, 1);
-            CortexPostOffice.SendMail("slash", "MenuSystem", (int)MessageType.Command, 1);
-            CortexPostOffice.SendMail("no_sprite", "MenuSystem", (int)MessageType.Command, 1);
+            CortexPostOffice.SendMail("yes_sprite", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.ShowSprite);
+            CortexPostOffice.SendMail("slash", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.ShowSprite);
+            CortexPostOffice.SendMail("no_sprite", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.ShowSprite);
 
         }
 
@@ -86,22 +86,22 @@ namespace MenuSystem
         private static void HideMainMenuSprites()
         {
             //Main Menu
-            CortexPostOffice.SendMail("soundfx", "MenuSystem", (int)MessageType.Command, 2);
+            CortexPostOffice.SendMail("soundfx", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.HideSprite);
 
             // These names have to match the sprite names exactly, because the mail is routed by
             // that string.
-            CortexPostOffice.SendMail("dec_sound_btn", "MenuSystem", (int)MessageType.Command, 2);
-            CortexPostOffice.SendMail("soundbar", "MenuSystem", (int)MessageType.Command, 2);
-            CortexPostOffice.SendMail("inc_sound_btn", "MenuSystem", (int)MessageType.Command, 2);
+            CortexPostOffice.SendMail("dec_sound_btn", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.HideSprite);
+            CortexPostOffice.SendMail("soundbar", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.HideSprite);
+            CortexPostOffice.SendMail("inc_sound_btn", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.HideSprite);
 
-            CortexPostOffice.SendMail("music", "MenuSystem", (int)MessageType.Command, 2);
+            CortexPostOffice.SendMail("music", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.HideSprite);
 
-            CortexPostOffice.SendMail("dec_music_btn", "MenuSystem", (int)MessageType.Command, 2);
-            CortexPostOffice.SendMail("musicbar", "MenuSystem", (int)MessageType.Command, 2);
-            CortexPostOffice.SendMail("inc_music_btn", "MenuSystem", (int)MessageType.Command, 2);
+            CortexPostOffice.SendMail("dec_music_btn", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.HideSprite);
+            CortexPostOffice.SendMail("musicbar", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.HideSprite);
+            CortexPostOffice.SendMail("inc_music_btn", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.HideSprite);
 
-            CortexPostOffice.SendMail("fullscreen", "MenuSystem", (int)MessageType.Command, 2);
-            CortexPostOffice.SendMail("quit", "MenuSystem", (int)MessageType.Command, 2);
+            CortexPostOffice.SendMail("fullscreen", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.HideSprite);
+            CortexPostOffice.SendMail("quit", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.HideSprite);
 
         }//private void HideMainMenuSprites()
 
@@ -112,17 +112,17 @@ namespace MenuSystem
         private static void ShowMainMenuSprites()
         {
             //Main Menu
-            CortexPostOffice.SendMail("soundfx", "MenuSystem", (int)MessageType.Command, 1);
+            CortexPostOffice.SendMail("soundfx", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.ShowSprite);
 
-            CortexPostOffice.SendMail("dec_sound_btn", "MenuSystem", (int)MessageType.Command, 1);
-            CortexPostOffice.SendMail("soundbar", "MenuSystem", (int)MessageType.Command, 1);
-            CortexPostOffice.SendMail("inc_sound_btn", "MenuSystem", (int)MessageType.Command, 1);
-            CortexPostOffice.SendMail("music", "MenuSystem", (int)MessageType.Command, 1);
-            CortexPostOffice.SendMail("dec_music_btn", "MenuSystem", (int)MessageType.Command, 1);
-            CortexPostOffice.SendMail("musicbar", "MenuSystem", (int)MessageType.Command, 1);
-            CortexPostOffice.SendMail("inc_music_btn", "MenuSystem", (int)MessageType.Command, 1);
-            CortexPostOffice.SendMail("fullscreen", "MenuSystem", (int)MessageType.Command, 1);
-            CortexPostOffice.SendMail("quit", "MenuSystem", (int)MessageType.Command, 1);
+            CortexPostOffice.SendMail("dec_sound_btn", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.ShowSprite);
+            CortexPostOffice.SendMail("soundbar", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.ShowSprite);
+            CortexPostOffice.SendMail("inc_sound_btn", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.ShowSprite);
+            CortexPostOffice.SendMail("music", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.ShowSprite);
+            CortexPostOffice.SendMail("dec_music_btn", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.ShowSprite);
+            CortexPostOffice.SendMail("musicbar", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.ShowSprite);
+            CortexPostOffice.SendMail("inc_music_btn", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.ShowSprite);
+            CortexPostOffice.SendMail("fullscreen", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.ShowSprite);
+            CortexPostOffice.SendMail("quit", "MenuSystem", (int)MessageType.Command, (int)SpriteCommand.ShowSprite);
         }//private void ShowMainMenuSprites()
 
 

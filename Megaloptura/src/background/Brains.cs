@@ -345,8 +345,8 @@ namespace background
                 nSpinUp++;
                 return;
             }
-            CortexPostOffice.SendMail("wave", "background", 1, 0, "Show Wave"); //WaveDisplay
-            CortexPostOffice.SendMail("wavedigits", "background", 1, 0, "Show Wave Digits"); //WaveDigitDisplay
+            CortexPostOffice.SendMail("wave", "background", (int)MessageType.Command, 0, "Show Wave"); //WaveDisplay
+            CortexPostOffice.SendMail("wavedigits", "background", (int)MessageType.Command, 0, "Show Wave Digits"); //WaveDigitDisplay
             instance.currState = State_Neutral;
             instance.bNewState = true;
         }
@@ -382,7 +382,7 @@ namespace background
                 data.instances[0].currState = State_WaveCompletion;
                 instance.bNewState = true;
                 GameGuts.bWaveComplete = true;
-                CortexPostOffice.SendMail("pusher", "background", 1, 0, "All bugs are dead"); //bgs are all dead
+                CortexPostOffice.SendMail("pusher", "background", (int)MessageType.Command, 0, "All bugs are dead"); //bgs are all dead
                 // Only the first nNumberOfPushers columns are cleared, so it is assumed this never
                 // goes above the eight columns.
                 for (int nIndex = 0; nIndex < GameGuts.nNumberOfPushers; nIndex++)
@@ -399,8 +399,8 @@ namespace background
             // The wave number goes up before the bonus displays are told to show, so they see the
             // new value.
             GameGuts.nWave += 1;
-            CortexPostOffice.SendMail("bonus", "background", 1, 0, "Show Bonus"); //BonusDisplay
-            CortexPostOffice.SendMail("bonusdigits", "background", 1, 0, "Show Digits"); //BonusDigitDisplay
+            CortexPostOffice.SendMail("bonus", "background", (int)MessageType.Command, 0, "Show Bonus"); //BonusDisplay
+            CortexPostOffice.SendMail("bonusdigits", "background", (int)MessageType.Command, 0, "Show Digits"); //BonusDigitDisplay
             instance.currState = State_Neutral;
             instance.bNewState = true;
         }

@@ -218,13 +218,13 @@ namespace beetle
                     GameGuts.bPlayerLost = true;
                     instance.currState = State_WeWon;
                     instance.bNewState = true;
-                    CortexPostOffice.SendMail("pusher", "beetle", 1, 0,"Player has lost a life", null, 0, 0, 0, 0);
-                    CortexPostOffice.SendMail("flashscreen", "beetle", 1, 0,"Flash the screen", null, 0, 0, 0, 0);
-                    CortexPostOffice.SendMail("lives","beetle",1,0,"Player lost a life",null,0,0,0,0);
+                    CortexPostOffice.SendMail("pusher", "beetle", (int)MessageType.Command, 0,"Player has lost a life", null, 0, 0, 0, 0);
+                    CortexPostOffice.SendMail("flashscreen", "beetle", (int)MessageType.Command, 0,"Flash the screen", null, 0, 0, 0, 0);
+                    CortexPostOffice.SendMail("lives","beetle",(int)MessageType.Command,0,"Player lost a life",null,0,0,0,0);
                 }
                 else
                 {
-                    CortexPostOffice.SendMail("pusher","beetle",1,0,"We hit a bug",null,0,0,0,0);
+                    CortexPostOffice.SendMail("pusher","beetle",(int)MessageType.Command,0,"We hit a bug",null,0,0,0,0);
                     instance.currState = State_Dieing;
                     instance.bNewState = true;
                 }
@@ -302,7 +302,7 @@ namespace beetle
                         // For example, a power-up at Y 400 pops once the beetle reaches 340.
                         if (instance.position.Y >= CortexPostOffice.GlobalMailBox.Messages[index].fParamB-60)
                         {
-                            CortexPostOffice.SendMail(CortexPostOffice.GlobalMailBox.Messages[index].sFrom,"beetle",1,0,"Pop Yourself",null,CortexPostOffice.GlobalMailBox.Messages[index].nParamA,0,0,0);
+                            CortexPostOffice.SendMail(CortexPostOffice.GlobalMailBox.Messages[index].sFrom,"beetle",(int)MessageType.Command,0,"Pop Yourself",null,CortexPostOffice.GlobalMailBox.Messages[index].nParamA,0,0,0);
                         }
                     }
                 }
@@ -322,8 +322,8 @@ namespace beetle
                         if (instance.position.Y >= CortexPostOffice.GlobalMailBox.Messages[index].fParamB)
                         {
                             ((BeetleData)instance.extra).PlayBug_ExplosionSound(ref Bug_ExplosionSoundBank);
-                            CortexPostOffice.SendMail("bullets", "beetle", 1, 0, "Bullets are dead", null, CortexPostOffice.GlobalMailBox.Messages[index].nParamA, 0, 0, 0);
-                            CortexPostOffice.SendMail("explodingbullets", "beetle", 1, 0, "spawn exploding bullets", null, CortexPostOffice.GlobalMailBox.Messages[index].nParamA, 0, instance.position.X, instance.position.Y);
+                            CortexPostOffice.SendMail("bullets", "beetle", (int)MessageType.Command, 0, "Bullets are dead", null, CortexPostOffice.GlobalMailBox.Messages[index].nParamA, 0, 0, 0);
+                            CortexPostOffice.SendMail("explodingbullets", "beetle", (int)MessageType.Command, 0, "spawn exploding bullets", null, CortexPostOffice.GlobalMailBox.Messages[index].nParamA, 0, instance.position.X, instance.position.Y);
                             instance.currState = State_Dieing;
                             instance.bNewState = true;
                         }
@@ -339,7 +339,7 @@ namespace beetle
                 // is. The flash is placed 34 pixels above the beetle.
                 if (CortexPostOffice.GlobalMailBox.Messages[index].sParamA == "kaboom")
                 {
-                    CortexPostOffice.SendMail("flashfade", "beetle", 1, 0, "Here we are", null, instance.nID, 0, instance.position.X, instance.position.Y - 34);
+                    CortexPostOffice.SendMail("flashfade", "beetle", (int)MessageType.Command, 0, "Here we are", null, instance.nID, 0, instance.position.X, instance.position.Y - 34);
                     instance.currState = State_WaitingForExplosion;
                     instance.bNewState = true;
                 }
@@ -404,7 +404,7 @@ namespace beetle
                         GameGuts.nBonus += 50;
                     }
                 }
-                CortexPostOffice.SendMail("squishedbeetle", "beetle", 1, 0, "spawn a squished beetle", null, instance.nID, 0, instance.position.X, instance.position.Y);
+                CortexPostOffice.SendMail("squishedbeetle", "beetle", (int)MessageType.Command, 0, "spawn a squished beetle", null, instance.nID, 0, instance.position.X, instance.position.Y);
                 instance.bNewState = false;
                 instance.bVisible = false;
             }
@@ -425,7 +425,7 @@ namespace beetle
             if (instance.fFadeState == 0)
             {
                 // Sent on each update once faded, until ProcessMessage removes the instance.
-                CortexPostOffice.SendMail("beetle", instance.sInstID, 1, 0, "I am dead", null, instance.nID, 0, 0, 0);
+                CortexPostOffice.SendMail("beetle", instance.sInstID, (int)MessageType.Command, 0, "I am dead", null, instance.nID, 0, 0, 0);
             }
         }
 

@@ -149,7 +149,7 @@ namespace bonusdigits
                 // The whole bonus is added once the count ends, not at each step, so the score
                 // does not depend on the count steps.
                 GameGuts.nScore += (uint)GameGuts.nBonus;
-                CortexPostOffice.SendMail("bonus", "bonusdigits", 1, 0, "Go to Waiting State", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("bonus", "bonusdigits", (int)MessageType.Command, 0, "Go to Waiting State", null, 0, 0, 0, 0);
                 instance.currState = State_Waiting;
                 instance.bNewState = true;
                 return; 
@@ -290,8 +290,8 @@ namespace bonusdigits
                 instance.bNewState = true;
                 
                
-                CortexPostOffice.SendMail("wave", "bonusdigits", 1, 0, "Show Wave", null, 0, 0, 0, 0);
-                CortexPostOffice.SendMail("wavedigits", "bonusdigits", 1, 0, "Show Wave Digits", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("wave", "bonusdigits", (int)MessageType.Command, 0, "Show Wave", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("wavedigits", "bonusdigits", (int)MessageType.Command, 0, "Show Wave Digits", null, 0, 0, 0, 0);
                 instance.currState = Neutral;
                 instance.bNewState = true;
                

@@ -81,7 +81,7 @@ namespace bullets
             // hit checks.
             instance.position.Y -= 3;
 
-            CortexPostOffice.SendMail("global", data.sID, 1, 0, null, null,
+            CortexPostOffice.SendMail("global", data.sID, (int)MessageType.Command, 0, null, null,
                                                         instance.nID, ((BulletsData)instance.extra).nBulletsSpawnCol,
                                                         instance.position.X, instance.position.Y);
 
@@ -100,7 +100,7 @@ namespace bullets
 
             // Removal is mailed, not done here, so the instance is not deleted while it is being
             // updated.
-            CortexPostOffice.SendMail("bullets", instance.sInstID, 1, 0, "I am dead"
+            CortexPostOffice.SendMail("bullets", instance.sInstID, (int)MessageType.Command, 0, "I am dead"
                                                        , null, instance.nID, 0, 0, 0);
 
             instance.currState = Neutral;

@@ -95,7 +95,7 @@ namespace credits_background3
             if (instance.fFadeState == 0)
             {
                 instance.bVisible = false;
-                CortexPostOffice.SendMail("cortex", "credits_background2", 1, 1, "intro", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("cortex", "credits_background2", (int)MessageType.Command, (int)CommandFunc.LoadPlayArea, "intro", null, 0, 0, 0, 0);
                 instance.currState = State_Neutral;
                 instance.bNewState = true;
             }

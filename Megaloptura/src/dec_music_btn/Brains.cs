@@ -23,7 +23,7 @@ namespace dec_music_btn
             // sends one audio message.
             if (currMessage.sParamA == "decrement" && instance.nFrame == 0)
             {
-                CortexPostOffice.SendMail("audio", "dec_music_btn", 1, 18, null, null, 0, 0, 0.100f, 0);
+                CortexPostOffice.SendMail("audio", "dec_music_btn", (int)MessageType.Command, (int)CommandFunc.DecreaseMusic, null, null, 0, 0, 0.100f, 0);
                 nLitFrameCnt = 6;
             }
         }

@@ -24,7 +24,7 @@ namespace dec_sound_btn
             {
                 // This sends code 16 with 0.1 to audio. The increment button sends code 15 with
                 // the same 0.1.
-                CortexPostOffice.SendMail("audio", "dec_sound_btn", (int)MessageType.Command, 16, null, null, 0, 0, 0.1f);
+                CortexPostOffice.SendMail("audio", "dec_sound_btn", (int)MessageType.Command, (int)CommandFunc.DecreaseSound, null, null, 0, 0, 0.1f);
                 nLitFrameCnt = 6;
             }
         }//public override void ProcessMessage(CortexMessage currMessage, ref SpriteData data, ref SpriteInstance instance)

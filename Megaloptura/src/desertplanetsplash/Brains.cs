@@ -102,7 +102,7 @@ namespace desertplanetsplash
         /// </summary>
         private void State_ShowName(ref SpriteData data, ref SpriteInstance instance)
         {
-            CortexPostOffice.SendMail("desertplanettitle", "desertplanetsplash", 1, 0, "Show Title");
+            CortexPostOffice.SendMail("desertplanettitle", "desertplanetsplash", (int)MessageType.Command, 0, "Show Title");
             instance.currState = State_Neutral;
             instance.bNewState = true;
         }
@@ -125,7 +125,7 @@ namespace desertplanetsplash
         void State_FadeOff(ref SpriteData data, ref SpriteInstance instance)
         {
             // The title is told to fade at the same moment so both sprites fade out together.
-            CortexPostOffice.SendMail("desertplanettitle", "desertplanetsplash", 1, 0, "Fade Off");
+            CortexPostOffice.SendMail("desertplanettitle", "desertplanetsplash", (int)MessageType.Command, 0, "Fade Off");
             instance.fFadeState = 2;
             instance.currState = State_FadingOff;
             instance.bNewState = true;
@@ -138,7 +138,7 @@ namespace desertplanetsplash
             {
                 // The next zone is requested only after the fade ends, so the screen change never
                 // cuts off a fade that is still running.
-                CortexPostOffice.SendMail("Cortex", "desertplanetsplash", 1, 1, "EarthColony");
+                CortexPostOffice.SendMail("Cortex", "desertplanetsplash", (int)MessageType.Command, (int)CommandFunc.LoadPlayArea, "EarthColony");
                 instance.bVisible = false;
                 nFrameCount = 0;
                 instance.currState = State_Neutral;

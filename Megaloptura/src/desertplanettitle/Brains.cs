@@ -72,7 +72,7 @@ namespace desertplanettitle
             {
                 // Replying only after the fade ends means the splash's pause starts counting from
                 // a fully visible title.
-                CortexPostOffice.SendMail("desertplanetsplash", "desertplanettitle", 1, 0, "Title Name Is Up");
+                CortexPostOffice.SendMail("desertplanetsplash", "desertplanettitle", (int)MessageType.Command, 0, "Title Name Is Up");
                 instance.currState = State_Neutral;
                 instance.bNewState = true;
             }

@@ -13,18 +13,18 @@ namespace doublepusher
             // speed-up instead of a second pusher.
             if (GameGuts.bCrippledPusher || GameGuts.bSpawnedCrippler)
             {
-                CortexPostOffice.SendMail("speedupphrase", "randome_pu", 1, 0, "Show Speed Up Phrase", null, 0, 0, 0, 0);
-                CortexPostOffice.SendMail("pusher", "speedup", 1, 0, "We hit a power up", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("speedupphrase", "randome_pu", (int)MessageType.Command, 0, "Show Speed Up Phrase", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("pusher", "speedup", (int)MessageType.Command, 0, "We hit a power up", null, 0, 0, 0, 0);
                 // Both branches run the power-up for 1800 updates and show the meter.
                 GameGuts.nPowerUpTimer = 1800;
-                CortexPostOffice.SendMail("powerupmeter", "powerupbrain", 1, 0, "Show Meter", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("powerupmeter", "powerupbrain", (int)MessageType.Command, 0, "Show Meter", null, 0, 0, 0, 0);
                 GameGuts.bPowerUpMeter = true;
                 GameGuts.bPowerUpSpawned[2] = false;
                 GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.SpeedUp;
             }
             else
             {
-                CortexPostOffice.SendMail("doublewall", "doublepusher", 1, 0, "Show DoubleWall", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("doublewall", "doublepusher", (int)MessageType.Command, 0, "Show DoubleWall", null, 0, 0, 0, 0);
                 // A second pusher is chosen only when double is not already active. Picking it up
                 // again just refreshes the timer.
                 if (GameGuts.nCurrentPowerUp != GameGuts.PowerUpType.DoublePusher)
@@ -40,9 +40,9 @@ namespace doublepusher
                         GameGuts.nSecondActivePusher = GameGuts.nActivePusher - 1;
                     }
                 }
-                CortexPostOffice.SendMail("pusher", "doublepusher", 1, 0, "We hit a power up", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("pusher", "doublepusher", (int)MessageType.Command, 0, "We hit a power up", null, 0, 0, 0, 0);
                 GameGuts.nPowerUpTimer = 1800;
-                CortexPostOffice.SendMail("powerupmeter", "powerupbrain", 1, 0, "Show Meter", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("powerupmeter", "powerupbrain", (int)MessageType.Command, 0, "Show Meter", null, 0, 0, 0, 0);
                 GameGuts.bPowerUpMeter = true;
                 GameGuts.bSpawnedDblPusher = false;
                 GameGuts.bPowerUpSpawned[6] = false;

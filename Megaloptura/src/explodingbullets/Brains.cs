@@ -83,7 +83,7 @@ namespace explodingbullets
         {
             if (instance.fFadeState == 0)
             {
-                CortexPostOffice.SendMail("explodingbullets", instance.sInstID, 1, 0, "I am dead"
+                CortexPostOffice.SendMail("explodingbullets", instance.sInstID, (int)MessageType.Command, 0, "I am dead"
                                                             , null, instance.nID, 0, 0, 0);
 
             }

@@ -10,14 +10,14 @@ namespace extranuke
         protected override void WeWereHit()
         {
             // Shows the banner and tells the pusher, whether or not a bomb is granted.
-            CortexPostOffice.SendMail("ugottanuke", "extranuke", 1, 0, "Show UGottaNuke", null, 0, 0, 0, 0);
-            CortexPostOffice.SendMail("pusher", "extranuke", 1, 0, "We hit a power up", null, 0, 0, 0, 0);
+            CortexPostOffice.SendMail("ugottanuke", "extranuke", (int)MessageType.Command, 0, "Show UGottaNuke", null, 0, 0, 0, 0);
+            CortexPostOffice.SendMail("pusher", "extranuke", (int)MessageType.Command, 0, "We hit a power up", null, 0, 0, 0, 0);
             // Clears slot 3 so this pickup counts as no longer spawned.
             GameGuts.bPowerUpSpawned[3] = false;
             // Bombs cap at 3. A pickup taken at the cap is worth 50 points instead.
             if (GameGuts.nNukes < 3)
             {
-                CortexPostOffice.SendMail("nukes", "extranuke", 1, 0, "Player gets another nuke", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("nukes", "extranuke", (int)MessageType.Command, 0, "Player gets another nuke", null, 0, 0, 0, 0);
             }
             else
             {

@@ -144,7 +144,7 @@ namespace flashfade
                 bFadedRed = false;
                 bGotAllCoords = false;
 
-                CortexPostOffice.SendMail("global", data.sID, 1, 0, "kaboom", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("global", data.sID, (int)MessageType.Command, 0, "kaboom", null, 0, 0, 0, 0);
             }
 
             instance.bVisible = true;
@@ -194,7 +194,7 @@ namespace flashfade
                                 // whatever unit Rotate takes.
                                 nTempAngle += 45;
 
-                                CortexPostOffice.SendMail("nuke_explosion", "flashfade", 1, 0, "Explode", null, nTempAngle, 0, fTempX, fTempY);
+                                CortexPostOffice.SendMail("nuke_explosion", "flashfade", (int)MessageType.Command, 0, "Explode", null, nTempAngle, 0, fTempX, fTempY);
                             }
                         }
                     }

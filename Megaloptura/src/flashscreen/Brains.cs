@@ -208,7 +208,7 @@ namespace flashscreen
                                 // Adds 45 degrees to the random angle before it is sent as the
                                 // sprite's rotation.
                                 nTempRotation = nTempRotation + 45; //Just to shake it up a little bit
-                                CortexPostOffice.SendMail("pusherexplosions", "flashscreen", 1, 0,
+                                CortexPostOffice.SendMail("pusherexplosions", "flashscreen", (int)MessageType.Command, 0,
                                                         "Time to Explode", null, nTempRotation, 0, fTempX, fTempY);
                             }
                         }

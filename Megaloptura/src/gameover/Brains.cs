@@ -46,7 +46,7 @@ namespace gameover
             if (currMessage.sParamA == "Game has ended")
             {
                 // Tells the nukes sprite to stop before the sequence begins.
-                CortexPostOffice.SendMail("nukes", "gameover", 1, 0,
+                CortexPostOffice.SendMail("nukes", "gameover", (int)MessageType.Command, 0,
                                             "Kill Nukes", null, 0, 0, 0, 0);
 
              

@@ -185,20 +185,20 @@ namespace grubworm
                     instance.currState = State_WeWon;
                     instance.bNewState = true;
 
-                    CortexPostOffice.SendMail("pusher", "grubworm", 1, 0, "Player has lost a life",
+                    CortexPostOffice.SendMail("pusher", "grubworm", (int)MessageType.Command, 0, "Player has lost a life",
                         null, 0, 0, 0f, 0f);
 
-                    CortexPostOffice.SendMail("flashscreen", "grubworm", 1, 0, "Flash the screen",
+                    CortexPostOffice.SendMail("flashscreen", "grubworm", (int)MessageType.Command, 0, "Flash the screen",
                         null, 0, 0, 0f, 0f);
 
-                    CortexPostOffice.SendMail("lives", "grubworm", 1, 0, "Player lost a life",
+                    CortexPostOffice.SendMail("lives", "grubworm", (int)MessageType.Command, 0, "Player lost a life",
                         null, 0, 0, 0f, 0f);
                 }
                 else
                 {
                     // Short of the start position, the pusher and the worm push each other: the
                     // worm is knocked back, or dies after its limit.
-                    CortexPostOffice.SendMail("pusher", "grubworm", 1, 0, "We hit a bug",
+                    CortexPostOffice.SendMail("pusher", "grubworm", (int)MessageType.Command, 0, "We hit a bug",
                         null, 0, 0, 0f, 0f);
 
                     if (((GrubWormData)instance.extra).nKnockedBack < nTimesKnockedBack)
@@ -268,7 +268,7 @@ namespace grubworm
                         (instance.position.Y >= CortexPostOffice.GlobalMailBox.Messages[i].fParamB - 60))
                     {
                             CortexPostOffice.SendMail(CortexPostOffice.GlobalMailBox.Messages[i].sFrom, 
-                                "grubworm", 1, 0, "Pop Yourself", null, CortexPostOffice.GlobalMailBox.Messages[i].nParamA,
+                                "grubworm", (int)MessageType.Command, 0, "Pop Yourself", null, CortexPostOffice.GlobalMailBox.Messages[i].nParamA,
                                 0, 0f, 0f);
                     }
                 }
@@ -285,10 +285,10 @@ namespace grubworm
                     (instance.position.Y >= CortexPostOffice.GlobalMailBox.Messages[i].fParamB))
                 {
                     // Kills the bullet and spawns its explosion at the worm.
-                    CortexPostOffice.SendMail("bullets", "grubworm", 1, 0, "Bullets are dead", null,
+                    CortexPostOffice.SendMail("bullets", "grubworm", (int)MessageType.Command, 0, "Bullets are dead", null,
                         CortexPostOffice.GlobalMailBox.Messages[i].nParamA, 0, 0f, 0f);
 
-                    CortexPostOffice.SendMail("explodingbullets", "grubworm", 1, 0, "spawn exploding bullets", null,
+                    CortexPostOffice.SendMail("explodingbullets", "grubworm", (int)MessageType.Command, 0, "spawn exploding bullets", null,
                         CortexPostOffice.GlobalMailBox.Messages[i].nParamA, 0, instance.position.X, instance.position.Y);
 
                     // Changes state only: nKnockedBack is raised later, in WaitingToReset.
@@ -313,7 +313,7 @@ namespace grubworm
                 // Any "kaboom" message, from any sender, affects every worm.
                 if (CortexPostOffice.GlobalMailBox.Messages[i].sParamA == "kaboom")
                 {
-                    CortexPostOffice.SendMail("flashfade", "grubworm", 1, 0, "Here we are", null,
+                    CortexPostOffice.SendMail("flashfade", "grubworm", (int)MessageType.Command, 0, "Here we are", null,
                         instance.nID, 0, instance.position.X, instance.position.Y - 34);
 
                     instance.currState = State_WaitingForExplosion;
@@ -387,7 +387,7 @@ namespace grubworm
 
             if (instance.position.Y >= GameGuts.fPusherY[((GrubWormData)instance.extra).nSpawnColumn])
             {
-                CortexPostOffice.SendMail("pusher", "grubworm", 1, 0, "We hit a bug",
+                CortexPostOffice.SendMail("pusher", "grubworm", (int)MessageType.Command, 0, "We hit a bug",
                         null, 0, 0, 0f, 0f);
             }
             else if (instance.bNewState)
@@ -420,7 +420,7 @@ namespace grubworm
 
             if (instance.position.Y >= GameGuts.fPusherY[((GrubWormData)instance.extra).nSpawnColumn])
             {
-                CortexPostOffice.SendMail("pusher", "grubworm", 1, 0, "We hit a bug",
+                CortexPostOffice.SendMail("pusher", "grubworm", (int)MessageType.Command, 0, "We hit a bug",
                         null, 0, 0, 0f, 0f);
             }
 
@@ -447,7 +447,7 @@ namespace grubworm
 
             if (instance.position.Y >= GameGuts.fPusherY[((GrubWormData)instance.extra).nSpawnColumn])
             {
-                CortexPostOffice.SendMail("pusher", "grubworm", 1, 0, "We hit a bug",
+                CortexPostOffice.SendMail("pusher", "grubworm", (int)MessageType.Command, 0, "We hit a bug",
                         null, 0, 0, 0f, 0f);
             }
 
@@ -474,7 +474,7 @@ namespace grubworm
 
             if (instance.position.Y >= GameGuts.fPusherY[((GrubWormData)instance.extra).nSpawnColumn])
             {
-                CortexPostOffice.SendMail("pusher", "grubworm", 1, 0, "We hit a bug",
+                CortexPostOffice.SendMail("pusher", "grubworm", (int)MessageType.Command, 0, "We hit a bug",
                         null, 0, 0, 0f, 0f);
             }
 
@@ -505,7 +505,7 @@ namespace grubworm
             }
             else if (instance.position.Y >= GameGuts.fPusherY[((GrubWormData)instance.extra).nSpawnColumn])
             {
-                CortexPostOffice.SendMail("pusher", "grubworm", 1, 0, "We hit a bug",
+                CortexPostOffice.SendMail("pusher", "grubworm", (int)MessageType.Command, 0, "We hit a bug",
                        null, 0, 0, 0f, 0f);
             }
 
@@ -544,7 +544,7 @@ namespace grubworm
             }
             else if (instance.position.Y >= GameGuts.fPusherY[((GrubWormData)instance.extra).nSpawnColumn])
             {
-                CortexPostOffice.SendMail("pusher", "grubworm", 1, 0, "We hit a bug",
+                CortexPostOffice.SendMail("pusher", "grubworm", (int)MessageType.Command, 0, "We hit a bug",
                        null, 0, 0, 0f, 0f);
             }
             else if (instance.nFrame < 15)
@@ -599,7 +599,7 @@ namespace grubworm
                 }
 
 
-                CortexPostOffice.SendMail("squishedgrubworm", "grubworm", 1, 0, "spawn a squished grubworm", 
+                CortexPostOffice.SendMail("squishedgrubworm", "grubworm", (int)MessageType.Command, 0, "spawn a squished grubworm", 
                     null, instance.nID, 0, instance.position.X, instance.position.Y);
 
                 // Frees the column to spawn again.
@@ -626,7 +626,7 @@ namespace grubworm
         {
             if (instance.fFadeState == 0)
             {
-                CortexPostOffice.SendMail("grubworm", instance.sInstID, 1, 0, "I am dead", null, 
+                CortexPostOffice.SendMail("grubworm", instance.sInstID, (int)MessageType.Command, 0, "I am dead", null, 
                     instance.nID, 0, 0f, 0f);
             }
         }

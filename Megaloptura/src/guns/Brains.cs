@@ -14,8 +14,8 @@ namespace guns
             {
                 GameGuts.nSecondActivePusher = -1;
             }
-            CortexPostOffice.SendMail("locknloadphrase", "guns", 1, 0, "Show Lock N Load Phrase", null, 0, 0, 0, 0);
-            CortexPostOffice.SendMail("pusher", "guns", 1, 0, "We have guns", null, 0, 0, 0, 0);
+            CortexPostOffice.SendMail("locknloadphrase", "guns", (int)MessageType.Command, 0, "Show Lock N Load Phrase", null, 0, 0, 0, 0);
+            CortexPostOffice.SendMail("pusher", "guns", (int)MessageType.Command, 0, "We have guns", null, 0, 0, 0, 0);
             // Clears slot 5 so this pickup counts as no longer spawned.
             GameGuts.bPowerUpSpawned[5] = false;
             // Set last, so the check above still sees the power-up that was active before.

@@ -65,7 +65,7 @@ namespace highscore_background
             if (instance.fFadeState == 0)
             {
                 // The digits are told to show only after the background has fully faded in.
-                CortexPostOffice.SendMail("highscoresdigits", "highscore_background", 1, 0, "Show Digits", null, instance.nID);
+                CortexPostOffice.SendMail("highscoresdigits", "highscore_background", (int)MessageType.Command, 0, "Show Digits", null, instance.nID);
 
                 instance.currState = State_Neutral;
                 instance.bNewState = true;

@@ -123,7 +123,7 @@ namespace highscore_tinter
                     // The counter is restored to 60 so a later "fade tinter on" holds for the same
                     // time.
                     data.instances[i].nHealth = 60;
-		            CortexPostOffice.SendMail("cortex", "highscore_tinter", 1, 1, "credits", null, 0, 0, 0, 0);
+		            CortexPostOffice.SendMail("cortex", "highscore_tinter", (int)MessageType.Command, (int)CommandFunc.LoadPlayArea, "credits", null, 0, 0, 0, 0);
                     data.instances[i].currState = State_Neutral;
                     data.instances[i].bNewState = true;
                 }

@@ -356,7 +356,7 @@ namespace highscoresdigits
                 {
                     data.instances[i].fFadeState = 2;
                 }
-                CortexPostOffice.SendMail("highscore_background", "highscoresdigits", 1, 0, "Time to Fade Off");
+                CortexPostOffice.SendMail("highscore_background", "highscoresdigits", (int)MessageType.Command, 0, "Time to Fade Off");
 
                 instance.currState = State_FadeDigitsOff;
                 instance.bNewState = true;
@@ -374,7 +374,7 @@ namespace highscoresdigits
                     data.instances[i].nHealth = 60;
                 }
                 // After the fade, control goes on to the credits.
-                CortexPostOffice.SendMail("cortex", "highscoredigits", 1, 1, "credits");
+                CortexPostOffice.SendMail("cortex", "highscoredigits", (int)MessageType.Command, (int)CommandFunc.LoadPlayArea, "credits");
                 // The shared row index is reset so a later visit starts at the top row.
                 GameGuts.nHighScoresIndex = 0;
                 nDisplayHighScore = 0;

@@ -23,7 +23,7 @@ namespace inc_music_btn
             // sends one audio message.
             if (currMessage.sParamA == "increment" && instance.nFrame == 0)
             {
-                CortexPostOffice.SendMail("audio", "inc_music_btn", 1, 17, null, null, 0, 0, 0.100f, 0);
+                CortexPostOffice.SendMail("audio", "inc_music_btn", (int)MessageType.Command, (int)CommandFunc.IncreaseMusic, null, null, 0, 0, 0.100f, 0);
                 nLitFrameCnt = 6;
             }
         }

@@ -24,7 +24,7 @@ namespace inc_sound_btn
             {
                 // This sends code 15 with a step of 0.1 to audio, the mirror of the decrement
                 // button's code 16.
-                CortexPostOffice.SendMail("audio", "inc_sound_btn", (int)MessageType.Command, 15, null, null, 0, 0, 0.1f);
+                CortexPostOffice.SendMail("audio", "inc_sound_btn", (int)MessageType.Command, (int)CommandFunc.IncreaseSound, null, null, 0, 0, 0.1f);
                 nLitFrameCnt = 6;
             }
         }//public override void ProcessMessage(CortexMessage currMessage, ref SpriteData data, ref SpriteInstance instance)

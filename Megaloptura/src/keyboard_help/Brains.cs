@@ -91,7 +91,7 @@ namespace keyboard_help
                 nFrameCount = 0;
                 nMaxFrameCount = 400;
 
-                CortexPostOffice.SendMail("titlebackground", "keyboard_help", 1, 0, "Load Title");
+                CortexPostOffice.SendMail("titlebackground", "keyboard_help", (int)MessageType.Command, 0, "Load Title");
 
                 instance.currState = State_Neutral;
                 instance.bNewState = true;

@@ -73,7 +73,7 @@ namespace lives
             if (Megaloptura.GameGuts.nLives == 0)
             {
                 Megaloptura.GameGuts.bGamesOver = true;
-                CortexPostOffice.SendMail("gameover", "lives", 1, 0, "Game has ended", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("gameover", "lives", (int)MessageType.Command, 0, "Game has ended", null, 0, 0, 0, 0);
 
                 instance.currState = State_Neutral;
                 instance.bNewState = true;
@@ -110,8 +110,8 @@ namespace lives
             }
             else
             {
-                CortexPostOffice.SendMail("wave", "lives", 1, 0, "Show Wave", null, 0, 0, 0, 0);
-                CortexPostOffice.SendMail("wavedigits", "lives", 1, 0, "Show Wave Digits", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("wave", "lives", (int)MessageType.Command, 0, "Show Wave", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("wavedigits", "lives", (int)MessageType.Command, 0, "Show Wave Digits", null, 0, 0, 0, 0);
 
                 instance.currState = State_Neutral;
                 instance.bNewState = true;

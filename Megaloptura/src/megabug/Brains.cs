@@ -177,13 +177,13 @@ namespace megabug
                     GameGuts.bPlayerLost = true;
                     instance.currState = this.State_WeWon;
                     instance.bNewState = true;
-                    CortexPostOffice.SendMail("pusher", "megabug", 1, 0, "Player has lost a life", null, 0, 0, 0, 0);
-                    CortexPostOffice.SendMail("flashscreen", "megabug", 1, 0, "Flash the screen", null, 0, 0, 0, 0);
-                    CortexPostOffice.SendMail("lives", "megabug", 1, 0, "Player lost a life", null, 0, 0, 0, 0);
+                    CortexPostOffice.SendMail("pusher", "megabug", (int)MessageType.Command, 0, "Player has lost a life", null, 0, 0, 0, 0);
+                    CortexPostOffice.SendMail("flashscreen", "megabug", (int)MessageType.Command, 0, "Flash the screen", null, 0, 0, 0, 0);
+                    CortexPostOffice.SendMail("lives", "megabug", (int)MessageType.Command, 0, "Player lost a life", null, 0, 0, 0, 0);
                     return;
                 }
 
-                CortexPostOffice.SendMail("pusher", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("pusher", "megabug", (int)MessageType.Command, 0, "We hit a bug", null, 0, 0, 0, 0);
 
                 // In wave 0, or after nTimesKnockedBack knockbacks, contact with the pusher kills
                 // the bug instead of knocking it back.
@@ -254,7 +254,7 @@ namespace megabug
                     {
                         if (instance.position.Y >= (CortexPostOffice.GlobalMailBox.Messages[n].fParamB - 60f))
                         {
-                            CortexPostOffice.SendMail(CortexPostOffice.GlobalMailBox.Messages[n].sFrom, "megabug", 1, 0, "Pop Yourself", null, CortexPostOffice.GlobalMailBox.Messages[n].nParamA, 0, 0, 0);
+                            CortexPostOffice.SendMail(CortexPostOffice.GlobalMailBox.Messages[n].sFrom, "megabug", (int)MessageType.Command, 0, "Pop Yourself", null, CortexPostOffice.GlobalMailBox.Messages[n].nParamA, 0, 0, 0);
                         }
                     }
                 }
@@ -275,8 +275,8 @@ namespace megabug
                     {
                         if (instance.position.Y >= CortexPostOffice.GlobalMailBox.Messages[n].fParamB)
                         {
-                            CortexPostOffice.SendMail("bullets", "megabug", 1, 0, "Bullets are dead", null, CortexPostOffice.GlobalMailBox.Messages[n].nParamA, 0, 0, 0);
-                            CortexPostOffice.SendMail("explodingbullets", "megabug", 1, 0, "spawn exploding bullets", null, CortexPostOffice.GlobalMailBox.Messages[n].nParamA, 0, instance.position.X, instance.position.Y);
+                            CortexPostOffice.SendMail("bullets", "megabug", (int)MessageType.Command, 0, "Bullets are dead", null, CortexPostOffice.GlobalMailBox.Messages[n].nParamA, 0, 0, 0);
+                            CortexPostOffice.SendMail("explodingbullets", "megabug", (int)MessageType.Command, 0, "spawn exploding bullets", null, CortexPostOffice.GlobalMailBox.Messages[n].nParamA, 0, instance.position.X, instance.position.Y);
 
                             if (((MegaBugData)instance.extra).nKnockedBack < nTimesKnockedBack)
                             {
@@ -304,7 +304,7 @@ namespace megabug
             {
                 if (CortexPostOffice.GlobalMailBox.Messages[n].sParamA == "kaboom")
                 {
-                    CortexPostOffice.SendMail("flashfade", "megabug", 1, 0, "Here we are", null, instance.nID, 0, instance.position.X, instance.position.Y - (float)34);
+                    CortexPostOffice.SendMail("flashfade", "megabug", (int)MessageType.Command, 0, "Here we are", null, instance.nID, 0, instance.position.X, instance.position.Y - (float)34);
                     instance.currState = State_WaitingForExplosion;
                     instance.bNewState = true;
                 }
@@ -384,7 +384,7 @@ namespace megabug
             //Hit Pusher?
             else if (instance.position.Y >= GameGuts.fPusherY[((MegaBugData)instance.extra).nSpawnColumn])
             {
-                CortexPostOffice.SendMail("pusher", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("pusher", "megabug", (int)MessageType.Command, 0, "We hit a bug", null, 0, 0, 0, 0);
             }
 
             instance.position.Y -= 40f;
@@ -416,7 +416,7 @@ namespace megabug
             //Hit Pusher?
             if (instance.position.Y >= GameGuts.fPusherY[((MegaBugData)instance.extra).nSpawnColumn])
             {
-                CortexPostOffice.SendMail("pusher", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("pusher", "megabug", (int)MessageType.Command, 0, "We hit a bug", null, 0, 0, 0, 0);
             }
 
             instance.bNewState = false;
@@ -443,7 +443,7 @@ namespace megabug
             //Hit Pusher?
             if (instance.position.Y >= GameGuts.fPusherY[((MegaBugData)instance.extra).nSpawnColumn])
             {
-                CortexPostOffice.SendMail("pusher", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("pusher", "megabug", (int)MessageType.Command, 0, "We hit a bug", null, 0, 0, 0, 0);
             }
 
             instance.bNewState = false;
@@ -470,7 +470,7 @@ namespace megabug
             //Hit Pusher?
             if (instance.position.Y >= GameGuts.fPusherY[((MegaBugData)instance.extra).nSpawnColumn])
             {
-                CortexPostOffice.SendMail("pusher", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("pusher", "megabug", (int)MessageType.Command, 0, "We hit a bug", null, 0, 0, 0, 0);
             }
 
             instance.bNewState = false;
@@ -498,7 +498,7 @@ namespace megabug
             //Hit Pusher?
             else if (instance.position.Y >= GameGuts.fPusherY[((MegaBugData)instance.extra).nSpawnColumn])
             {
-                CortexPostOffice.SendMail("pusher", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("pusher", "megabug", (int)MessageType.Command, 0, "We hit a bug", null, 0, 0, 0, 0);
             }
 
             CheckForBulletsCollision(ref data, ref instance);
@@ -538,7 +538,7 @@ namespace megabug
                 instance.bNewState = true;
                 instance.nFramesPerSec = 60;
                 instance.nFrame = 0;
-                CortexPostOffice.SendMail("pusher", "megabug", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("pusher", "megabug", (int)MessageType.Command, 0, "We hit a bug", null, 0, 0, 0, 0);
             }
             else if (instance.nFrame < 15)
             {
@@ -590,7 +590,7 @@ namespace megabug
                     }
                 }
 
-                CortexPostOffice.SendMail("squishedmegabug", "megabug", 1, 0, "spawn a squished megabug", null, instance.nID, ((MegaBugData)instance.extra).nSpawnColumn, instance.position.X, instance.position.Y);
+                CortexPostOffice.SendMail("squishedmegabug", "megabug", (int)MessageType.Command, 0, "spawn a squished megabug", null, instance.nID, ((MegaBugData)instance.extra).nSpawnColumn, instance.position.X, instance.position.Y);
                 GameGuts.bSpawnedCol[((MegaBugData)instance.extra).nSpawnColumn] = false;
 
                 instance.bNewState = false;
@@ -614,7 +614,7 @@ namespace megabug
         {
             if (instance.fFadeState == 0)
             {
-                CortexPostOffice.SendMail("megabug", instance.sInstID, 1, 0, "I am dead", null, instance.nID, 0, 0, 0);
+                CortexPostOffice.SendMail("megabug", instance.sInstID, (int)MessageType.Command, 0, "I am dead", null, instance.nID, 0, 0, 0);
             }
         }
 

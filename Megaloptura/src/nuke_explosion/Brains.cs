@@ -99,7 +99,7 @@ namespace nuke_explosion
             {
                 instance.bVisible = false;
 
-                CortexPostOffice.SendMail("nuke_explosion", instance.sInstID, 1, 0, "I am dead", null, instance.nID, 0, 0, 0);
+                CortexPostOffice.SendMail("nuke_explosion", instance.sInstID, (int)MessageType.Command, 0, "I am dead", null, instance.nID, 0, 0, 0);
 
                 instance.currState = State_Neutral;
                 instance.bNewState = true;

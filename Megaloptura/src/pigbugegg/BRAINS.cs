@@ -167,9 +167,9 @@ namespace pigbugegg
                     instance.currState = new AtomataState<SpriteData, SpriteInstance>(State_WeWon);
                     instance.bNewState = true;
 
-                    CortexPostOffice.SendMail("pusher", "pigbugegg", 1, 0, "Player has lost a life", null, 0, 0, 0, 0);
-                    CortexPostOffice.SendMail("flashscreen", "pigbugegg", 1, 0, "Flash the screen", null, 0, 0, 0, 0);
-                    CortexPostOffice.SendMail("lives", "pigbugegg", 1, 0, "Player lost a life", null, 0, 0, 0, 0);
+                    CortexPostOffice.SendMail("pusher", "pigbugegg", (int)MessageType.Command, 0, "Player has lost a life", null, 0, 0, 0, 0);
+                    CortexPostOffice.SendMail("flashscreen", "pigbugegg", (int)MessageType.Command, 0, "Flash the screen", null, 0, 0, 0, 0);
+                    CortexPostOffice.SendMail("lives", "pigbugegg", (int)MessageType.Command, 0, "Player lost a life", null, 0, 0, 0, 0);
 
 
                     
@@ -177,7 +177,7 @@ namespace pigbugegg
                 }
                 else
                 {
-                    CortexPostOffice.SendMail("pusher", "pigbugegg", 1, 0, "We hit a bug", null, 0, 0, 0, 0);
+                    CortexPostOffice.SendMail("pusher", "pigbugegg", (int)MessageType.Command, 0, "We hit a bug", null, 0, 0, 0, 0);
                     instance.currState = new AtomataState<SpriteData, SpriteInstance>(State_Dieing);
                     instance.bNewState = true;
                 }
@@ -319,7 +319,7 @@ namespace pigbugegg
             {
                 if (CortexPostOffice.GlobalMailBox.Messages[i].sParamA == "kaboom")
                 {
-                    CortexPostOffice.SendMail("flashfade", "pigbugegg", 1, 0, "Here we are", null, instance.nID, 0, instance.position.X, instance.position.Y - 34);
+                    CortexPostOffice.SendMail("flashfade", "pigbugegg", (int)MessageType.Command, 0, "Here we are", null, instance.nID, 0, instance.position.X, instance.position.Y - 34);
                     instance.currState = new AtomataState<SpriteData, SpriteInstance>(State_WaitingForExplosion);
                     instance.bNewState = true;
                 }
@@ -375,7 +375,7 @@ namespace pigbugegg
             // No pig bug is spawned after a loss, though the egg is still hidden and removed.
             if (Megaloptura.GameGuts.bPlayerLost == false)
             {
-                CortexPostOffice.SendMail("pigbug", "pigbugegg", 1, 0, "spawn", null, instance.nID, ((PigBugEggData)instance.extra).nSpawnColumn, instance.position.X, instance.position.Y);
+                CortexPostOffice.SendMail("pigbug", "pigbugegg", (int)MessageType.Command, 0, "spawn", null, instance.nID, ((PigBugEggData)instance.extra).nSpawnColumn, instance.position.X, instance.position.Y);
             }
             instance.bVisible = false;
             instance.currState = new AtomataState<SpriteData, SpriteInstance>(State_DeadNGone);
@@ -385,7 +385,7 @@ namespace pigbugegg
         public void State_DeadNGone(ref SpriteData data, ref SpriteInstance instance)
         {
             // Repeats on every tick until the brain removes the instance.
-            CortexPostOffice.SendMail("pigbugegg", instance.sInstID, 1, 0, "I am dead", null, instance.nID, 0, 0, 0);
+            CortexPostOffice.SendMail("pigbugegg", instance.sInstID, (int)MessageType.Command, 0, "I am dead", null, instance.nID, 0, 0, 0);
         }
 
         public void State_WeWon(ref SpriteData data, ref SpriteInstance instance)

@@ -166,7 +166,7 @@ namespace playagain
                 GameGuts.nDisplayScore = 0;
                 GameGuts.bInTheGame = true;
                 // Requests the splash screen that starts play again.
-                CortexPostOffice.SendMail("Cortex","playagain",1,1,  "EarthSplashScreen",null,0,0,0,0);
+                CortexPostOffice.SendMail("Cortex","playagain",(int)MessageType.Command,(int)CommandFunc.LoadPlayArea,  "EarthSplashScreen",null,0,0,0,0);
                 // Clears the demo-over flag that the buy option sets when it loads.
                 GameGuts.bDemoIsOver = false;
                 GameGuts.bBuyNow = true;

@@ -98,7 +98,7 @@ namespace pusherexplosions
                 instance.bVisible = false;
                 // Removal is left to the message, not done here inside the update of this
                 // instance.
-                CortexPostOffice.SendMail("pusherexplosions", instance.sInstID, 1, 0,
+                CortexPostOffice.SendMail("pusherexplosions", instance.sInstID, (int)MessageType.Command, 0,
                                                         "I am dead", null, instance.nID, 0, 0, 0);
                 instance.currState = State_Neutral;
                 instance.bNewState = true;

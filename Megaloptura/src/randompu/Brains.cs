@@ -35,9 +35,9 @@ namespace randompu
                         GameGuts.nPowerUpTimer = 0;
                         GameGuts.bSpawnedDblPusher = false;
                     }
-                    CortexPostOffice.SendMail("crippledphrase", "crippler", 1, 0, "Show Crippled");
-                    CortexPostOffice.SendMail("pusher", "crippler", 1, 0, "Player has been crippled");
-                    CortexPostOffice.SendMail("powerupmeter", "crippler", 1, 0, "Stop Meter");
+                    CortexPostOffice.SendMail("crippledphrase", "crippler", (int)MessageType.Command, 0, "Show Crippled");
+                    CortexPostOffice.SendMail("pusher", "crippler", (int)MessageType.Command, 0, "Player has been crippled");
+                    CortexPostOffice.SendMail("powerupmeter", "crippler", (int)MessageType.Command, 0, "Stop Meter");
                     GameGuts.bPowerUpSpawned[1] = false;
                     GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.Crippler;
                     GameGuts.bSpawnedCrippler = false;
@@ -47,10 +47,10 @@ namespace randompu
                     break;
 
                 case 2:
-                    CortexPostOffice.SendMail("speedupphrase", "randome_pu", 1, 0, "Show Speed Up Phrase");
-                    CortexPostOffice.SendMail("pusher", "speedup", 1, 0, "We hit a power up");
+                    CortexPostOffice.SendMail("speedupphrase", "randome_pu", (int)MessageType.Command, 0, "Show Speed Up Phrase");
+                    CortexPostOffice.SendMail("pusher", "speedup", (int)MessageType.Command, 0, "We hit a power up");
                     GameGuts.nPowerUpTimer = 1800;
-                    CortexPostOffice.SendMail("powerupmeter", "powerupbrain", 1, 0, "Show Meter");
+                    CortexPostOffice.SendMail("powerupmeter", "powerupbrain", (int)MessageType.Command, 0, "Show Meter");
                     GameGuts.bPowerUpMeter = true;
                     GameGuts.bPowerUpSpawned[2] = false;
                     GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.SpeedUp;
@@ -63,17 +63,17 @@ namespace randompu
                     // through to the slowed-down effect instead.
                     if (GameGuts.nNukes < 3)
                     {
-                        CortexPostOffice.SendMail("ugottanuke", "random_pu", 1, 0, "Show UGottaNuke");
-                        CortexPostOffice.SendMail("nukes", "random_pu", 1, 0, "Player gets another nuke");
+                        CortexPostOffice.SendMail("ugottanuke", "random_pu", (int)MessageType.Command, 0, "Show UGottaNuke");
+                        CortexPostOffice.SendMail("nukes", "random_pu", (int)MessageType.Command, 0, "Player gets another nuke");
                         GameGuts.bPowerUpSpawned[3] = false;
 
                     }
                     else
                     {
-                        CortexPostOffice.SendMail("sloweddownphrase", "random_pu", 1, 0, "Show Slowed Down");
-                        CortexPostOffice.SendMail("pusher", "sloweddown", 1, 0, "We hit a power up");
+                        CortexPostOffice.SendMail("sloweddownphrase", "random_pu", (int)MessageType.Command, 0, "Show Slowed Down");
+                        CortexPostOffice.SendMail("pusher", "sloweddown", (int)MessageType.Command, 0, "We hit a power up");
                         GameGuts.nPowerUpTimer = 1800;
-                        CortexPostOffice.SendMail("powerupmeter", "powerupbrain", 1, 0, "Show Meter");
+                        CortexPostOffice.SendMail("powerupmeter", "powerupbrain", (int)MessageType.Command, 0, "Show Meter");
                         GameGuts.bPowerUpMeter = true;
                         GameGuts.bPowerUpSpawned[8] = false;
                         GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.SlowedDown;
@@ -88,10 +88,10 @@ namespace randompu
                     // a life.
                     if (GameGuts.nLives < 4)
                     {
-                        CortexPostOffice.SendMail("extralifephrase", "extralife", 1, 0, "Show Extra Life Phrase");
-                        CortexPostOffice.SendMail("pusher", "extralife", 1, 0, "We hit a power up");
+                        CortexPostOffice.SendMail("extralifephrase", "extralife", (int)MessageType.Command, 0, "Show Extra Life Phrase");
+                        CortexPostOffice.SendMail("pusher", "extralife", (int)MessageType.Command, 0, "We hit a power up");
                         GameGuts.bPowerUpSpawned[4] = false;
-                        CortexPostOffice.SendMail("lives", "extralife", 1, 0, "Player gets another life");
+                        CortexPostOffice.SendMail("lives", "extralife", (int)MessageType.Command, 0, "Player gets another life");
                     }
                     else
                     {
@@ -101,9 +101,9 @@ namespace randompu
                             GameGuts.nPowerUpTimer = 0;
                             GameGuts.bSpawnedDblPusher = false;
                         }
-                        CortexPostOffice.SendMail("crippledphrase", "crippler", 1, 0, "Show Crippled");
-                        CortexPostOffice.SendMail("pusher", "crippler", 1, 0, "Player has been crippled");
-                        CortexPostOffice.SendMail("powerupmeter", "crippler", 1, 0, "Stop Meter");
+                        CortexPostOffice.SendMail("crippledphrase", "crippler", (int)MessageType.Command, 0, "Show Crippled");
+                        CortexPostOffice.SendMail("pusher", "crippler", (int)MessageType.Command, 0, "Player has been crippled");
+                        CortexPostOffice.SendMail("powerupmeter", "crippler", (int)MessageType.Command, 0, "Stop Meter");
                         GameGuts.bPowerUpSpawned[1] = false;
                         GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.Crippler;
                         GameGuts.bSpawnedCrippler = false;
@@ -119,10 +119,10 @@ namespace randompu
                     {
                         GameGuts.nSecondActivePusher = -1;
                     }
-                    CortexPostOffice.SendMail("locknloadphrase", "guns", 1, 0, "Show Lock N Load Phrase");
-                    CortexPostOffice.SendMail("pusher", "guns", 1, 0, "We have guns");
+                    CortexPostOffice.SendMail("locknloadphrase", "guns", (int)MessageType.Command, 0, "Show Lock N Load Phrase");
+                    CortexPostOffice.SendMail("pusher", "guns", (int)MessageType.Command, 0, "We have guns");
                     GameGuts.nPowerUpTimer = 1800;
-                    CortexPostOffice.SendMail("powerupmeter", "powerupbrain", 1, 0, "Show Meter");
+                    CortexPostOffice.SendMail("powerupmeter", "powerupbrain", (int)MessageType.Command, 0, "Show Meter");
                     GameGuts.bPowerUpMeter = true;
                     GameGuts.bPowerUpSpawned[5] = false;
                     GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.Guns;
@@ -135,17 +135,17 @@ namespace randompu
                     // pusher; it gets a speed-up instead.
                     if (GameGuts.bCrippledPusher || GameGuts.bSpawnedCrippler)
                     {
-                        CortexPostOffice.SendMail("speedupphrase", "randome_pu", 1, 0, "Show Speed Up Phrase");
-                        CortexPostOffice.SendMail("pusher", "speedup", 1, 0, "We hit a power up");
+                        CortexPostOffice.SendMail("speedupphrase", "randome_pu", (int)MessageType.Command, 0, "Show Speed Up Phrase");
+                        CortexPostOffice.SendMail("pusher", "speedup", (int)MessageType.Command, 0, "We hit a power up");
                         GameGuts.nPowerUpTimer = 1800;
-                        CortexPostOffice.SendMail("powerupmeter", "powerupbrain", 1, 0, "Show Meter");
+                        CortexPostOffice.SendMail("powerupmeter", "powerupbrain", (int)MessageType.Command, 0, "Show Meter");
                         GameGuts.bPowerUpMeter = true;
                         GameGuts.bPowerUpSpawned[2] = false;
                         GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.SpeedUp;
                     }
                     else
                     {
-                        CortexPostOffice.SendMail("doublewall", "random_pu", 1, 0, "Show DoubleWall");
+                        CortexPostOffice.SendMail("doublewall", "random_pu", (int)MessageType.Command, 0, "Show DoubleWall");
                         // When a double pusher is already running, the existing second pusher is
                         // kept and only the timer is refreshed.
                         if (GameGuts.nCurrentPowerUp != GameGuts.PowerUpType.DoublePusher)
@@ -162,9 +162,9 @@ namespace randompu
                                 GameGuts.nSecondActivePusher = GameGuts.nActivePusher - 1;
                             }
                         }
-                        CortexPostOffice.SendMail("pusher", "doublepusher", 1, 0, "We hit a power up");
+                        CortexPostOffice.SendMail("pusher", "doublepusher", (int)MessageType.Command, 0, "We hit a power up");
                         GameGuts.nPowerUpTimer = 1800;
-                        CortexPostOffice.SendMail("powerupmeter", "powerupbrain", 1, 0, "Show Meter");
+                        CortexPostOffice.SendMail("powerupmeter", "powerupbrain", (int)MessageType.Command, 0, "Show Meter");
                         GameGuts.bPowerUpMeter = true;
                         GameGuts.bSpawnedDblPusher = false;
                         GameGuts.bPowerUpSpawned[6] = false;
@@ -175,10 +175,10 @@ namespace randompu
                     break;
 
                 case 7:
-                    CortexPostOffice.SendMail("sloweddownphrase", "random_pu", 1, 0, "Show Slowed Down");
-                    CortexPostOffice.SendMail("pusher", "sloweddown", 1, 0, "We hit a power up");
+                    CortexPostOffice.SendMail("sloweddownphrase", "random_pu", (int)MessageType.Command, 0, "Show Slowed Down");
+                    CortexPostOffice.SendMail("pusher", "sloweddown", (int)MessageType.Command, 0, "We hit a power up");
                     GameGuts.nPowerUpTimer = 1800;
-                    CortexPostOffice.SendMail("powerupmeter", "powerupbrain", 1, 0, "Show Meter");
+                    CortexPostOffice.SendMail("powerupmeter", "powerupbrain", (int)MessageType.Command, 0, "Show Meter");
                     GameGuts.bPowerUpMeter = true;
                     GameGuts.bPowerUpSpawned[8] = false;
                     GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.SlowedDown;

@@ -13,8 +13,8 @@ namespace sloweddown
         {
             // Unlike the slowed-down result of the random pickup, this sets no timer and shows no
             // meter.
-            CortexPostOffice.SendMail("sloweddownphrase", "sloweddown", 1, 0, "Show Slowed Down");
-            CortexPostOffice.SendMail("pusher", "sloweddown", 1, 0, "We hit a power up");
+            CortexPostOffice.SendMail("sloweddownphrase", "sloweddown", (int)MessageType.Command, 0, "Show Slowed Down");
+            CortexPostOffice.SendMail("pusher", "sloweddown", (int)MessageType.Command, 0, "We hit a power up");
             GameGuts.bPowerUpSpawned[8] = false;
             GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.SlowedDown;
         }

@@ -13,8 +13,8 @@ namespace speedup
     {
         protected override void WeWereHit()
         {
-            CortexPostOffice.SendMail("speedupphrase", "speedup", 1, 0, "Show Speed Up Phrase", null);
-            CortexPostOffice.SendMail("pusher", "speedup", 1, 0, "We hit a power up", null);
+            CortexPostOffice.SendMail("speedupphrase", "speedup", (int)MessageType.Command, 0, "Show Speed Up Phrase", null);
+            CortexPostOffice.SendMail("pusher", "speedup", (int)MessageType.Command, 0, "We hit a power up", null);
             GameGuts.bPowerUpSpawned[(int)GameGuts.PowerUpType.SpeedUp] = false;
             GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.SpeedUp;
         }

@@ -165,7 +165,7 @@ namespace squishedbeetle
         {
             if (instance.fFadeState == 0)
             {
-                CortexPostOffice.SendMail("squishedbeetle", instance.sInstID, 1, 0, "I am dead", null, instance.nID, 0, 0, 0);
+                CortexPostOffice.SendMail("squishedbeetle", instance.sInstID, (int)MessageType.Command, 0, "I am dead", null, instance.nID, 0, 0, 0);
             }
         }
     }

@@ -185,7 +185,7 @@ namespace squishedgrubworm
         {
             if (instance.fFadeState == 0)
             {
-                CortexPostOffice.SendMail("squishedgrubworm", instance.sInstID, 1, 0, "I am dead", null, instance.nID, 0, 0, 0);
+                CortexPostOffice.SendMail("squishedgrubworm", instance.sInstID, (int)MessageType.Command, 0, "I am dead", null, instance.nID, 0, 0, 0);
             }
         }
     }

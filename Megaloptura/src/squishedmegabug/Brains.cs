@@ -126,7 +126,7 @@ namespace squishedmegabug
                     (((Megaloptura.GameGuts.nBugsPerWave - Megaloptura.GameGuts.nKilledBugs) > 2) &&
                     (!Megaloptura.GameGuts.bPlayerLost)))
                 {
-                    CortexPostOffice.SendMail("pigbugegg", "squishedmegabug", 1, 0, "spawn", null,
+                    CortexPostOffice.SendMail("pigbugegg", "squishedmegabug", (int)MessageType.Command, 0, "spawn", null,
                         instance.nID, ((SquishedMegaBugData)instance.extra).nSpawnColumn, instance.position.X, instance.position.Y);
                 }
             }
@@ -157,7 +157,7 @@ namespace squishedmegabug
         {
             if (instance.fFadeState == 0)
             {
-                CortexPostOffice.SendMail("squishedmegabug", instance.sInstID, 1, 0, "I am dead", null,
+                CortexPostOffice.SendMail("squishedmegabug", instance.sInstID, (int)MessageType.Command, 0, "I am dead", null,
                         instance.nID, 0, 0f, 0f);
             }
         }

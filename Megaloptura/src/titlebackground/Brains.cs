@@ -113,7 +113,7 @@ namespace titlebackground
 
         private void State_ShowName(ref SpriteData data, ref SpriteInstance instance)
         {
-            CortexPostOffice.SendMail("titlename", "titlebackground", 1, 0, "Show Title Name");
+            CortexPostOffice.SendMail("titlename", "titlebackground", (int)MessageType.Command, 0, "Show Title Name");
             // Idles until titlename answers with "Title Name Up".
             instance.currState = State_Neutral;
             instance.bNewState = true;
@@ -134,7 +134,7 @@ namespace titlebackground
 
         private void State_FadeOff(ref SpriteData data, ref SpriteInstance instance)
         {
-            CortexPostOffice.SendMail("titlename", "titlebackground", 1, 0, "Fade Off");
+            CortexPostOffice.SendMail("titlename", "titlebackground", (int)MessageType.Command, 0, "Fade Off");
             // The fade-off of the title name and of this background start on the same frame.
             instance.fFadeState = 2;
             instance.currState = State_FadingOff;

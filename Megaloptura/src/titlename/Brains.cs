@@ -72,7 +72,7 @@ namespace titlename
             if (instance.fFadeState == 0)
             {
                 // This reply is what lets titlebackground start its pause before the fade-off.
-                CortexPostOffice.SendMail("titlebackground", "titlename", 1, 0, "Title Name Up");
+                CortexPostOffice.SendMail("titlebackground", "titlename", (int)MessageType.Command, 0, "Title Name Up");
                 instance.currState = State_Neutral;
                 instance.bNewState = true;
             }

@@ -184,7 +184,7 @@ namespace wavedigits
                 data.instances[2].bVisible = false;
 
                 GameGuts.bPlayerLost = false;
-                CortexPostOffice.SendMail("background", "wavedigits", 1, 0, "Start Spawning", null, 0, 0, 0, 0);
+                CortexPostOffice.SendMail("background", "wavedigits", (int)MessageType.Command, 0, "Start Spawning", null, 0, 0, 0, 0);
                 instance.currState = Neutral;
                 instance.bNewState = true;
                 GameGuts.bWaitState = false;
