@@ -29,8 +29,8 @@ namespace Cortex
         public string sID;
         public int nStartFrame;
         public int nEndFrame;
-        public int nAnimDirection = 1;
-        public int nAnimationStyle = 0;
+        public int nAnimDirection = (int)AnimaDirection.forword;
+        public int nAnimationStyle = (int)AnimaStyles.group;
         public int nDelay = 0;
         public int nFramesPerSec = 1;
     }
@@ -65,7 +65,7 @@ namespace Cortex
         public InstanceArray InstArray = null;
 
         public int nFrame = 0;
-        public int nAnimDirection = 1;
+        public int nAnimDirection = (int)AnimaDirection.forword;
         public int nFramesPerSec = 60;
         public float fTotalElapsedTime = 0;
 
@@ -75,8 +75,8 @@ namespace Cortex
         public int nAlphaTint = 255;
         public Color tint = Color.White;
         public int nTintStep = 6;
-        public float fFadeState = 0;
-        public float fFadeBlackState = 0;
+        public float fFadeState = (float)FadeState.None;
+        public float fFadeBlackState = (float)FadeBlackState.None;
 
         // Where the instance is in its start sequence
         public SpriteSequence sequence = null;
@@ -157,7 +157,7 @@ namespace Cortex
         {
             sequence = newSequence;
             nAnimDirection = sequence.nAnimDirection;
-            nFrame = (nAnimDirection == 2) ? sequence.nEndFrame : sequence.nStartFrame;
+            nFrame = (nAnimDirection == (int)AnimaDirection.reverse) ? sequence.nEndFrame : sequence.nStartFrame;
             fSeqElapsedTime = 0;
             fSeqDelayLeft = 0;
             bSeqDone = false;
@@ -188,8 +188,8 @@ namespace Cortex
 
         private void NextFrame()
         {
-            int nStep = (nAnimDirection == 2) ? -1 : 1;
-            int nLast = (nAnimDirection == 2) ? sequence.nStartFrame : sequence.nEndFrame;
+            int nStep = (nAnimDirection == (int)AnimaDirection.reverse) ? -1 : 1;
+            int nLast = (nAnimDirection == (int)AnimaDirection.reverse) ? sequence.nStartFrame : sequence.nEndFrame;
             if (nFrame != nLast)
             {
                 nFrame += nStep;
@@ -205,12 +205,12 @@ namespace Cortex
 
                 case (int)AnimaStyles.repeat:
                 case (int)AnimaStyles.timed_repeat:
-                    nFrame = (nAnimDirection == 2) ? sequence.nEndFrame : sequence.nStartFrame;
+                    nFrame = (nAnimDirection == (int)AnimaDirection.reverse) ? sequence.nEndFrame : sequence.nStartFrame;
                     break;
 
                 case (int)AnimaStyles.pingpong:
                 case (int)AnimaStyles.timed_pingpong:
-                    nAnimDirection = (nAnimDirection == 2) ? 1 : 2;
+                    nAnimDirection = (nAnimDirection == (int)AnimaDirection.reverse) ? (int)AnimaDirection.forword : (int)AnimaDirection.reverse;
                     if (sequence.nStartFrame != sequence.nEndFrame) { nFrame -= nStep; }
                     break;
             }
