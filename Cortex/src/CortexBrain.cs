@@ -80,13 +80,13 @@ namespace Cortex{
                 // that instance visible.
                 CortexMessage currMessage = CortexPostOffice.MailBoxes[data.nMailbox].Messages[i];
                 switch (currMessage.nFuncType){
-                    case 1: // show
+                    case (int)SpriteCommand.ShowSprite:
                         for (int j = 0; j < data.instances.Count; j++){
                             data.instances[j].bVisible = true;
                         }
                         break;
 
-                    case 2: // hide
+                    case (int)SpriteCommand.HideSprite:
                         for (int j = 0; j < data.instances.Count; j++){
                             data.instances[j].bVisible = false;
                         }
@@ -94,7 +94,7 @@ namespace Cortex{
 
                     // Case labels are not in numeric order: 3 is fade out, 4 fade in, 5 fade out
                     // black, 6 fade in black.
-                    case 4: // fade in
+                    case (int)SpriteCommand.FadeOn:
                         for (int j = 0; j < data.instances.Count; j++){
                             // Only 1 to 255 replaces the step; 0 or a value out of range keeps the
                             // instance's previous nTintStep. Example: a step of 15 from 0 reaches
@@ -106,7 +106,7 @@ namespace Cortex{
                             data.instances[j].fFadeState = 1;
                         }
                         break;
-                    case 3: // fade out
+                    case (int)SpriteCommand.FadeOff:
                         for (int j = 0; j < data.instances.Count; j++){
                             if (currMessage.nParamA > 0 && currMessage.nParamA < 256){
                                 data.instances[j].nTintStep = currMessage.nParamA;
@@ -115,7 +115,7 @@ namespace Cortex{
                             data.instances[j].fFadeState = 2;
                         }
                         break;
-                    case 6: // fade in black
+                    case (int)SpriteCommand.FadeFromBlack:
                         for (int j = 0; j < data.instances.Count; j++){
                             // check for the tint step and set it if needed
                             if (currMessage.nParamA > 0 && currMessage.nParamA < 256){
@@ -125,7 +125,7 @@ namespace Cortex{
                             data.instances[j].fFadeBlackState = 1;
                         }
                         break;
-                    case 5: // fade out black
+                    case (int)SpriteCommand.FadeToBlack:
                         for (int j = 0; j < data.instances.Count; j++){
                             // check for the tint step and set it if needed
                             if (currMessage.nParamA > 0 && currMessage.nParamA < 256){
@@ -137,21 +137,21 @@ namespace Cortex{
                         break;
                     // Move adds the whole-number nParamA and nParamB to the position. Scale and
                     // sort depth below overwrite their values with the float parameters instead.
-                    case 7: // move
+                    case (int)SpriteCommand.Move:
                         for (int j = 0; j < data.instances.Count; j++){
                             // perform move
                             data.instances[j].position.X += currMessage.nParamA;
                             data.instances[j].position.Y += currMessage.nParamB;
                         }
                         break;
-                    case 8: // scale
+                    case (int)SpriteCommand.Scale:
                         for (int j = 0; j < data.instances.Count; j++){
                             // perform scale
                             data.instances[j].scale.X = currMessage.fParamA;
                             data.instances[j].scale.Y = currMessage.fParamB;
                         }
                         break;
-                    case 9: // sort depth
+                    case (int)SpriteCommand.ChangeDepth:
                         for (int j = 0; j < data.instances.Count; j++){
                             // perform sort
                             data.instances[j].fSortDepth = currMessage.fParamA;
@@ -184,15 +184,15 @@ namespace Cortex{
                     for (int j = 0; j < CortexPostOffice.MailBoxes[spriteInstance.nMailbox].Messages.Count; j++){
                         CortexMessage currMessage = CortexPostOffice.MailBoxes[spriteInstance.nMailbox].Messages[j];
                         switch (currMessage.nFuncType){
-                            case 1: // show
+                            case (int)SpriteCommand.ShowSprite:
                                 spriteInstance.bVisible = true;
                                 break;
 
-                            case 2: // hide
+                            case (int)SpriteCommand.HideSprite:
                                 spriteInstance.bVisible = false;
                                 break;
 
-                            case 4: // fade in
+                            case (int)SpriteCommand.FadeOn:
                                 // check for the tint step and set it if needed
                                 if (currMessage.nParamA > 0 && currMessage.nParamA < 256){
                                     // ProcessMessage may reassign spriteInstance through ref. This
@@ -203,7 +203,7 @@ namespace Cortex{
 
                                 spriteInstance.fFadeState = 1;
                                 break;
-                            case 3: // fade out
+                            case (int)SpriteCommand.FadeOff:
                                 // check for the tint step and set it if needed
                                 if (currMessage.nParamA > 0 && currMessage.nParamA < 256){
                                     data.instances[i].nTintStep = currMessage.nParamA;
@@ -211,7 +211,7 @@ namespace Cortex{
 
                                 spriteInstance.fFadeState = 2;
                                 break;
-                            case 6: // fade in black
+                            case (int)SpriteCommand.FadeFromBlack:
                                 // check for the tint step and set it if needed
                                 if (currMessage.nParamA > 0 && currMessage.nParamA < 256){
                                     data.instances[i].nTintStep = currMessage.nParamA;
@@ -219,7 +219,7 @@ namespace Cortex{
 
                                 spriteInstance.fFadeBlackState = 1;
                                 break;
-                            case 5: // fade out black
+                            case (int)SpriteCommand.FadeToBlack:
                                 // check for the tint step and set it if needed
                                 if (currMessage.nParamA > 0 && currMessage.nParamA < 256){
                                     data.instances[i].nTintStep = currMessage.nParamA;
@@ -227,17 +227,17 @@ namespace Cortex{
 
                                 spriteInstance.fFadeBlackState = 2;
                                 break;
-                            case 7: // move
+                            case (int)SpriteCommand.Move:
                                 // perform move
                                 spriteInstance.position.X += currMessage.nParamA;
                                 spriteInstance.position.Y += currMessage.nParamB;
                                 break;
-                            case 8: // scale
+                            case (int)SpriteCommand.Scale:
                                 // perform scale
                                 spriteInstance.scale.X = currMessage.fParamA;
                                 spriteInstance.scale.Y = currMessage.fParamB;
                                 break;
-                            case 9: // sort depth
+                            case (int)SpriteCommand.ChangeDepth:
                                 // perform sort
                                 spriteInstance.fSortDepth = currMessage.fParamA;
                                 break;
