@@ -103,7 +103,7 @@ namespace Cortex{
                                 data.instances[j].nTintStep = currMessage.nParamA;
                             }
 
-                            data.instances[j].fFadeState = 1;
+                            data.instances[j].fFadeState = (float)FadeState.FadeOn;
                         }
                         break;
                     case (int)SpriteCommand.FadeOff:
@@ -112,7 +112,7 @@ namespace Cortex{
                                 data.instances[j].nTintStep = currMessage.nParamA;
                             }
 
-                            data.instances[j].fFadeState = 2;
+                            data.instances[j].fFadeState = (float)FadeState.FadeOff;
                         }
                         break;
                     case (int)SpriteCommand.FadeFromBlack:
@@ -122,7 +122,7 @@ namespace Cortex{
                                 data.instances[j].nTintStep = currMessage.nParamA;
                             }
 
-                            data.instances[j].fFadeBlackState = 1;
+                            data.instances[j].fFadeBlackState = (float)FadeBlackState.FadeFromBlack;
                         }
                         break;
                     case (int)SpriteCommand.FadeToBlack:
@@ -132,7 +132,7 @@ namespace Cortex{
                                 data.instances[j].nTintStep = currMessage.nParamA;
                             }
 
-                            data.instances[j].fFadeBlackState = 2;
+                            data.instances[j].fFadeBlackState = (float)FadeBlackState.FadeToBlack;
                         }
                         break;
                     // Move adds the whole-number nParamA and nParamB to the position. Scale and
@@ -201,7 +201,7 @@ namespace Cortex{
                                     data.instances[i].nTintStep = currMessage.nParamA;
                                 }
 
-                                spriteInstance.fFadeState = 1;
+                                spriteInstance.fFadeState = (float)FadeState.FadeOn;
                                 break;
                             case (int)SpriteCommand.FadeOff:
                                 // check for the tint step and set it if needed
@@ -209,7 +209,7 @@ namespace Cortex{
                                     data.instances[i].nTintStep = currMessage.nParamA;
                                 }
 
-                                spriteInstance.fFadeState = 2;
+                                spriteInstance.fFadeState = (float)FadeState.FadeOff;
                                 break;
                             case (int)SpriteCommand.FadeFromBlack:
                                 // check for the tint step and set it if needed
@@ -217,7 +217,7 @@ namespace Cortex{
                                     data.instances[i].nTintStep = currMessage.nParamA;
                                 }
 
-                                spriteInstance.fFadeBlackState = 1;
+                                spriteInstance.fFadeBlackState = (float)FadeBlackState.FadeFromBlack;
                                 break;
                             case (int)SpriteCommand.FadeToBlack:
                                 // check for the tint step and set it if needed
@@ -225,7 +225,7 @@ namespace Cortex{
                                     data.instances[i].nTintStep = currMessage.nParamA;
                                 }
 
-                                spriteInstance.fFadeBlackState = 2;
+                                spriteInstance.fFadeBlackState = (float)FadeBlackState.FadeToBlack;
                                 break;
                             case (int)SpriteCommand.Move:
                                 // perform move
@@ -256,7 +256,7 @@ namespace Cortex{
                 // check if we need to run the update logic for this instance - according to the elapsed game time
                 if (spriteInstance.TimeToUpdate((float)data.gameTime.ElapsedGameTime.TotalSeconds)){
                     // first see if we need to do any fading
-                    if (spriteInstance.fFadeState != 0){
+                    if (spriteInstance.fFadeState != (float)FadeState.None){
                         // Fades advance once per timed update, not once per frame, so fade length
                         // depends on the update interval. If both fade states are set, red, green
                         // and blue move two steps per update.
@@ -264,7 +264,7 @@ namespace Cortex{
                     }
                     
                     // then see if we need to do any black fading
-                    if (spriteInstance.fFadeBlackState != 0){
+                    if (spriteInstance.fFadeBlackState != (float)FadeBlackState.None){
                         BlackFading(ref data, ref spriteInstance);
                     }
                     
@@ -277,7 +277,7 @@ namespace Cortex{
 
         #region FADING
         public void Fading(ref SpriteData data, ref SpriteInstance instance){
-            if (instance.fFadeState == 1){ // fade in
+            if (instance.fFadeState == (float)FadeState.FadeOn){
                 // make sure were visible
                 instance.bVisible = true;
 
@@ -296,12 +296,12 @@ namespace Cortex{
                     instance.nGreenTint = 255;
                     instance.nBlueTint  = 255;
                     instance.nAlphaTint = 255;
-                    instance.fFadeState = 0;
+                    instance.fFadeState = (float)FadeState.None;
                 }
 
                 // now update the instance tint values
                 instance.SetAlphaTint((byte)instance.nRedTint, (byte)instance.nGreenTint, (byte)instance.nBlueTint, (byte)instance.nAlphaTint);
-            }else if (instance.fFadeState == 2){ // fade out
+            }else if (instance.fFadeState == (float)FadeState.FadeOff){
                 // decrement the red,green,blue tint
                 instance.nRedTint -= instance.nTintStep;
                 instance.nGreenTint -= instance.nTintStep;
@@ -318,7 +318,7 @@ namespace Cortex{
                     instance.nGreenTint = 0;
                     instance.nBlueTint = 0;
                     instance.nAlphaTint = 0;
-                    instance.fFadeState = 0;
+                    instance.fFadeState = (float)FadeState.None;
                 }
 
                 // now update the instance tint values
@@ -331,7 +331,7 @@ namespace Cortex{
         public void BlackFading(ref SpriteData data, ref SpriteInstance instance){
             // Black fades change only red, green and blue. Alpha is kept, so the sprite darkens or
             // brightens without becoming transparent.
-            if (instance.fFadeBlackState == 1){ // fade in
+            if (instance.fFadeBlackState == (float)FadeBlackState.FadeFromBlack){
                 // make sure were visible
                 instance.bVisible = true;
 
@@ -346,12 +346,12 @@ namespace Cortex{
                     instance.nRedTint = 255;
                     instance.nGreenTint = 255;
                     instance.nBlueTint = 255;
-                    instance.fFadeBlackState = 0;
+                    instance.fFadeBlackState = (float)FadeBlackState.None;
                 }
 
                 // now update the instance tint values
                 instance.SetAlphaTint((byte)instance.nRedTint, (byte)instance.nGreenTint, (byte)instance.nBlueTint, (byte)instance.nAlphaTint);
-            }else if (instance.fFadeBlackState == 2){ // fade out
+            }else if (instance.fFadeBlackState == (float)FadeBlackState.FadeToBlack){
                 // decrement the red,green,blue tint
                 instance.nRedTint -= instance.nTintStep;
                 instance.nGreenTint -= instance.nTintStep;
@@ -362,7 +362,7 @@ namespace Cortex{
                     instance.nRedTint = 0;
                     instance.nGreenTint = 0;
                     instance.nBlueTint = 0;
-                    instance.fFadeBlackState = 0;
+                    instance.fFadeBlackState = (float)FadeBlackState.None;
 
                     // Finishing a black fade out also hides the sprite, even though its alpha was
                     // never lowered.
