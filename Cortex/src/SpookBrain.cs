@@ -83,7 +83,7 @@ namespace Cortex
                 }
                 else if (message.nFuncType == (int)SpriteCommand.ChangeDepth)
                 {
-                    inst.fSortDepth = (float)message.fParamA;
+                    inst.fSortDepth = message.fParamA;
                 }
             }
 
