@@ -403,7 +403,7 @@ namespace pigbugegg
            if(instance.nHealth <= 0)
             {
 
-                instance.fFadeState = 2;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = new AtomataState<SpriteData, SpriteInstance>(State_DeadNGone);
                 instance.bNewState = true;
 

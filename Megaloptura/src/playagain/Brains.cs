@@ -57,7 +57,7 @@ namespace playagain
             }
 
             data.instances[0].SetAlphaTint(0, 0, 0, 0);
-            data.instances[0].fFadeState = 1; //fade on
+            data.instances[0].fFadeState = (int)FadeState.FadeOn;
             data.instances[0].currState = State_FadeOn;
             data.instances[0].bNewState = true;
         }
@@ -112,7 +112,7 @@ namespace playagain
         {
             // Unlike the buy option, this goes neutral after the fade. It pulses only once it is
             // selected.
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 instance.currState = State_Neutral;
                 instance.bNewState = true;

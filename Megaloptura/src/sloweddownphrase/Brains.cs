@@ -60,7 +60,7 @@ namespace sloweddownphrase
             // in.
             instance.Scale(20.0f, 20.0f);
             instance.SetAlphaTint(0, 0, 0, 0);
-            instance.fFadeState = 1;
+            instance.fFadeState = (int)FadeState.FadeOn;
             // nHealth is used as the hold time in frames once the phrase is fully shown.
             instance.nHealth = 30;
 
@@ -81,7 +81,7 @@ namespace sloweddownphrase
             }
 
             // Both the fade-in and the shrink must finish before the hold begins.
-            if (instance.fFadeState == 0 && instance.scale.X == 1.0f)
+            if (instance.fFadeState == (int)FadeState.None && instance.scale.X == 1.0f)
             {
                 instance.currState = Waiting;
                 instance.bNewState = true;
@@ -99,7 +99,7 @@ namespace sloweddownphrase
             else
             {
                 // Fade state 2 starts the fade-out; the phrase grows while it fades.
-                instance.fFadeState = 2;
+                instance.fFadeState = (int)FadeState.FadeOff;
 
                 instance.currState = FadeSlowedDownOff;
                 instance.bNewState = true;
@@ -113,7 +113,7 @@ namespace sloweddownphrase
 
             // When the fade reaches 0, the phrase is hidden and returns to idle until the next
             // message.
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 instance.currState = Neutral;
                 instance.bNewState = true;

@@ -151,7 +151,7 @@ namespace squishedbeetle
 
             if (instance.nHealth <= 0)
             {
-                instance.fFadeState = 2;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = State_FadeSquishOff;
                 instance.bNewState = true;
             }
@@ -163,7 +163,7 @@ namespace squishedbeetle
         /// </summary>
         public void State_FadeSquishOff(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 CortexPostOffice.SendMail("squishedbeetle", instance.sInstID, (int)MessageType.Command, 0, "I am dead", null, instance.nID, 0, 0, 0);
             }

@@ -173,7 +173,7 @@ namespace squishedgrubworm
                 //Fade Away
                 instance.nFramesPerSec = 60;
                 // Fade state 2 starts the fade; this brain treats a value of 0 as fully faded.
-                instance.fFadeState = 2;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = new AtomataState<SpriteData, SpriteInstance>(State_FadeSquishOff);
                 instance.bNewState = true;
 
@@ -183,7 +183,7 @@ namespace squishedgrubworm
 
         public void State_FadeSquishOff(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 CortexPostOffice.SendMail("squishedgrubworm", instance.sInstID, (int)MessageType.Command, 0, "I am dead", null, instance.nID, 0, 0, 0);
             }

@@ -147,7 +147,7 @@ namespace squishedmegabug
             if (((SquishedMegaBugData)instance.extra).nPausing <= 0)
             {
                 // Fade state 2 starts the fade; FadeSquishOff waits for it to reach 0.
-                instance.fFadeState = 2;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = State_FadeSquishOff;
                 instance.bNewState = true;
             }
@@ -155,7 +155,7 @@ namespace squishedmegabug
 
         public void State_FadeSquishOff(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 CortexPostOffice.SendMail("squishedmegabug", instance.sInstID, (int)MessageType.Command, 0, "I am dead", null,
                         instance.nID, 0, 0f, 0f);

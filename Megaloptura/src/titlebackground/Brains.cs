@@ -82,14 +82,14 @@ namespace titlebackground
 
             // Setting fFadeState to 1 starts a fade in and 2 a fade out. The states below treat a
             // return to 0 as the fade being done.
-            instance.fFadeState = 1;
+            instance.fFadeState = (int)FadeState.FadeOn;
             instance.currState = State_FadingOn;
             instance.bNewState = true;
         }
 
         private void State_FadingOn(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 instance.currState = State_TimerTilNameState;
                 instance.bNewState = true;
@@ -136,14 +136,14 @@ namespace titlebackground
         {
             CortexPostOffice.SendMail("titlename", "titlebackground", (int)MessageType.Command, 0, "Fade Off");
             // The fade-off of the title name and of this background start on the same frame.
-            instance.fFadeState = 2;
+            instance.fFadeState = (int)FadeState.FadeOff;
             instance.currState = State_FadingOff;
             instance.bNewState = true;
         }
 
         private void State_FadingOff(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 // Hands the loop on to the xbox help screen once this fade has finished.
                 CortexPostOffice.SendMail("xbox_help_inst", "titlebackground", 0, 0, "load xbox help");

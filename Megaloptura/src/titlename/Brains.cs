@@ -35,7 +35,7 @@ namespace titlename
             }
             else if (currMessage.sParamA == "Fade Off")
             {
-                data.instances[0].fFadeState = 2;
+                data.instances[0].fFadeState = (int)FadeState.FadeOff;
                 data.instances[0].currState = State_FadingOff;
                 data.instances[0].bNewState = true;
             }
@@ -62,14 +62,14 @@ namespace titlename
 
         private void State_FadeOn(ref SpriteData data, ref SpriteInstance instance)
         {
-            instance.fFadeState = 1;
+            instance.fFadeState = (int)FadeState.FadeOn;
             instance.currState = State_FadingOn;
             instance.bNewState = true;
         }
 
         private void State_FadingOn(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 // This reply is what lets titlebackground start its pause before the fade-off.
                 CortexPostOffice.SendMail("titlebackground", "titlename", (int)MessageType.Command, 0, "Title Name Up");
@@ -80,7 +80,7 @@ namespace titlename
 
         private void State_FadingOff(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 instance.currState = State_Neutral;
                 instance.bNewState = true;

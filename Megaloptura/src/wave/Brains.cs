@@ -103,7 +103,7 @@ namespace wave
             instance.Scale(20, 20);
             instance.Rotate(fAngle);
             instance.SetAlphaTint(0, 0, 0, 0);
-            instance.fFadeState = 1;
+            instance.fFadeState = (int)FadeState.FadeOn;
             instance.nHealth = 120;
             WaveOn.PlayCue("WaveOn");
             instance.currState = State_FadeWaveOn;
@@ -127,7 +127,7 @@ namespace wave
                 instance.Scale(1, 1);
             }
             // Both the tint fade (fFadeState back to 0) and the zoom must be done before holding.
-            if (instance.fFadeState == 0 && instance.scale.X == 1)
+            if (instance.fFadeState == (int)FadeState.None && instance.scale.X == 1)
             {
                 fAngle = 0;
                 instance.Rotate(fAngle);
@@ -153,7 +153,7 @@ namespace wave
             {
                 // nHealth is reloaded here to count the fade-off frames.
                 instance.nHealth = 120;
-                instance.fFadeState = 2;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = State_FadeWaveOff;
                 instance.bNewState = true;
             }
@@ -171,7 +171,7 @@ namespace wave
                 // The finish needs both the countdown at 30 and the fade done. If the fade is
                 // still running when nHealth passes 30, the countdown stops at 0 and this state
                 // never leaves.
-                if ((instance.nHealth == 30) && (instance.fFadeState == 0))
+                if ((instance.nHealth == 30) && (instance.fFadeState == (int)FadeState.None))
                 {
                     GameGuts.bBetweenLevels = false;
                     GetReady.PlayCue("GetReady");

@@ -68,7 +68,7 @@ namespace wavedigits
             nTempWaveDigits = GameGuts.nWave;
             data.instances[0].nHealth = 120;
             data.instances[0].SetAlphaTint(0, 0, 0, 0);
-            data.instances[0].fFadeState = 1;
+            data.instances[0].fFadeState = (int)FadeState.FadeOn;
 
             // Only the sprites in use get their tint reset and fFadeState set to 1, so digits that
             // are not needed stay transparent.
@@ -79,13 +79,13 @@ namespace wavedigits
                 nTempWaveDigits -= (nDigit * 100);
 
                 data.instances[1].SetAlphaTint(0, 0, 0, 0);
-                data.instances[1].fFadeState = 1;
+                data.instances[1].fFadeState = (int)FadeState.FadeOn;
                 nDigit = nTempWaveDigits / 10;
                 data.instances[1].nFrame = nDigit;
                 nTempWaveDigits -= (nDigit * 10);
 
                 data.instances[2].SetAlphaTint(0, 0, 0, 0);
-                data.instances[2].fFadeState = 1;
+                data.instances[2].fFadeState = (int)FadeState.FadeOn;
                 data.instances[2].nFrame = nTempWaveDigits;
             }
             else if (GameGuts.nWave > 9)
@@ -95,7 +95,7 @@ namespace wavedigits
                 nTempWaveDigits -= (nDigit * 10); 
 
                 data.instances[1].SetAlphaTint(0, 0, 0, 0);
-                data.instances[1].fFadeState = 1;
+                data.instances[1].fFadeState = (int)FadeState.FadeOn;
                 data.instances[1].nFrame = nTempWaveDigits;
             }
             else
@@ -133,7 +133,7 @@ namespace wavedigits
             }
             // This waits on instance 0's fade alone. The other digits start their fade on the same
             // frame and are assumed to finish with it.
-            if (instance.fFadeState == 0 && instance.scale.X == 1)
+            if (instance.fFadeState == (int)FadeState.None && instance.scale.X == 1)
             {
                 fAngle = 0;
                 data.instances[0].Rotate(fAngle);
@@ -154,9 +154,9 @@ namespace wavedigits
             }
             else
             {
-                data.instances[0].fFadeState = 2;
-                data.instances[1].fFadeState = 2;
-                data.instances[2].fFadeState = 2;
+                data.instances[0].fFadeState = (int)FadeState.FadeOff;
+                data.instances[1].fFadeState = (int)FadeState.FadeOff;
+                data.instances[2].fFadeState = (int)FadeState.FadeOff;
                 instance.currState = State_FadeDigitsOff;
                 instance.bNewState = true;
             }
@@ -177,7 +177,7 @@ namespace wavedigits
 
             // When instance 0 has faded, the round restarts: the player-lost flag clears,
             // background is told to start spawning, and the wait state lifts.
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 data.instances[0].bVisible = false;
                 data.instances[1].bVisible = false;

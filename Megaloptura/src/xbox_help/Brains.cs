@@ -52,7 +52,7 @@ namespace xbox_help
             // Reset to transparent so that each loop fades in from nothing again.
             instance.SetAlphaTint(0, 0, 0, 0);
 
-            instance.fFadeState = 1;
+            instance.fFadeState = (int)FadeState.FadeOn;
             instance.currState = State_FadeOn;
             instance.bNewState = true;
         }
@@ -64,7 +64,7 @@ namespace xbox_help
             nMaxFrameCount = 400;
             nFrameCount = 0;
 
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 instance.currState = State_PauseForEffect;
                 instance.bNewState = true;
@@ -79,7 +79,7 @@ namespace xbox_help
             }
             else
             {
-                instance.fFadeState = 2;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = State_FadeOff;
                 instance.bNewState = true;
             }
@@ -87,7 +87,7 @@ namespace xbox_help
 
         private void State_FadeOff(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 instance.bVisible = false;
                 // Passes the loop on to the keyboard help screen.
