@@ -38,7 +38,7 @@ namespace randompu
                     CortexPostOffice.SendMail("crippledphrase", "crippler", (int)MessageType.Command, 0, "Show Crippled");
                     CortexPostOffice.SendMail("pusher", "crippler", (int)MessageType.Command, 0, "Player has been crippled");
                     CortexPostOffice.SendMail("powerupmeter", "crippler", (int)MessageType.Command, 0, "Stop Meter");
-                    GameGuts.bPowerUpSpawned[1] = false;
+                    GameGuts.bPowerUpSpawned[(int)GameGuts.PowerUpType.Crippler] = false;
                     GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.Crippler;
                     GameGuts.bSpawnedCrippler = false;
                     GameGuts.bCrippledPusher = true;
@@ -52,7 +52,7 @@ namespace randompu
                     GameGuts.nPowerUpTimer = 1800;
                     CortexPostOffice.SendMail("powerupmeter", "powerupbrain", (int)MessageType.Command, 0, "Show Meter");
                     GameGuts.bPowerUpMeter = true;
-                    GameGuts.bPowerUpSpawned[2] = false;
+                    GameGuts.bPowerUpSpawned[(int)GameGuts.PowerUpType.SpeedUp] = false;
                     GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.SpeedUp;
                     bRandomized = true;
                     nRandPU = 0;
@@ -65,7 +65,7 @@ namespace randompu
                     {
                         CortexPostOffice.SendMail("ugottanuke", "random_pu", (int)MessageType.Command, 0, "Show UGottaNuke");
                         CortexPostOffice.SendMail("nukes", "random_pu", (int)MessageType.Command, 0, "Player gets another nuke");
-                        GameGuts.bPowerUpSpawned[3] = false;
+                        GameGuts.bPowerUpSpawned[(int)GameGuts.PowerUpType.ExtraNuke] = false;
 
                     }
                     else
@@ -75,7 +75,7 @@ namespace randompu
                         GameGuts.nPowerUpTimer = 1800;
                         CortexPostOffice.SendMail("powerupmeter", "powerupbrain", (int)MessageType.Command, 0, "Show Meter");
                         GameGuts.bPowerUpMeter = true;
-                        GameGuts.bPowerUpSpawned[8] = false;
+                        GameGuts.bPowerUpSpawned[(int)GameGuts.PowerUpType.SlowedDown] = false;
                         GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.SlowedDown;
                     }
 
@@ -90,7 +90,7 @@ namespace randompu
                     {
                         CortexPostOffice.SendMail("extralifephrase", "extralife", (int)MessageType.Command, 0, "Show Extra Life Phrase");
                         CortexPostOffice.SendMail("pusher", "extralife", (int)MessageType.Command, 0, "We hit a power up");
-                        GameGuts.bPowerUpSpawned[4] = false;
+                        GameGuts.bPowerUpSpawned[(int)GameGuts.PowerUpType.ExtraLife] = false;
                         CortexPostOffice.SendMail("lives", "extralife", (int)MessageType.Command, 0, "Player gets another life");
                     }
                     else
@@ -104,7 +104,7 @@ namespace randompu
                         CortexPostOffice.SendMail("crippledphrase", "crippler", (int)MessageType.Command, 0, "Show Crippled");
                         CortexPostOffice.SendMail("pusher", "crippler", (int)MessageType.Command, 0, "Player has been crippled");
                         CortexPostOffice.SendMail("powerupmeter", "crippler", (int)MessageType.Command, 0, "Stop Meter");
-                        GameGuts.bPowerUpSpawned[1] = false;
+                        GameGuts.bPowerUpSpawned[(int)GameGuts.PowerUpType.Crippler] = false;
                         GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.Crippler;
                         GameGuts.bSpawnedCrippler = false;
                         GameGuts.bCrippledPusher = true;
@@ -124,7 +124,7 @@ namespace randompu
                     GameGuts.nPowerUpTimer = 1800;
                     CortexPostOffice.SendMail("powerupmeter", "powerupbrain", (int)MessageType.Command, 0, "Show Meter");
                     GameGuts.bPowerUpMeter = true;
-                    GameGuts.bPowerUpSpawned[5] = false;
+                    GameGuts.bPowerUpSpawned[(int)GameGuts.PowerUpType.Guns] = false;
                     GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.Guns;
                     bRandomized = true;
                     nRandPU = 0;
@@ -140,7 +140,7 @@ namespace randompu
                         GameGuts.nPowerUpTimer = 1800;
                         CortexPostOffice.SendMail("powerupmeter", "powerupbrain", (int)MessageType.Command, 0, "Show Meter");
                         GameGuts.bPowerUpMeter = true;
-                        GameGuts.bPowerUpSpawned[2] = false;
+                        GameGuts.bPowerUpSpawned[(int)GameGuts.PowerUpType.SpeedUp] = false;
                         GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.SpeedUp;
                     }
                     else
@@ -167,7 +167,7 @@ namespace randompu
                         CortexPostOffice.SendMail("powerupmeter", "powerupbrain", (int)MessageType.Command, 0, "Show Meter");
                         GameGuts.bPowerUpMeter = true;
                         GameGuts.bSpawnedDblPusher = false;
-                        GameGuts.bPowerUpSpawned[6] = false;
+                        GameGuts.bPowerUpSpawned[(int)GameGuts.PowerUpType.DoublePusher] = false;
                         GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.DoublePusher;
                     }
                     bRandomized = true;
@@ -180,7 +180,7 @@ namespace randompu
                     GameGuts.nPowerUpTimer = 1800;
                     CortexPostOffice.SendMail("powerupmeter", "powerupbrain", (int)MessageType.Command, 0, "Show Meter");
                     GameGuts.bPowerUpMeter = true;
-                    GameGuts.bPowerUpSpawned[8] = false;
+                    GameGuts.bPowerUpSpawned[(int)GameGuts.PowerUpType.SlowedDown] = false;
                     GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.SlowedDown;
                     bRandomized = true;
                     nRandPU = 0;
@@ -189,7 +189,7 @@ namespace randompu
             }
 
             // Slot 7 is cleared whatever effect was rolled.
-            GameGuts.bPowerUpSpawned[7] = false;
+            GameGuts.bPowerUpSpawned[(int)GameGuts.PowerUpType.RandomPU] = false;
         }
     }
 }

@@ -15,7 +15,7 @@ namespace sloweddown
             // meter.
             CortexPostOffice.SendMail("sloweddownphrase", "sloweddown", (int)MessageType.Command, 0, "Show Slowed Down");
             CortexPostOffice.SendMail("pusher", "sloweddown", (int)MessageType.Command, 0, "We hit a power up");
-            GameGuts.bPowerUpSpawned[8] = false;
+            GameGuts.bPowerUpSpawned[(int)GameGuts.PowerUpType.SlowedDown] = false;
             GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.SlowedDown;
         }
     }
