@@ -405,7 +405,7 @@ namespace pigbug
             {
                 //Calculate amount that pigbug was pulled upwards before being severed
                 //Tally up points,
-                Megaloptura.GameGuts.nScore += (uint)Megaloptura.GameGuts.nBugPoints[3];
+                Megaloptura.GameGuts.nScore += (uint)Megaloptura.GameGuts.nBugPoints[(int)Megaloptura.GameGuts.BugType.PigBug];
 
                 //Pause for another few cycles after being split
                 ((PigBugData)instance.extra).nPausing = 30;

@@ -217,7 +217,7 @@ namespace pigbugegg
             {
                 if (((PigBugEggData)instance.extra).nSpawnColumn < ((PigBugEggData)instance.extra).nColumnToSpawnIn)
                 {
-                    ((pigbugegg.PigBugEggData)(instance.extra)).nMoveAmount = (((pigbugegg.PigBugEggData)(instance.extra)).nColumnToSpawnIn - ((pigbugegg.PigBugEggData)(instance.extra)).nSpawnColumn) * 79;
+                    ((pigbugegg.PigBugEggData)(instance.extra)).nMoveAmount = (((pigbugegg.PigBugEggData)(instance.extra)).nColumnToSpawnIn - ((pigbugegg.PigBugEggData)(instance.extra)).nSpawnColumn) * Megaloptura.GameGuts.nColumnWidth;
                     Megaloptura.GameGuts.bSpawnedCol[((PigBugEggData)instance.extra).nColumnToSpawnIn] = true;
                     instance.currState = new AtomataState<SpriteData, SpriteInstance>(State_MoveRight);
                     instance.bNewState = true;
@@ -226,7 +226,7 @@ namespace pigbugegg
                 }
                 else if (((PigBugEggData)(instance.extra)).nSpawnColumn > ((PigBugEggData)instance.extra).nColumnToSpawnIn)
                 {
-                    ((pigbugegg.PigBugEggData)(instance.extra)).nMoveAmount = (((pigbugegg.PigBugEggData)(instance.extra)).nSpawnColumn - ((pigbugegg.PigBugEggData)(instance.extra)).nColumnToSpawnIn) * 79;
+                    ((pigbugegg.PigBugEggData)(instance.extra)).nMoveAmount = (((pigbugegg.PigBugEggData)(instance.extra)).nSpawnColumn - ((pigbugegg.PigBugEggData)(instance.extra)).nColumnToSpawnIn) * Megaloptura.GameGuts.nColumnWidth;
                     Megaloptura.GameGuts.bSpawnedCol[((PigBugEggData)instance.extra).nColumnToSpawnIn] = true;
                     instance.currState = new AtomataState<SpriteData, SpriteInstance>(State_MoveLeft);
                     instance.bNewState = true;

@@ -83,7 +83,7 @@ namespace squishedbeetle
                 NewSquishedBeetle.bNewState = true;
                 // The origin is the right edge of the 60-wide frame, with Y offset so that the
                 // 48-high body sits at the bottom of the frame.
-                NewSquishedBeetle.origin.X = (float)60;
+                NewSquishedBeetle.origin.X = nMyWidth;
                 NewSquishedBeetle.origin.Y = (float)(data.nFrameHeight - nMyHeight);
                 // The frame starts at -1 because State_Splatting increments it before checking for
                 // frame 0, so the scream plays on the first tick.
