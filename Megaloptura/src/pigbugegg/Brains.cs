@@ -114,7 +114,7 @@ namespace pigbugegg
                 ((PigBugEggData)newInstance.extra).nSpawnColumn = currMessage.nParamB;
                 
                 newInstance.origin.X = nMyWidth;
-                newInstance.origin.Y = (int)data.nFrameHeight - nMyHeight;
+                newInstance.origin.Y = data.nFrameHeight - nMyHeight;
 
                 nRandom = new Random(Guid.NewGuid().GetHashCode());
                 // Next(1, 3) returns 1 or 2, picking the animation direction.

@@ -134,7 +134,7 @@ namespace pusher
 				((PushData)data.instances[GameGuts.nActivePusher].extra).PlayPusherHitSound(ref this.PusherHitSoundBank);
 
 				// A crippled pusher retracts without the normal retract sound and keeps its frame.
-				if ((AtomataState<SpriteData, SpriteInstance>)data.instances[GameGuts.nActivePusher].currState == State_CrippledPushing)
+				if (data.instances[GameGuts.nActivePusher].currState == State_CrippledPushing)
 				{
 					data.instances[GameGuts.nActivePusher].currState = new AtomataState<SpriteData, SpriteInstance>(State_CrippledRetracting);
 					data.instances[GameGuts.nActivePusher].bNewState = true;
@@ -151,7 +151,7 @@ namespace pusher
 			else if (currMessage.sParamA == "Player has lost a life")
 			{	
 				// A parked pusher is left alone so it does not replay the retract sound.
-				if ((AtomataState<SpriteData, SpriteInstance>)data.instances[GameGuts.nActivePusher].currState != State_Parked)
+				if (data.instances[GameGuts.nActivePusher].currState != State_Parked)
 				{
 					((PushData)data.instances[GameGuts.nActivePusher].extra).PlayRetractorSound(ref RetractorSoundBank);
 
@@ -193,7 +193,7 @@ namespace pusher
 			{
 				// Skips while the active pusher is still returning from a shot so a repeated
 				// message does not restart guns mode mid-shot.
-				if ((AtomataState<SpriteData, SpriteInstance>)data.instances[GameGuts.nActivePusher].currState != State_GunsReturning)
+				if (data.instances[GameGuts.nActivePusher].currState != State_GunsReturning)
 				{
 					data.instances[GameGuts.nActivePusher].currState = new AtomataState<SpriteData, SpriteInstance>(State_GunsRetracting);
 					data.instances[GameGuts.nActivePusher].bNewState = true;

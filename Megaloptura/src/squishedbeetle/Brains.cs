@@ -84,7 +84,7 @@ namespace squishedbeetle
                 // The origin is the right edge of the 60-wide frame, with Y offset so that the
                 // 48-high body sits at the bottom of the frame.
                 NewSquishedBeetle.origin.X = nMyWidth;
-                NewSquishedBeetle.origin.Y = (float)(data.nFrameHeight - nMyHeight);
+                NewSquishedBeetle.origin.Y = data.nFrameHeight - nMyHeight;
                 // The frame starts at -1 because State_Splatting increments it before checking for
                 // frame 0, so the scream plays on the first tick.
                 NewSquishedBeetle.nFrame = -1;
