@@ -777,7 +777,7 @@ namespace pusher
 				// The 60-pixel recoil is undone by GunsReturning at one pixel a frame, giving a
 				// 60-frame gap between shots.
 				instance.position.Y += 60.0f;
-				CortexPostOffice.SendMail("bullets", "pusher", (int)bullets.Brains.MuteList.Pusher, 0, "We're firing", null, nActivePusher, 0, instance.position.X, instance.position.Y);
+				CortexPostOffice.SendMail("bullets", "pusher", (int)MessageType.Command, 0, "We're firing", null, nActivePusher, 0, instance.position.X, instance.position.Y);
 			}
 
 			instance.currState = new AtomataState<SpriteData, SpriteInstance>(State_GunsReturning);
