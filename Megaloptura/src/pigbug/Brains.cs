@@ -369,8 +369,7 @@ namespace pigbug
             Megaloptura.GameGuts.nRandom = new System.Random(Guid.NewGuid().GetHashCode());
             // Spreading the delay this way makes bugs on different columns burst at different
             // times.
-            int nRandomClicks = Megaloptura.GameGuts.nRandom.Next(60, 181);
-            ((PigBugData)instance.extra).nDeathClock = nRandomClicks;
+            ((PigBugData)instance.extra).nDeathClock = Megaloptura.GameGuts.nRandom.Next(60, 181);
 
             //Place bug into state that will explode on the set column
             instance.currState = State_DieingByNuke;
