@@ -38,57 +38,57 @@ namespace squishedmegabug
             if (currMessage.sParamA == "spawn a squished megabug")
             {
                 // The instance name carries nParamA, so each ID gets its own name.
-                SpriteInstance EggSInst = data.CreateInstance("squishedmegabug_inst" + currMessage.nParamA, currMessage.fParamA,
+                SpriteInstance NewSquishedMegaBug = data.CreateInstance("squishedmegabug_inst" + currMessage.nParamA, currMessage.fParamA,
                     currMessage.fParamB, 0f, 0f);
-                EggSInst.nID = currMessage.nParamA;               
-                EggSInst.bVisible = true;
+                NewSquishedMegaBug.nID = currMessage.nParamA;               
+                NewSquishedMegaBug.bVisible = true;
 
                 // Sort depth rises by 0.001 per ID from 0 to 7, so remains never share a depth;
                 // any other ID keeps whatever default CreateInstance gives.
                 switch (currMessage.nParamA)
                 {
                     case 7:
-                        EggSInst.fSortDepth = 0.857f;
+                        NewSquishedMegaBug.fSortDepth = 0.857f;
                         break;
                     case 6:
-                        EggSInst.fSortDepth = 0.856f;
+                        NewSquishedMegaBug.fSortDepth = 0.856f;
                         break;
                     case 5:
-                        EggSInst.fSortDepth = 0.855f;
+                        NewSquishedMegaBug.fSortDepth = 0.855f;
                         break;
                     case 4:
-                        EggSInst.fSortDepth = 0.854f;
+                        NewSquishedMegaBug.fSortDepth = 0.854f;
                         break;
                     case 3:
-                        EggSInst.fSortDepth = 0.853f;
+                        NewSquishedMegaBug.fSortDepth = 0.853f;
                         break;
                     case 2:
-                        EggSInst.fSortDepth = 0.852f;
+                        NewSquishedMegaBug.fSortDepth = 0.852f;
                         break;
                     case 1:
-                        EggSInst.fSortDepth = 0.851f;
+                        NewSquishedMegaBug.fSortDepth = 0.851f;
                         break;
                     case 0:
-                        EggSInst.fSortDepth = 0.850f;
+                        NewSquishedMegaBug.fSortDepth = 0.850f;
                         break;
                 }
 
-                EggSInst.currState = State_Splatting;
-                EggSInst.bNewState = true;
+                NewSquishedMegaBug.currState = State_Splatting;
+                NewSquishedMegaBug.bNewState = true;
 
                 // Origin sits at the right edge and nMyHeight up from the frame bottom, e.g. a 100
                 // pixel frame gives an origin Y of 41.
-                EggSInst.origin.X = nMyWidth;
-                EggSInst.origin.Y = data.nFrameHeight - nMyHeight;
+                NewSquishedMegaBug.origin.X = nMyWidth;
+                NewSquishedMegaBug.origin.Y = data.nFrameHeight - nMyHeight;
 
                 SquishedMegaBugData SquishedMegaBug = new SquishedMegaBugData();
-                EggSInst.extra = SquishedMegaBug;
-                ((SquishedMegaBugData)EggSInst.extra).nSpawnColumn = currMessage.nParamB;
+                NewSquishedMegaBug.extra = SquishedMegaBug;
+                ((SquishedMegaBugData)NewSquishedMegaBug.extra).nSpawnColumn = currMessage.nParamB;
 
                 // Starts one before the first frame because State_Splatting increments before
                 // testing, so frame 0 is the first one drawn and plays the sound.
-                EggSInst.nFrame = -1;
-                EggSInst.nAnimDirection = 1;
+                NewSquishedMegaBug.nFrame = -1;
+                NewSquishedMegaBug.nAnimDirection = 1;
             }
             // Removal is by ID, sent by State_FadeSquishOff once the fade has finished.
             if (currMessage.sParamA == "I am dead")
