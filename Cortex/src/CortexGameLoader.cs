@@ -223,7 +223,7 @@ namespace Cortex
 							break;
 
 						default: 
-							string sMsg = " ERROR: Game.mana <header> corrupted.\r\n Unknown tag: <" + sTag + ">";
+							string sMsg = " ERROR: Game.mind <header> corrupted.\r\n Unknown tag: <" + sTag + ">";
 							CortexError.Post( sMsg );
                             throw new XmlException( sMsg );
 					} 
@@ -244,7 +244,7 @@ namespace Cortex
 			// first.
 			if ( !bFin ) 
 			{
-				string sMsg = " ERROR: Game.mana <header> corrupted.";
+				string sMsg = " ERROR: Game.mind <header> corrupted.";
 				CortexError.Post( sMsg );
 				throw new XmlException( sMsg );
 			}
@@ -354,7 +354,7 @@ namespace Cortex
 							break;
 
 						default: 
-							string sMsg = " ERROR: Game.mana <display> corrupted.\r\n Unknown tag: <" + sTag + ">";
+							string sMsg = " ERROR: Game.mind <display> corrupted.\r\n Unknown tag: <" + sTag + ">";
 							CortexError.Post( sMsg );
                             throw new XmlException( sMsg );
 					} 
@@ -372,7 +372,7 @@ namespace Cortex
 
 			if ( !bFin ) 
 			{
-				string sMsg = " ERROR: Game.mana <display> corrupted.";
+				string sMsg = " ERROR: Game.mind <display> corrupted.";
 				CortexError.Post( sMsg );
 				throw new XmlException( sMsg );
 			}
@@ -510,7 +510,7 @@ namespace Cortex
 							break;
 
 						default: 
-							string sMsg = " ERROR: Game.mana <camera> corrupted.\r\n Unknown tag: <" + sTag + ">";
+							string sMsg = " ERROR: Game.mind <camera> corrupted.\r\n Unknown tag: <" + sTag + ">";
 							CortexError.Post( sMsg );
                             throw new XmlException( sMsg );
 					} 
@@ -528,7 +528,7 @@ namespace Cortex
 
 			if ( !bFin ) 
 			{
-				string sMsg = " ERROR: Game.mana <camera> corrupted.";
+				string sMsg = " ERROR: Game.mind <camera> corrupted.";
 				CortexError.Post( sMsg );
 				throw new XmlException( sMsg );
 			}
@@ -628,7 +628,7 @@ namespace Cortex
 							break;
 
 						default: 
-							string sMsg = " ERROR: Game.mana Vector3 corrupted.\r\n Unknown tag: <" + sTag + ">";
+							string sMsg = " ERROR: Game.mind Vector3 corrupted.\r\n Unknown tag: <" + sTag + ">";
 							CortexError.Post( sMsg );
                             throw new XmlException( sMsg );
 					} 
@@ -649,7 +649,7 @@ namespace Cortex
 
 			if ( !bFin ) 
 			{
-				string sMsg = " ERROR: Game.mana Vector3 corrupted.";
+				string sMsg = " ERROR: Game.mind Vector3 corrupted.";
 				CortexError.Post( sMsg );
 				throw new XmlException( sMsg );
 			}
@@ -718,7 +718,7 @@ namespace Cortex
 							break;
 
 						default: 
-							string sMsg = " ERROR: Game.mana <audiozone> corrupted.\r\n Unknown tag: <" + sTag + ">";
+							string sMsg = " ERROR: Game.mind <audiozone> corrupted.\r\n Unknown tag: <" + sTag + ">";
 							CortexError.Post( sMsg );
                             throw new XmlException( sMsg );
 					} 
@@ -736,7 +736,7 @@ namespace Cortex
 
 			if ( !bFin ) 
 			{
-				string sMsg = " ERROR: Game.mana <audiozone> corrupted.";
+				string sMsg = " ERROR: Game.mind <audiozone> corrupted.";
 				CortexError.Post( sMsg );
 				throw new XmlException( sMsg );
 			}
@@ -812,7 +812,7 @@ namespace Cortex
 							break;
 
 						default: 
-							string sMsgB = " ERROR: Game.mana <playarea> corrupted.\r\n Unknown tag: <" + sTag + ">";
+							string sMsgB = " ERROR: Game.mind <playarea> corrupted.\r\n Unknown tag: <" + sTag + ">";
 							CortexError.Post( sMsgB );
                             throw new XmlException( sMsgB );
 					} 
@@ -830,7 +830,7 @@ namespace Cortex
 							break;
 
 						default: 
-							string sMsg = " ERROR: Game.mana <playarea> corrupted.\r\n Unknown tag: <" + sTag + ">";
+							string sMsg = " ERROR: Game.mind <playarea> corrupted.\r\n Unknown tag: <" + sTag + ">";
 							CortexError.Post( sMsg );
                             throw new XmlException( sMsg );
 					} 
@@ -848,7 +848,7 @@ namespace Cortex
 
 			if ( !bFin ) 
 			{
-				string sMsg = " ERROR: Game.mana <playarea> corrupted.";
+				string sMsg = " ERROR: Game.mind <playarea> corrupted.";
 				CortexError.Post( sMsg );
 				throw new XmlException( sMsg );
 			}
@@ -1241,7 +1241,7 @@ namespace Cortex
 							break;
 
 						default: 
-							string sMsgB = " ERROR: Game.mana <sprite> corrupted.\r\n Unknown tag: <" + sTag + ">";
+							string sMsgB = " ERROR: Game.mind <sprite> corrupted.\r\n Unknown tag: <" + sTag + ">";
 							CortexError.Post( sMsgB );
 							throw new XmlException( sMsgB );
 					} 
@@ -1305,7 +1305,7 @@ namespace Cortex
 						    break;
 
 						default: 
-							string sMsg = " ERROR: Game.mana <sprite> corrupted.\r\n Unknown tag: <" + sTag + ">";
+							string sMsg = " ERROR: Game.mind <sprite> corrupted.\r\n Unknown tag: <" + sTag + ">";
 							CortexError.Post( sMsg );
                             throw new XmlException( sMsg );
 					} 
@@ -1323,7 +1323,7 @@ namespace Cortex
 
 			if ( !bFin ) 
 			{
-				string sMsg = " ERROR: Game.mana <sprite> corrupted.";
+				string sMsg = " ERROR: Game.mind <sprite> corrupted.";
 				CortexError.Post( sMsg );
 				throw new XmlException( sMsg );
 			}
@@ -1438,7 +1438,7 @@ namespace Cortex
 							break;
 
 						default:
-							string sMsgB = " ERROR: Game.mana <font> corrupted.\r\n Unknown tag: <" + sTag + ">";
+							string sMsgB = " ERROR: Game.mind <font> corrupted.\r\n Unknown tag: <" + sTag + ">";
 							CortexError.Post( sMsgB );
                             throw new XmlException( sMsgB );
 					} 
@@ -1473,7 +1473,7 @@ namespace Cortex
 							break;
 
 						default:
-							string sMsg = " ERROR: Game.mana <font> corrupted.\r\n Unknown tag: <" + sTag + ">";
+							string sMsg = " ERROR: Game.mind <font> corrupted.\r\n Unknown tag: <" + sTag + ">";
 							CortexError.Post( sMsg );
                             throw new XmlException( sMsg );
 					} 
@@ -1491,7 +1491,7 @@ namespace Cortex
 
 			if ( !bFin ) 
 			{
-				string sMsg = " ERROR: Game.mana <font> corrupted.";
+				string sMsg = " ERROR: Game.mind <font> corrupted.";
 				CortexError.Post( sMsg );
 				throw new XmlException( sMsg );
 			}
@@ -1756,7 +1756,7 @@ namespace Cortex
 							break;
 
 						default: 
-							string sMsg = " ERROR: Game.mana <asset> corrupted.\r\n Unknown tag: <" + sTag + ">";
+							string sMsg = " ERROR: Game.mind <asset> corrupted.\r\n Unknown tag: <" + sTag + ">";
 							CortexError.Post( sMsg );
                             throw new XmlException( sMsg ); 
 					} 
@@ -1774,7 +1774,7 @@ namespace Cortex
 
 			if ( !bFin ) 
 			{
-				string sMsg = " ERROR: Game.mana <asset> corrupted.";
+				string sMsg = " ERROR: Game.mind <asset> corrupted.";
 				CortexError.Post( sMsg );
 				throw new XmlException( sMsg );
 			}
@@ -1847,7 +1847,7 @@ namespace Cortex
 							break;
 
 						default: 
-							string sMsg = " ERROR: Game.mana <sound> corrupted.\r\n Unknown tag: <" + sTag + ">";
+							string sMsg = " ERROR: Game.mind <sound> corrupted.\r\n Unknown tag: <" + sTag + ">";
 							CortexError.Post( sMsg );
                             throw new XmlException( sMsg ); 
 					} 
@@ -1865,7 +1865,7 @@ namespace Cortex
 
 			if ( !bFin ) 
 			{
-				string sMsg = " ERROR: Game.mana <sound> corrupted.";
+				string sMsg = " ERROR: Game.mind <sound> corrupted.";
 				CortexError.Post( sMsg );
 				throw new XmlException( sMsg );
 			}
@@ -1954,7 +1954,7 @@ namespace Cortex
 									break;
 
 								default:
-									string sMsgC = " ERROR: Game.mana <sequence><direction> corrupted.\r\n Bad directive: \"" + sValue + "\"";
+									string sMsgC = " ERROR: Game.mind <sequence><direction> corrupted.\r\n Bad directive: \"" + sValue + "\"";
 									CortexError.Post( sMsgC );
                                     throw new XmlException( sMsgC );
 							} 
@@ -1996,7 +1996,7 @@ namespace Cortex
 									break;
 
 								default:
-									string sMsgD = " ERROR: Game.mana <sequence><animastyle> corrupted.\r\n Bad directive: \"" + sValue + "\"";
+									string sMsgD = " ERROR: Game.mind <sequence><animastyle> corrupted.\r\n Bad directive: \"" + sValue + "\"";
 									CortexError.Post( sMsgD );
                                     throw new XmlException( sMsgD );
 							} 
@@ -2012,7 +2012,7 @@ namespace Cortex
 							break;
 
 						default: 
-							string sMsg = " ERROR: Game.mana <sequence> corrupted.\r\n Unknown tag: <" + sTag + ">";
+							string sMsg = " ERROR: Game.mind <sequence> corrupted.\r\n Unknown tag: <" + sTag + ">";
 							CortexError.Post( sMsg );
                             throw new XmlException( sMsg ); 
 					} 
@@ -2030,7 +2030,7 @@ namespace Cortex
 
 			if ( !bFin ) 
 			{
-				string sMsg = " ERROR: Game.mana <sequence> corrupted.";
+				string sMsg = " ERROR: Game.mind <sequence> corrupted.";
 				CortexError.Post( sMsg );
 				throw new XmlException( sMsg );
 			}
@@ -2140,7 +2140,7 @@ namespace Cortex
 							} 
 							else
 							{
-								string sMsg = " ERROR: Game.mana <instance><visible> corrupted.\r\n Bad directive: \"" + sValue + "\"";
+								string sMsg = " ERROR: Game.mind <instance><visible> corrupted.\r\n Bad directive: \"" + sValue + "\"";
 								CortexError.Post( sMsg );
                                 throw new XmlException( sMsg );
 							}
@@ -2191,7 +2191,7 @@ namespace Cortex
 							break;
 
 						default: 
-							string sMsgB = " ERROR: Game.mana <instance> corrupted.\r\n Unknown tag: <" + sTag + ">";
+							string sMsgB = " ERROR: Game.mind <instance> corrupted.\r\n Unknown tag: <" + sTag + ">";
 							CortexError.Post( sMsgB );
                             throw new XmlException( sMsgB );
 					} 
@@ -2209,7 +2209,7 @@ namespace Cortex
 
 			if ( !bFin ) 
 			{
-				string sMsg = " ERROR: Game.mana <instance> corrupted.";
+				string sMsg = " ERROR: Game.mind <instance> corrupted.";
 				CortexError.Post( sMsg );
 				throw new XmlException( sMsg );
 			}
@@ -2306,7 +2306,7 @@ namespace Cortex
 							} 
 							else
 							{
-								string sMsg = " ERROR: Game.mana <instance><visible> corrupted.\r\n Bad directive: \"" + sValue + "\"";
+								string sMsg = " ERROR: Game.mind <instance><visible> corrupted.\r\n Bad directive: \"" + sValue + "\"";
 								CortexError.Post( sMsg );
                                 throw new XmlException( sMsg );
 							}
@@ -2393,7 +2393,7 @@ namespace Cortex
 							break;
 
 						default: 
-							string sMsgB = " ERROR: Game.mana <font><instance> corrupted.\r\n Unknown tag: <" + sTag + ">";
+							string sMsgB = " ERROR: Game.mind <font><instance> corrupted.\r\n Unknown tag: <" + sTag + ">";
 							CortexError.Post( sMsgB );
                             throw new XmlException( sMsgB );
 					} 
@@ -2411,7 +2411,7 @@ namespace Cortex
 
 			if ( !bFin ) 
 			{
-				string sMsg = " ERROR: Game.mana <font><instance> corrupted.";
+				string sMsg = " ERROR: Game.mind <font><instance> corrupted.";
 				CortexError.Post( sMsg );
 				throw new XmlException( sMsg );
 			}
@@ -2507,7 +2507,7 @@ namespace Cortex
 							} 
 							else
 							{
-								string sMsg = " ERROR: Game.mana <model><instance><visible> corrupted.\r\n Bad directive: \"" + sValue + "\"";
+								string sMsg = " ERROR: Game.mind <model><instance><visible> corrupted.\r\n Bad directive: \"" + sValue + "\"";
 								CortexError.Post( sMsg );
                                 throw new XmlException( sMsg );
 							}
@@ -2553,7 +2553,7 @@ namespace Cortex
 							break;
 
 						default: 
-							string sMsgB = " ERROR: Game.mana <model><instance> corrupted.\r\n Unknown tag: <" + sTag + ">";
+							string sMsgB = " ERROR: Game.mind <model><instance> corrupted.\r\n Unknown tag: <" + sTag + ">";
 							CortexError.Post( sMsgB );
                             throw new XmlException( sMsgB );
 					} 
@@ -2571,7 +2571,7 @@ namespace Cortex
 
 			if ( !bFin ) 
 			{
-				string sMsg = " ERROR: Game.mana <model><instance> end tag not found.";
+				string sMsg = " ERROR: Game.mind <model><instance> end tag not found.";
 				CortexError.Post( sMsg );
 				throw new XmlException( sMsg );
 			}
@@ -2646,7 +2646,7 @@ namespace Cortex
 							break;
 
 						default: 
-							string sMsg = " ERROR: Game.mana <array> corrupted.\r\n Unknown tag: <" + sTag + ">";
+							string sMsg = " ERROR: Game.mind <array> corrupted.\r\n Unknown tag: <" + sTag + ">";
 							CortexError.Post( sMsg );
                             throw new XmlException( sMsg );
 					} 
