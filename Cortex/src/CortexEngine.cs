@@ -390,12 +390,12 @@ namespace Cortex
                     CortexMessage msgCurr = CortexPostOffice.MailBoxes[nEngineMailbox].Messages[m];
                     switch (msgCurr.nMsgType)
                     {
-                        case 1: // Function message
+                        case (int)MessageType.Command: // Function message
 
                             // Load or continue game
                             switch (msgCurr.nFuncType)
                             {
-                                case 1: // Play game
+                                case (int)CommandFunc.LoadPlayArea: // Play game
 
                                     // Determine which area in the game to play
                                     int nPlayArea = -1;
@@ -436,7 +436,7 @@ namespace Cortex
 
                                     break;
 
-                                case 2: // Toggle fullscreen
+                                case (int)CommandFunc.FullscreenToggle:
 
                                     // User toggles fullscreen during init or game - recommend on startup only
                                     if (CortexGlobals.bSwitchable)
@@ -456,7 +456,7 @@ namespace Cortex
                                     }
                                     break;
 
-                                case 3: // Minimize game
+                                case (int)CommandFunc.MinimizeGame:
 
                                     // Optional minimize the game window to get back to desktop
 #if WINDOWS
@@ -468,39 +468,39 @@ namespace Cortex
 
                                     break;
 
-                                case 4: // Activate menu
+                                case (int)CommandFunc.ActivateMenu:
 
                                     // This sets GameMenu to be visible and TopLeft in the Player One rotation
                                     CortexGlobals.bMenuActive = true;
                                     break;
 
-                                case 5: // Deactivate menu
+                                case (int)CommandFunc.DeactivateMenu:
 
                                     CortexGlobals.bMenuActive = false;
                                     break;
 
-                                case 6: // Disable input
+                                case (int)CommandFunc.PlayerIsPassive: // Disable input
 
                                     CortexGlobals.bAcceptingInput = false;
                                     break;
 
-                                case 7: // Enable input
+                                case (int)CommandFunc.PlayerIsActive: // Enable input
 
                                     CortexGlobals.bAcceptingInput = true;
                                     break;
 
-                                case 9: // Show mouse
+                                case (int)CommandFunc.ShowMouse:
 
                                     IsMouseVisible = true;
                                     CortexGlobals.gameMickey.bUsesMouseCursor = true;
                                     break;
 
-                                case 8: // Hide mouse
+                                case (int)CommandFunc.HideMouse:
                                     IsMouseVisible = false;
                                     CortexGlobals.gameMickey.bUsesMouseCursor = false;
                                     break;
 
-                                case 10: // Quit
+                                case (int)CommandFunc.ExitGame:
                                     Exit();
                                     break;
 
@@ -524,33 +524,33 @@ namespace Cortex
                     CortexMessage msgCurr = CortexPostOffice.MailBoxes[nAudioMailbox].Messages[m];
                     switch (msgCurr.nMsgType)
                     {
-                        case 1: // Function message
+                        case (int)MessageType.Command: // Function message
 
                             // Run the audio engine functions
                             switch (msgCurr.nFuncType)
                             {
                                 // Handle specific function here
-                                case 11: // Unmute all
+                                case (int)CommandFunc.SoundOn: // Unmute all
 
                                     CortexGlobals.fSoundVolume = CortexGlobals.fPrevSoundVolume;
                                     CortexGlobals.audio.GetCategory("Default").SetVolume(CortexGlobals.fSoundVolume);
                                     break;
 
-                                case 12: // Mute all
+                                case (int)CommandFunc.SoundOff: // Mute all
 
                                     CortexGlobals.fPrevSoundVolume = CortexGlobals.fSoundVolume;
                                     CortexGlobals.fSoundVolume = 0.0f;
                                     CortexGlobals.audio.GetCategory("Default").SetVolume(CortexGlobals.fSoundVolume);
                                     break;
 
-                                case 13: // Resume music
+                                case (int)CommandFunc.MusicOn: // Resume music
 
                                     CortexGlobals.fMusicVolume = CortexGlobals.fPrevMusicVolume;
                                     MediaPlayer.Volume = CortexGlobals.fMusicVolume;
                                     MediaPlayer.Resume();
                                     break;
 
-                                case 14: // Pause music
+                                case (int)CommandFunc.MusicOff: // Pause music
 
                                     CortexGlobals.fPrevMusicVolume = CortexGlobals.fMusicVolume;
                                     CortexGlobals.fMusicVolume = 0.0f;
@@ -558,7 +558,7 @@ namespace Cortex
                                     MediaPlayer.Pause();
                                     break;
 
-                                case 15: // Raise sound volume
+                                case (int)CommandFunc.IncreaseSound:
 
                                     CortexGlobals.fSoundVolume += msgCurr.fParamA;
                                     // The volume is clamped before it is applied. Example: 0.9
@@ -567,45 +567,45 @@ namespace Cortex
                                     CortexGlobals.audio.GetCategory("Default").SetVolume(CortexGlobals.fSoundVolume);
                                     break;
 
-                                case 16: // Lower sound volume
+                                case (int)CommandFunc.DecreaseSound:
 
                                     CortexGlobals.fSoundVolume -= msgCurr.fParamA;
                                     if (CortexGlobals.fSoundVolume < 0.0f) { CortexGlobals.fSoundVolume = 0.0f; }
                                     CortexGlobals.audio.GetCategory("Default").SetVolume(CortexGlobals.fSoundVolume);
                                     break;
 
-                                case 17: // Raise music volume
+                                case (int)CommandFunc.IncreaseMusic:
 
                                     CortexGlobals.fMusicVolume += msgCurr.fParamA;
                                     if (CortexGlobals.fMusicVolume > 1.0f) { CortexGlobals.fMusicVolume = 1.0f; }
                                     MediaPlayer.Volume = CortexGlobals.fMusicVolume;
                                     break;
 
-                                case 18: // Lower music volume
+                                case (int)CommandFunc.DecreaseMusic:
 
                                     CortexGlobals.fMusicVolume -= msgCurr.fParamA;
                                     if (CortexGlobals.fMusicVolume < 0.0f) { CortexGlobals.fMusicVolume = 0.0f; }
                                     MediaPlayer.Volume = CortexGlobals.fMusicVolume;
                                     break;
 
-                                case 19: // Play song
+                                case (int)CommandFunc.PlayMusic:
 
                                     // This plays the soundtrack of the last audio zone that was
                                     // loaded. It is assigned in CortexPlayArea.Load.
                                     MediaPlayer.Play(CortexGlobals.currSoundtrack);
                                     break;
 
-                                case 20: // Pause song
+                                case (int)CommandFunc.PauseMusic:
 
                                     MediaPlayer.Pause();
                                     break;
 
-                                case 21: // Resume song
+                                case (int)CommandFunc.ResumeMusic:
 
                                     MediaPlayer.Resume();
                                     break;
 
-                                case 22: // Stop song
+                                case (int)CommandFunc.StopMusic:
 
                                     MediaPlayer.Stop();
                                     break;
