@@ -1966,32 +1966,32 @@ namespace Cortex
 								case "group":
 									// Style codes run from 0 to 5 in the order listed; the reader
 									// of the sequence depends on these exact numbers.
-									sequence.nAnimationStyle = 0;
+									sequence.nAnimationStyle = (int)AnimaStyles.group;
 									bSetStyle = true;
 									break;
 
 								case "repeat":
-									sequence.nAnimationStyle = 1;
+									sequence.nAnimationStyle = (int)AnimaStyles.repeat;
 									bSetStyle = true;
 									break;
 
 								case "pingpong":
-									sequence.nAnimationStyle = 2;
+									sequence.nAnimationStyle = (int)AnimaStyles.pingpong;
 									bSetStyle = true;
 									break;
 
 								case "playonce":
-									sequence.nAnimationStyle = 3;
+									sequence.nAnimationStyle = (int)AnimaStyles.playonce;
 									bSetStyle = true;
 									break;
 
 								case "timed_repeat":
-									sequence.nAnimationStyle = 4;
+									sequence.nAnimationStyle = (int)AnimaStyles.timed_repeat;
 									bSetStyle = true;
 									break;
 
 								case "timed_pinpong":
-									sequence.nAnimationStyle = 5;
+									sequence.nAnimationStyle = (int)AnimaStyles.timed_pingpong;
 									bSetStyle = true;
 									break;
 
@@ -2320,13 +2320,13 @@ namespace Cortex
                             switch (sValue.ToLower())
                             {
                                 case "left":
-                                    inst.nHAlign = 1;
+                                    inst.nHAlign = (int)horzAlign.left;
                                     break;
                                 case "center":
-                                    inst.nHAlign = 2;
+                                    inst.nHAlign = (int)horzAlign.center;
                                     break;
                                 case "right":
-                                    inst.nHAlign = 3;
+                                    inst.nHAlign = (int)horzAlign.right;
                                     break;
                             }
                             break;
@@ -2335,13 +2335,13 @@ namespace Cortex
                             switch (sValue.ToLower())
                             {
                                 case "top":
-                                    inst.nVAlign = 1;
+                                    inst.nVAlign = (int)vertAlign.top;
                                     break;
                                 case "center":
-                                    inst.nVAlign = 2;
+                                    inst.nVAlign = (int)vertAlign.center;
                                     break;
                                 case "bottom":
-                                    inst.nVAlign = 3;
+                                    inst.nVAlign = (int)vertAlign.bottom;
                                     break;
                             }
                             break;
