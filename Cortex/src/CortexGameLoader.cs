@@ -1944,12 +1944,12 @@ namespace Cortex
 								case "forward":
 									// Direction codes are 1 for forward and 2 for reverse; no code
 									// 0 is produced here.
-									sequence.nAnimDirection = 1;
+									sequence.nAnimDirection = (int)AnimaDirection.forword;
 									bSetDirect = true;
 									break;
 
 								case "reverse":
-									sequence.nAnimDirection = 2;
+									sequence.nAnimDirection = (int)AnimaDirection.reverse;
 									bSetDirect = true;
 									break;
 
