@@ -30,18 +30,8 @@ namespace Cortex
         MethodInfo InitControlsMethInfo;
         MethodInfo ControlsMethInfo;
 
-        public int nCPU
-        {
-            get { return n_CPU; }
-            private set { n_CPU = value; }
-        }
-        public bool bMultipleCPU
-        {
-            get { return b_MultipleCPU; }
-            private set { b_MultipleCPU = value; }
-        }
-        int n_CPU = 0;
-        bool b_MultipleCPU = false;
+        public int nCPU { get; private set; }
+        public bool bMultipleCPU { get; private set; }
 
         int nEngineMailbox = -1;
         int nAudioMailbox = -1;
