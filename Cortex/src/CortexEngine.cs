@@ -123,7 +123,7 @@ namespace Cortex
             // Gets current video mode
             CortexGlobals.nScreenWidth = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Width;
             CortexGlobals.nScreenHeight = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height;
-            CortexGlobals.fGameAspectRatio = (float)CortexGlobals.nGameWidth / (float)CortexGlobals.nGameHeight;
+            CortexGlobals.fGameAspectRatio = (float)CortexGlobals.nGameWidth / CortexGlobals.nGameHeight;
 
             // Sets up scale factor & black box
             int nXStretched;
@@ -132,7 +132,7 @@ namespace Cortex
                 // The scale comes from height, so the picture fills the screen vertically and
                 // keeps the game's aspect ratio, unless that makes it too wide (below). Example: a
                 // 1080 screen with a 720 game gives 1.5.
-                CortexGlobals.fScaleFactor = (float)CortexGlobals.nScreenHeight / (float)CortexGlobals.nGameHeight;
+                CortexGlobals.fScaleFactor = (float)CortexGlobals.nScreenHeight / CortexGlobals.nGameHeight;
                 nXStretched = System.Convert.ToInt32(CortexGlobals.nGameWidth * CortexGlobals.fScaleFactor);
             }
             else
@@ -143,14 +143,14 @@ namespace Cortex
             // A game wider than the screen at that scale is scaled to the screen's width instead.
             if (nXStretched > CortexGlobals.nScreenWidth)
             {
-                CortexGlobals.fScaleFactor = (float)CortexGlobals.nScreenWidth / (float)CortexGlobals.nGameWidth;
+                CortexGlobals.fScaleFactor = (float)CortexGlobals.nScreenWidth / CortexGlobals.nGameWidth;
                 nXStretched = CortexGlobals.nScreenWidth;
             }
             // Centers the scaled picture horizontally and leaves black bars at the sides. Example:
             // on a 1920x1080 screen with a 1280x720 game, the scale is 1.5, the stretched width is
             // 1920 and X is 0. With an 800x600 game the scale is 1.8, the stretched width is 1440
             // and X is 240.
-            CortexGlobals.screenLocation.X = (int)((CortexGlobals.nScreenWidth - nXStretched) / 2);
+            CortexGlobals.screenLocation.X = (CortexGlobals.nScreenWidth - nXStretched) / 2;
             CortexGlobals.screenLocation.Y = 0.0f;
         }
 
