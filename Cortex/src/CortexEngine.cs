@@ -55,8 +55,7 @@ namespace Cortex
             }
             catch (Exception ex)
             {
-                string sExceptMessage = " ERROR: Unable to acquire graphics device.";
-                CortexError.Post(sExceptMessage);
+                CortexError.Post(" ERROR: Unable to acquire graphics device.");
                 CortexError.DisplayError(ex);
             }
             Content.RootDirectory = "Content";
@@ -188,8 +187,7 @@ namespace Cortex
             // throws if Controls.Brains is missing, because GetType is called with throwOnError
             // set to true.
             Assembly CortexAssembly = Assembly.LoadFrom("Neuron.dll");
-            string sType = "Controls.Brains";
-            ControlsBrain = CortexAssembly.GetType(sType, true);
+            ControlsBrain = CortexAssembly.GetType("Controls.Brains", true);
             oControlBrain = Activator.CreateInstance(ControlsBrain);
 
             // Setup methods to invoke
@@ -221,8 +219,7 @@ namespace Cortex
             }
             catch (Exception ex)
             {
-                string sExceptMessage = " ERROR: Unable to create audio engine.";
-                CortexError.Post(sExceptMessage);
+                CortexError.Post(" ERROR: Unable to create audio engine.");
                 CortexError.DisplayError(ex);
             }
 
@@ -234,8 +231,7 @@ namespace Cortex
             }
             catch (Exception ex)
             {
-                string sExceptMessage = " ERROR: Unable to acquire audio category.\r\n \"Music\" and \"Default\" are standard.";
-                CortexError.Post(sExceptMessage);
+                CortexError.Post(" ERROR: Unable to acquire audio category.\r\n \"Music\" and \"Default\" are standard.");
                 CortexError.DisplayError(ex);
             }
             // Volume of music player for first load.
@@ -407,8 +403,7 @@ namespace Cortex
                                     {
                                         // In this implmentation, this is a hardcoded "unexpected" error,
                                         // but it might not be an error. It can be changed to something else.
-                                        string sExceptMessage = " ERROR: Game PlayArea could not be found!";
-                                        CortexError.Post(sExceptMessage);
+                                        CortexError.Post(" ERROR: Game PlayArea could not be found!");
                                         CortexError.DisplayError();
                                     }
                                     else
