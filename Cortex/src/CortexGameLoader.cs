@@ -684,7 +684,6 @@ namespace Cortex
 			XmlNodeType		eNodeType; 
 			string			sValue = "";
 			string			sTag = "";
-			string			sArea = "";
 
 			bool			bFin		= false;
 			bool			bSetMusic	= false;
@@ -712,8 +711,7 @@ namespace Cortex
 							break;
 
 						case "area":
-							sArea =  sValue;
-							audioZone.sAreas.Add(sArea);
+							audioZone.sAreas.Add(sValue);
 							bSetArea = true;
 							break;
 
@@ -802,8 +800,7 @@ namespace Cortex
 							{
 								if ( !CortexError.bError )
 								{
-									string sMsg = " ERROR: Unknown error while parsing <playarea>.";
-									CortexError.Post( sMsg );
+									CortexError.Post( " ERROR: Unknown error while parsing <playarea>." );
 								}
 
 								throw err;
@@ -898,8 +895,7 @@ namespace Cortex
 							{
 								if ( !CortexError.bError )
 								{
-									string sMsg = " ERROR: Unknown error while parsing <sprite>.";
-									CortexError.Post( sMsg );
+									CortexError.Post( " ERROR: Unknown error while parsing <sprite>." );
 								}
 
 								throw err;
@@ -917,8 +913,7 @@ namespace Cortex
 							{
 								if ( !CortexError.bError )
 								{
-									string sMsg = " ERROR: Unknown error while parsing <font>.";
-									CortexError.Post( sMsg );
+									CortexError.Post( " ERROR: Unknown error while parsing <font>." );
 								}
 
 								throw err;
@@ -935,8 +930,7 @@ namespace Cortex
 							{
 								if ( !CortexError.bError )
 								{
-									string sMsg = " ERROR: Unknown error while parsing <model>.";
-									CortexError.Post( sMsg );
+									CortexError.Post( " ERROR: Unknown error while parsing <model>." );
 								}
 
 								throw err;
@@ -994,7 +988,6 @@ namespace Cortex
 			XmlNodeType		eNodeType; 
 			string			sValue = "";
 			string			sTag = "";
-			string			sVideoFile = "";
 
 			bool			bFin		= false;
 			bool			bSetID		= false;
@@ -1136,8 +1129,7 @@ namespace Cortex
 							{
 								if ( !CortexError.bError )
 								{
-									string sMsg = " ERROR: Unknown error while parsing <sound>.";
-									CortexError.Post( sMsg );
+									CortexError.Post( " ERROR: Unknown error while parsing <sound>." );
 								}
 
 								throw err;
@@ -1155,8 +1147,7 @@ namespace Cortex
 							{
 								if ( !CortexError.bError )
 								{
-									string sMsg = " ERROR: Unknown error while parsing <sequence>.";
-									CortexError.Post( sMsg );
+									CortexError.Post( " ERROR: Unknown error while parsing <sequence>." );
 								}
 
 								throw err;
@@ -1213,8 +1204,7 @@ namespace Cortex
 							{
 								if ( !CortexError.bError )
 								{
-									string sMsg = " ERROR: Unknown error while parsing <instance>.";
-									CortexError.Post( sMsg );
+									CortexError.Post( " ERROR: Unknown error while parsing <instance>." );
 								}
 
 								throw err;
@@ -1231,8 +1221,7 @@ namespace Cortex
 							{
 								if ( !CortexError.bError )
 								{
-									string sMsg = " ERROR: Unknown error while parsing <asset>.";
-									CortexError.Post( sMsg );
+									CortexError.Post( " ERROR: Unknown error while parsing <asset>." );
 								}
 
 								throw err;
@@ -1385,7 +1374,6 @@ namespace Cortex
 			string			sValue		= "";
 			string			sTag		= "";
 			string			sFontID		= string.Empty;
-			string			sFrameName  = string.Empty;
 			
 			bool			bFin		= false;
 			bool			bSetID		= false;
@@ -1428,8 +1416,7 @@ namespace Cortex
 							{
 								if ( !CortexError.bError )
 								{
-									string sMsg = " ERROR: Unknown error while parsing <font><instance>.";
-									CortexError.Post( sMsg );
+									CortexError.Post( " ERROR: Unknown error while parsing <font><instance>." );
 								}
 
 								throw err;
@@ -1578,8 +1565,7 @@ namespace Cortex
 							{
 								if ( !CortexError.bError )
 								{
-									string sMsg = " ERROR: Unknown error while parsing <sound>.";
-									CortexError.Post( sMsg );
+									CortexError.Post( " ERROR: Unknown error while parsing <sound>." );
 								}
 
 								throw err;
@@ -1597,8 +1583,7 @@ namespace Cortex
 							{
 								if ( !CortexError.bError )
 								{
-									string sMsg = " ERROR: Unknown error while parsing <instance>.";
-									CortexError.Post( sMsg );
+									CortexError.Post( " ERROR: Unknown error while parsing <instance>." );
 								}
 
 								throw err;
