@@ -186,8 +186,8 @@ namespace Cortex
             // Neuron.dll is loaded by reflection from the working directory. Loading the type
             // throws if Controls.Brains is missing, because GetType is called with throwOnError
             // set to true.
-            Assembly CortexAssembly = Assembly.LoadFrom("Neuron.dll");
-            ControlsBrain = CortexAssembly.GetType("Controls.Brains", true);
+            Assembly NeuronAssembly = Assembly.LoadFrom("Neuron.dll");
+            ControlsBrain = NeuronAssembly.GetType("Controls.Brains", true);
             oControlBrain = Activator.CreateInstance(ControlsBrain);
 
             // Setup methods to invoke
