@@ -2660,9 +2660,9 @@ namespace Cortex
 			string sConflict = string.Empty;
 			sInstID = sInstID.ToLower();
 
-			for ( int array=0; array<CortexGlobals.PlayAreas.Count; array++ )
+			for ( int p=0; p<CortexGlobals.PlayAreas.Count; p++ )
 			{
-				CortexPlayArea playarea = (CortexPlayArea)CortexGlobals.PlayAreas[array];
+				CortexPlayArea playarea = (CortexPlayArea)CortexGlobals.PlayAreas[p];
 				// The conflict text and count are reset for each play area, so the message names
 				// the last match found in that area.
 				sConflict = string.Empty;
