@@ -194,12 +194,12 @@ namespace flashscreen
                         Megaloptura.GameGuts.nRandom = new System.Random(System.Guid.NewGuid().GetHashCode());
                         // One count, 10 to 15, used for every point in this burst: 12 points and
                         // 13 gives 156 messages.
-                        int nSwingingTheMostGlobalSwingNumber = Megaloptura.GameGuts.nRandom.Next(10, 16);
+                        int nExplosionsPerPoint = Megaloptura.GameGuts.nRandom.Next(10, 16);
                         //Send an explosion notice to every pusher for the length of the flash screen
                         for (int i = 0; i < PusherLocationsArray.Count; i++)
                         {
 
-                            for(int j = 0; j < nSwingingTheMostGlobalSwingNumber; j++)
+                            for(int j = 0; j < nExplosionsPerPoint; j++)
                             {
                                 //Get the current explosion
                                 GetPosition(ref fTempX, ref fTempY, ref nTempRotation);
@@ -304,14 +304,14 @@ namespace flashscreen
             //Pick a point on the screen (circle centered on a point)
             Megaloptura.GameGuts.nRandom = new Random(Guid.NewGuid().GetHashCode());
             // Radius 0 to 50.
-            int nRand = Megaloptura.GameGuts.nRandom.Next(0, nMaxExplodeRadius);
+            int nRadius = Megaloptura.GameGuts.nRandom.Next(0, nMaxExplodeRadius);
 
             //Pick an angle to use
             nTempAngle = Megaloptura.GameGuts.nRandom.Next(0, 360);
 
             // The angle is a whole degree, so the tables built in Initialize are enough.
-            fTempX = (float)(nRand * dCosArray[nTempAngle]);
-            fTempY = (float)(nRand * dSinArray[nTempAngle]);
+            fTempX = (float)(nRadius * dCosArray[nTempAngle]);
+            fTempY = (float)(nRadius * dSinArray[nTempAngle]);
         }
     }
 }
