@@ -58,21 +58,21 @@ namespace megabug
             if (currMessage.sParamA == "spawn")
             {
                 Random rndNumber;
-                int nTemp1;
+                int nYOffset;
 
                
                 Guid guid = Guid.NewGuid();
                 // Each Random is seeded from a new Guid, so bugs spawned in the same tick do not
                 // share a time-based seed.
                 rndNumber = new Random(guid.GetHashCode());
-                nTemp1 = rndNumber.Next(1, 100);
+                nYOffset = rndNumber.Next(1, 100);
                
-                if (nTemp1 % 2 > 0)
+                if (nYOffset % 2 > 0)
                 {
-                    nTemp1++;
+                    nYOffset++;
                 }
                
-                SpriteInstance newBug = data.CreateInstance("megabug_inst", currMessage.fParamA, currMessage.fParamB - nTemp1, 0, 0);
+                SpriteInstance newBug = data.CreateInstance("megabug_inst", currMessage.fParamA, currMessage.fParamB - nYOffset, 0, 0);
                 newBug.bVisible = true;
                 newBug.currState = this.State_Attacking;
                 newBug.bNewState = true;
