@@ -61,9 +61,9 @@ namespace grubworm
                 Guid ID = Guid.NewGuid();
                 // Each Random gets a fresh GUID hash seed, because Random instances made in the
                 // same tick with time seeds would return equal values.
-                Random RandomBlooper = new Random(ID.GetHashCode());
+                Random rRandom = new Random(ID.GetHashCode());
                 // This value is never used.
-                int n = RandomBlooper.Next(1, 100);
+                int n = rRandom.Next(1, 100);
 
                 // Create a new instance. 
                 SpriteInstance ActiveBugWorm = data.CreateInstance("grubworm_inst",
@@ -111,13 +111,13 @@ namespace grubworm
                 ActiveBugWorm.origin.Y = data.nFrameHeight - nMyHeight;
 
                 ID = Guid.NewGuid();
-                RandomBlooper = new Random(ID.GetHashCode());
+                rRandom = new Random(ID.GetHashCode());
                 // Random start frame from 0 to 14, so worms that spawn together don't walk in
                 // step.
-                ActiveBugWorm.nFrame = RandomBlooper.Next(15);
+                ActiveBugWorm.nFrame = rRandom.Next(15);
 
-                RandomBlooper = new Random(Guid.NewGuid().GetHashCode());
-                ActiveBugWorm.nAnimDirection = RandomBlooper.Next(1, 3);
+                rRandom = new Random(Guid.NewGuid().GetHashCode());
+                ActiveBugWorm.nAnimDirection = rRandom.Next(1, 3);
 
                 ActiveBugWorm.nID = currMessage.nParamA;             
                 // Overrides the random direction picked just above; direction is always 2.
