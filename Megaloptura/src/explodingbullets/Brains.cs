@@ -81,7 +81,7 @@ namespace explodingbullets
 
         public void State_DeadNGone(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 CortexPostOffice.SendMail("explodingbullets", instance.sInstID, (int)MessageType.Command, 0, "I am dead"
                                                             , null, instance.nID, 0, 0, 0);

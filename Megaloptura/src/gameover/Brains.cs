@@ -84,7 +84,7 @@ namespace gameover
             // to mean done.
             data.instances[0].SetAlphaTint(0, 0, 0, 0); //Set full transparency
             data.instances[0].bVisible = true;
-            data.instances[0].fFadeState = 1;//Gonna fade it on.
+            data.instances[0].fFadeState = (int)FadeState.FadeOn;//Gonna fade it on.
 
             //"Game Over" and "You Lose" text
             data.instances[1].bVisible = false;
@@ -119,7 +119,7 @@ namespace gameover
         private void State_FadeOn(ref SpriteData data, ref SpriteInstance instance)
         {
             //Wait till we are done doing to move to the next state.
-            if (data.instances[0].fFadeState == 0)
+            if (data.instances[0].fFadeState == (int)FadeState.None)
             {
                 //Change the state
                 instance.currState = State_ShowOthers;
@@ -134,7 +134,7 @@ namespace gameover
             data.instances[1].bVisible = true;
             data.instances[2].bVisible = true;
             // Fade state 2 fades the text in; it grows each frame until the fade ends.
-            data.instances[2].fFadeState = 2;//Make the "Game has ended" text fade on and go from 0-1
+            data.instances[2].fFadeState = (int)FadeState.FadeOff;//Make the "Game has ended" text fade on and go from 0-1
             instance.currState = State_FadeNScale2;
             instance.bNewState = true;
         }
@@ -146,7 +146,7 @@ namespace gameover
             data.instances[2].scale.X += fScaleRate;
             data.instances[2].scale.Y += fScaleRate;
 
-            if (data.instances[2].fFadeState == 0)
+            if (data.instances[2].fFadeState == (int)FadeState.None)
             {
                 instance.currState = State_Wait4Sound;
                 instance.bNewState = true;
@@ -157,7 +157,7 @@ namespace gameover
         //Start fading on the first text
         private void State_Wait4Sound(ref SpriteData data, ref SpriteInstance instance)
         {
-            data.instances[1].fFadeState = 2; //Turn on the fade effect for our first (and biggest) text.
+            data.instances[1].fFadeState = (int)FadeState.FadeOff; //Turn on the fade effect for our first (and biggest) text.
 
             instance.currState = State_FadeNScale1;
             instance.bNewState = true;
@@ -169,11 +169,11 @@ namespace gameover
             data.instances[1].scale.X += fScaleRate;
             data.instances[1].scale.Y += fScaleRate;
 
-            if (data.instances[1].fFadeState == 0)
+            if (data.instances[1].fFadeState == (int)FadeState.None)
             {
                 // Both texts are shown; fade state 2 on the overlay starts the fade-out that
                 // State_FadeOff waits on.
-                data.instances[0].fFadeState = 2;
+                data.instances[0].fFadeState = (int)FadeState.FadeOff;
              
                 instance.currState = State_FadeOff;
                 instance.bNewState = true;
@@ -182,7 +182,7 @@ namespace gameover
 
         private void State_FadeOff(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (data.instances[0].fFadeState == 0)
+            if (data.instances[0].fFadeState == (int)FadeState.None)
             {
               
                 // All the sprites are no longer showing.  

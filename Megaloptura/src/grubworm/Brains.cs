@@ -615,7 +615,7 @@ namespace grubworm
 
             if (((GrubWormData)instance.extra).nPausing <= 0)
             {
-                instance.fFadeState = 2;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = State_DeadNGone;
                 instance.bNewState = true;
             }
@@ -624,7 +624,7 @@ namespace grubworm
 
         public void State_DeadNGone(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 CortexPostOffice.SendMail("grubworm", instance.sInstID, (int)MessageType.Command, 0, "I am dead", null, 
                     instance.nID, 0, 0f, 0f);
@@ -642,7 +642,7 @@ namespace grubworm
             instance.nHealth--;
             if (instance.nHealth <= 0)
             {
-                instance.fFadeState = 2;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = State_DeadNGone;
                 instance.bNewState = true;
             }

@@ -54,7 +54,7 @@ namespace highscore_background
 
         void State_SetUp(ref SpriteData data, ref SpriteInstance instance)
         {
-            instance.fFadeState = 1;
+            instance.fFadeState = (int)FadeState.FadeOn;
 
             instance.currState = State_FadeOn;
             instance.bNewState = true;
@@ -62,7 +62,7 @@ namespace highscore_background
 
         void State_FadeOn(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 // The digits are told to show only after the background has fully faded in.
                 CortexPostOffice.SendMail("highscoresdigits", "highscore_background", (int)MessageType.Command, 0, "Show Digits", null, instance.nID);
@@ -80,7 +80,7 @@ namespace highscore_background
             }
             else
             {
-                instance.fFadeState = 2;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = State_FadeOff;
                 instance.bNewState = true;
             }
@@ -88,7 +88,7 @@ namespace highscore_background
 
         void State_FadeOff(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 instance.currState = State_Neutral;
                 instance.bNewState = true;

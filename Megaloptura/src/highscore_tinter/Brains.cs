@@ -74,7 +74,7 @@ namespace highscore_tinter
             {
                 // Fade state 1 starts a fade-in and 2 a fade-out; the state machine waits for 0 as
                 // the sign the fade finished.
-                data.instances[i].fFadeState = 1;
+                data.instances[i].fFadeState = (int)FadeState.FadeOn;
             }
 
             instance.currState = State_FadeOn;
@@ -85,7 +85,7 @@ namespace highscore_tinter
         {
             // Only instance 0's fade is checked; the others are assumed to finish on the same
             // frame since they all started together.
-            if (data.instances[0].fFadeState == 0)
+            if (data.instances[0].fFadeState == (int)FadeState.None)
             {//Wait for fade in to complete
                 instance.currState = State_Waiting;
                 instance.bNewState = true;
@@ -104,7 +104,7 @@ namespace highscore_tinter
             {
                 for (int i = 0; i < data.instances.Count; i++)
                 {//Set anything that needs changing 
-                    data.instances[i].fFadeState = 2;
+                    data.instances[i].fFadeState = (int)FadeState.FadeOff;
                     data.instances[i].currState = State_FadeTinterOff;
                     data.instances[i].bNewState = true;
                 }
@@ -117,7 +117,7 @@ namespace highscore_tinter
             {
                 // Each instance that has faded out is hidden and sent to Neutral on its own, so
                 // the credits mail goes once per finished instance.
-                if (data.instances[i].fFadeState == 0)
+                if (data.instances[i].fFadeState == (int)FadeState.None)
                 {
                     data.instances[i].bVisible = false;
                     // The counter is restored to 60 so a later "fade tinter on" holds for the same

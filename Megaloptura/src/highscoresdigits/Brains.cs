@@ -110,7 +110,7 @@ namespace highscoresdigits
 
             for (int i = 0; i < data.instances.Count; i++)
             {
-                data.instances[i].fFadeState = 1;
+                data.instances[i].fFadeState = (int)FadeState.FadeOn;
             }
 
             // Each score takes six digit instances, ones digit at offset 5. Scores above 999999
@@ -191,7 +191,7 @@ namespace highscoresdigits
 
         void State_WaitingToFadeOn(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (data.instances[0].fFadeState == 0)
+            if (data.instances[0].fFadeState == (int)FadeState.None)
             {
                 instance.currState = State_SpinUp;
                 instance.bNewState = true;
@@ -354,7 +354,7 @@ namespace highscoresdigits
             {
                 for (int i = 0; i < data.instances.Count; i++)
                 {
-                    data.instances[i].fFadeState = 2;
+                    data.instances[i].fFadeState = (int)FadeState.FadeOff;
                 }
                 CortexPostOffice.SendMail("highscore_background", "highscoresdigits", (int)MessageType.Command, 0, "Time to Fade Off");
 
@@ -365,7 +365,7 @@ namespace highscoresdigits
 
         void State_FadeDigitsOff(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (data.instances[0].fFadeState == 0)
+            if (data.instances[0].fFadeState == (int)FadeState.None)
             {
                 for (int i = 0; i < data.instances.Count; i++)
                 {

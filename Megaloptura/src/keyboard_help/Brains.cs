@@ -53,14 +53,14 @@ namespace keyboard_help
             nFrameCount = 0;
             instance.SetAlphaTint(0, 0, 0, 0);
 
-            instance.fFadeState = 1;
+            instance.fFadeState = (int)FadeState.FadeOn;
             instance.currState = State_FadeOn;
             instance.bNewState = true;
         }
 
         private void State_FadeOn(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 instance.currState = State_PauseForEffect;
                 instance.bNewState = true;
@@ -75,7 +75,7 @@ namespace keyboard_help
             }
             else
             {
-                instance.fFadeState = 2;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = State_FadeOff;
                 instance.bNewState = true;
             }
@@ -83,7 +83,7 @@ namespace keyboard_help
 
         private void State_FadeOff(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 instance.bVisible = false;
                 // Resetting again on exit keeps the next pass at 400 frames, even if the setup

@@ -600,7 +600,7 @@ namespace megabug
             ((MegaBugData)instance.extra).nPausing--;
             if (((MegaBugData)instance.extra).nPausing <= 0)
             {
-                instance.fFadeState = 2;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = this.State_DeadNGone;
                 instance.bNewState = true;
             }
@@ -612,7 +612,7 @@ namespace megabug
         /// </summary>
         public void State_DeadNGone(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 CortexPostOffice.SendMail("megabug", instance.sInstID, (int)MessageType.Command, 0, "I am dead", null, instance.nID, 0, 0, 0);
             }
@@ -632,7 +632,7 @@ namespace megabug
             ((MegaBugData)instance.extra).nPausing--;
             if (((MegaBugData)instance.extra).nPausing <= 0)
             {
-                instance.fFadeState = 2;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = this.State_DeadNGone;
                 instance.bNewState = true;
             }
