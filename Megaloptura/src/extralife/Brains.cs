@@ -13,7 +13,7 @@ namespace extralife
             CortexPostOffice.SendMail("extralifephrase", "extralife", (int)MessageType.Command, 0, "Show Extra Life Phrase", null, 0, 0, 0, 0);
             CortexPostOffice.SendMail("pusher", "extralife", (int)MessageType.Command, 0, "We hit a power up", null, 0, 0, 0, 0);
             // Clears slot 4 so this pickup counts as no longer spawned.
-            GameGuts.bPowerUpSpawned[4] = false;
+            GameGuts.bPowerUpSpawned[(int)GameGuts.PowerUpType.ExtraLife] = false;
             // Lives cap at 4. A pickup taken at the cap is worth 50 points instead.
             if (GameGuts.nLives < 4)
             {

@@ -13,7 +13,7 @@ namespace extranuke
             CortexPostOffice.SendMail("ugottanuke", "extranuke", (int)MessageType.Command, 0, "Show UGottaNuke", null, 0, 0, 0, 0);
             CortexPostOffice.SendMail("pusher", "extranuke", (int)MessageType.Command, 0, "We hit a power up", null, 0, 0, 0, 0);
             // Clears slot 3 so this pickup counts as no longer spawned.
-            GameGuts.bPowerUpSpawned[3] = false;
+            GameGuts.bPowerUpSpawned[(int)GameGuts.PowerUpType.ExtraNuke] = false;
             // Bombs cap at 3. A pickup taken at the cap is worth 50 points instead.
             if (GameGuts.nNukes < 3)
             {

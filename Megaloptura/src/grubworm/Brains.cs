@@ -564,7 +564,7 @@ namespace grubworm
             // Scoring and the squish spawn run once, on the first tick of the state.
             if (instance.bNewState)
             {
-                GameGuts.nScore += (uint)GameGuts.nBugPoints[2];
+                GameGuts.nScore += (uint)GameGuts.nBugPoints[(int)GameGuts.BugType.GrubWorm];
                 GameGuts.nKilledBugs++;
 
                 ((GrubWormData)instance.extra).nPausing = 30;

@@ -110,7 +110,7 @@ namespace megabug
                 ((MegaBugData)newBug.extra).nSpawnColumn = currMessage.nParamA;
 
 
-                newBug.origin.X = (float)123;
+                newBug.origin.X = nMyWidth;
                 newBug.origin.Y = (float)(data.nFrameHeight - nMyHeight);
   
                 Guid randomGuid = Guid.NewGuid();
@@ -561,7 +561,7 @@ namespace megabug
         {
             if (instance.bNewState == true)
             {
-                GameGuts.nScore += (uint)GameGuts.nBugPoints[1];
+                GameGuts.nScore += (uint)GameGuts.nBugPoints[(int)GameGuts.BugType.MegaBug];
                 GameGuts.nKilledBugs++;
                 ((MegaBugData)instance.extra).nPausing = 30;
 
