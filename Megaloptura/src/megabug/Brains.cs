@@ -111,7 +111,7 @@ namespace megabug
 
 
                 newBug.origin.X = nMyWidth;
-                newBug.origin.Y = (float)(data.nFrameHeight - nMyHeight);
+                newBug.origin.Y = data.nFrameHeight - nMyHeight;
   
                 Guid randomGuid = Guid.NewGuid();
                 rndNumber = new Random(randomGuid.GetHashCode());
@@ -304,7 +304,7 @@ namespace megabug
             {
                 if (CortexPostOffice.GlobalMailBox.Messages[n].sParamA == "kaboom")
                 {
-                    CortexPostOffice.SendMail("flashfade", "megabug", (int)MessageType.Command, 0, "Here we are", null, instance.nID, 0, instance.position.X, instance.position.Y - (float)34);
+                    CortexPostOffice.SendMail("flashfade", "megabug", (int)MessageType.Command, 0, "Here we are", null, instance.nID, 0, instance.position.X, instance.position.Y - 34);
                     instance.currState = State_WaitingForExplosion;
                     instance.bNewState = true;
                 }

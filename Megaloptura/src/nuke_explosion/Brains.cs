@@ -42,7 +42,7 @@ namespace nuke_explosion
                 Nuke_ExplosionData animVars = new Nuke_ExplosionData();
                 myNewInst.extra = animVars;
                 ((Nuke_ExplosionData)myNewInst.extra).nExplosionWaitTime = 30;
-                myNewInst.Rotate((float)currMessage.nParamA);
+                myNewInst.Rotate(currMessage.nParamA);
                 myNewInst.currState = State_Explosion;
                 myNewInst.bNewState = true;
             }
