@@ -36,8 +36,7 @@ namespace explodingbullets
                 // Starts at -1 so the first update lands on frame 0 and plays the strike sound.
                 myNewInst.nFrame = -1;
                 myNewInst.nAnimDirection = 1;
-                ExplosionBulletsData animVars = new ExplosionBulletsData();
-                myNewInst.extra = animVars;
+                myNewInst.extra = new ExplosionBulletsData();
                 myNewInst.currState = State_Exploding;
                 myNewInst.bNewState = true;
             }

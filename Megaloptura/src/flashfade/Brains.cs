@@ -86,8 +86,7 @@ namespace flashfade
 
             for (int i = 0; i < data.instances.Count; i++)
             {
-                FlashFadeData animVars = new FlashFadeData();
-                data.instances[i].extra = animVars;
+                data.instances[i].extra = new FlashFadeData();
                 data.instances[i].currState = State_Neutral;
                 data.instances[i].bNewState = true;
             }

@@ -52,9 +52,8 @@ namespace flashscreen
             for (int i = 0; i < data.instances.Count; i++)
             {
                 //Define an object of our user defined data type
-                FlashScreenData newData = new FlashScreenData();
                 //Give a reference of this new object to each and every instance.
-                data.instances[i].extra = newData;
+                data.instances[i].extra = new FlashScreenData();
 
                 //Default state for the sprite to be in.
                 data.instances[i].currState = State_Neutral;

@@ -99,9 +99,7 @@ namespace gameover
             //Play Sounds
             GameGuts.nRandom = new System.Random(System.Guid.NewGuid().GetHashCode());
             // 0 or 1: an even chance of either voice line.
-            int nPlayGameOverSoundNumber = GameGuts.nRandom.Next(0, 2);
-
-            if (nPlayGameOverSoundNumber == 0)
+            if (GameGuts.nRandom.Next(0, 2) == 0)
             {
                 GameOver.PlayCue("GameOver");
             }

@@ -103,8 +103,7 @@ namespace grubworm
                         break;
                 }
 
-                GrubWormData GrubWormX = new GrubWormData();
-                ActiveBugWorm.extra = GrubWormX;
+                ActiveBugWorm.extra = new GrubWormData();
                 ((GrubWormData)ActiveBugWorm.extra).nSpawnColumn = currMessage.nParamA;
 
                 ActiveBugWorm.origin.X = nMyWidth;

@@ -105,8 +105,7 @@ namespace megabug
                         break;
                 }
 
-                MegaBugData newMeagBug = new MegaBugData();
-                newBug.extra = newMeagBug;
+                newBug.extra = new MegaBugData();
                 ((MegaBugData)newBug.extra).nSpawnColumn = currMessage.nParamA;
 
 

@@ -22,8 +22,7 @@ namespace nuke_explosion
 
             for (int i = 0; i < data.instances.Count; i++)
             {
-                Nuke_ExplosionData animVars = new Nuke_ExplosionData();
-                data.instances[i].extra = animVars;
+                data.instances[i].extra = new Nuke_ExplosionData();
                 data.instances[i].currState = State_Neutral;
                 data.instances[i].bNewState = true;
             }
@@ -39,8 +38,7 @@ namespace nuke_explosion
                 // 30 updates after its last frame.
                 SpriteInstance myNewInst = data.CreateInstance("Boom", currMessage.fParamA, currMessage.fParamB, 0, 0);
                 myNewInst.fSortDepth = .4f;
-                Nuke_ExplosionData animVars = new Nuke_ExplosionData();
-                myNewInst.extra = animVars;
+                myNewInst.extra = new Nuke_ExplosionData();
                 ((Nuke_ExplosionData)myNewInst.extra).nExplosionWaitTime = 30;
                 myNewInst.Rotate(currMessage.nParamA);
                 myNewInst.currState = State_Explosion;

@@ -93,8 +93,7 @@ namespace nukes
 
         private void State_SubtractNukes(ref SpriteData data, ref SpriteInstance instance)
         {
-            int nTempNukes = Megaloptura.GameGuts.nNukes - 1;
-            data.instances[nTempNukes].bVisible = false;
+            data.instances[Megaloptura.GameGuts.nNukes - 1].bVisible = false;
             Megaloptura.GameGuts.nNukes--;
 
             instance.currState = State_Neutral;
