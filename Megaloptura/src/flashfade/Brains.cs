@@ -177,8 +177,7 @@ namespace flashfade
                         {
                             // A new Random seeded from a Guid hash on each use gives a fresh seed
                             // per call.
-                            Guid tempGuid = Guid.NewGuid();
-                            Megaloptura.GameGuts.nRandom = new Random(tempGuid.GetHashCode());
+                            Megaloptura.GameGuts.nRandom = new Random(Guid.NewGuid().GetHashCode());
 
                             // One to five blasts per enemy on each burst, since the upper bound of
                             // Next is exclusive.
@@ -211,8 +210,7 @@ namespace flashfade
                 {
                     Megaloptura.GameGuts.bNukeExploding = false;
 
-                    Guid tempGuid = Guid.NewGuid();
-                    Megaloptura.GameGuts.nRandom = new Random(tempGuid.GetHashCode());
+                    Megaloptura.GameGuts.nRandom = new Random(Guid.NewGuid().GetHashCode());
 
                     // Next(0, 4) yields 0-3, picking one of the four voice banks.
                     int nTempPhrase = Megaloptura.GameGuts.nRandom.Next(0, 4);
@@ -281,8 +279,7 @@ namespace flashfade
 
         private void GetPosition(ref float fTempX, ref float fTempY, ref int nTempAngle)
         {
-            Guid tempGuid = Guid.NewGuid();
-            Megaloptura.GameGuts.nRandom = new Random(tempGuid.GetHashCode());
+            Megaloptura.GameGuts.nRandom = new Random(Guid.NewGuid().GetHashCode());
 
             // Random polar offset: radius 0-50, angle 0-359 degrees, converted to x and y through
             // the tables.

@@ -111,10 +111,9 @@ namespace flashscreen
                 //Make a random number of explosions
                 Random rRandom;
                 int nExplodeCount;
-                Guid gGuid = Guid.NewGuid();
                 // Seeding from a new Guid's hash gives a different sequence on each call, even for
                 // several Randoms made in one frame.
-                rRandom = new Random(gGuid.GetHashCode());
+                rRandom = new Random(Guid.NewGuid().GetHashCode());
                 // Upper bound is exclusive: 10 to 15 points.
                 nExplodeCount = rRandom.Next(10, 16);
                 // A flash that restarts a running one replaces its points.
@@ -123,13 +122,11 @@ namespace flashscreen
                 //Loop through putting the explosions all over the screen.
                 for (int i = 0; i < nExplodeCount; i++)
                 {
-                    Guid gGuidA = Guid.NewGuid();
-                    Random rRandomX = new Random(gGuidA.GetHashCode());
+                    Random rRandomX = new Random(Guid.NewGuid().GetHashCode());
                     // get rand x W,H for the current sprite
                     float fRandomX = rRandomX.Next(71, 723);
 
-                    Guid gGuidB = Guid.NewGuid();
-                    Random rRandomY = new Random(gGuidB.GetHashCode());
+                    Random rRandomY = new Random(Guid.NewGuid().GetHashCode());
                     // get rand x W,H for the current sprite
                     float fRandomY = rRandomY.Next(490, 600);
 

@@ -58,10 +58,9 @@ namespace grubworm
             {
                 // This instance was sent to spawn a GrubWorm.
 
-                Guid ID = Guid.NewGuid();
                 // Each Random gets a fresh GUID hash seed, because Random instances made in the
                 // same tick with time seeds would return equal values.
-                Random rRandom = new Random(ID.GetHashCode());
+                Random rRandom = new Random(Guid.NewGuid().GetHashCode());
                 // This value is never used.
                 int n = rRandom.Next(1, 100);
 
@@ -109,8 +108,7 @@ namespace grubworm
                 ActiveBugWorm.origin.X = nMyWidth;
                 ActiveBugWorm.origin.Y = data.nFrameHeight - nMyHeight;
 
-                ID = Guid.NewGuid();
-                rRandom = new Random(ID.GetHashCode());
+                rRandom = new Random(Guid.NewGuid().GetHashCode());
                 // Random start frame from 0 to 14, so worms that spawn together don't walk in
                 // step.
                 ActiveBugWorm.nFrame = rRandom.Next(15);

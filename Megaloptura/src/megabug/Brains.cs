@@ -61,10 +61,9 @@ namespace megabug
                 int nYOffset;
 
                
-                Guid guid = Guid.NewGuid();
                 // Each Random is seeded from a new Guid, so bugs spawned in the same tick do not
                 // share a time-based seed.
-                rndNumber = new Random(guid.GetHashCode());
+                rndNumber = new Random(Guid.NewGuid().GetHashCode());
                 nYOffset = rndNumber.Next(1, 100);
                
                 if (nYOffset % 2 > 0)
@@ -112,8 +111,7 @@ namespace megabug
                 newBug.origin.X = nMyWidth;
                 newBug.origin.Y = data.nFrameHeight - nMyHeight;
   
-                Guid randomGuid = Guid.NewGuid();
-                rndNumber = new Random(randomGuid.GetHashCode());
+                rndNumber = new Random(Guid.NewGuid().GetHashCode());
                 // A random start frame of 0 to 14 and a random direction of 1 (forward) or 2
                 // (backward) keep bugs' legs out of step.
                 newBug.nFrame = rndNumber.Next(15);
