@@ -413,7 +413,7 @@ namespace beetle
             if (instance.nHealth <= 0)
             {
                 // A fade state of 2 starts the fade-off. State_DeadNGone waits for it to reach 0.
-                instance.fFadeState = 2;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 
                 instance.currState = State_DeadNGone;
                 instance.bNewState = true;
@@ -422,7 +422,7 @@ namespace beetle
 
         public void State_DeadNGone(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 // Sent on each update once faded, until ProcessMessage removes the instance.
                 CortexPostOffice.SendMail("beetle", instance.sInstID, (int)MessageType.Command, 0, "I am dead", null, instance.nID, 0, 0, 0);
@@ -440,7 +440,7 @@ namespace beetle
             instance.nHealth--;
             if (instance.nHealth <= 0)
             {
-                instance.fFadeState = 2;
+                instance.fFadeState = (int)FadeState.FadeOff;
 
                 instance.currState = State_DeadNGone;
                 instance.bNewState = true;

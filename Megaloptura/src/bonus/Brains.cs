@@ -63,7 +63,7 @@ namespace bonus
             GameGuts.bBetweenLevels = true;
             instance.Scale(20, 20);
             instance.SetAlphaTint(0, 0, 0, 0);
-            instance.fFadeState = 1;
+            instance.fFadeState = (int)FadeState.FadeOn;
             instance.nHealth = 60;
             instance.currState = State_FadeBonusOn;
             instance.bNewState = true;
@@ -77,7 +77,7 @@ namespace bonus
                 instance.Scale(1, 1);
             }
             // After zooming in, the banner idles in Neutral until the count tells it to hold.
-            if (instance.fFadeState == 0 && instance.scale.X == 1)
+            if (instance.fFadeState == (int)FadeState.None && instance.scale.X == 1)
             {
                 instance.currState = Neutral;
                 instance.bNewState = true;
@@ -91,7 +91,7 @@ namespace bonus
             }
             else
             {
-                instance.fFadeState = 2;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.nHealth = 60;
                 instance.currState = State_FadeBonusOff;
                 instance.bNewState = true;
@@ -101,7 +101,7 @@ namespace bonus
         {
             instance.scale.X += fScaleRate;
             instance.scale.Y += fScaleRate;
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 
                 GameGuts.bSpawnedDblPusher = false;

@@ -91,7 +91,7 @@ namespace bonusdigits
             data.instances[2].bVisible = false;
             data.instances[3].bVisible = false;
             data.instances[4].bVisible = false;
-            data.instances[0].fFadeState = 1;
+            data.instances[0].fFadeState = (int)FadeState.FadeOn;
             data.instances[0].nHealth = 60;
 
             instance.currState = State_FadeDigitsOn;
@@ -121,7 +121,7 @@ namespace bonusdigits
                data.instances[4].Scale(1, 1);
                     
                 }
-                if (instance.fFadeState == 0 && instance.scale.X == 1)
+                if (instance.fFadeState == (int)FadeState.None && instance.scale.X == 1)
                 {
                     instance.currState = State_SpinUp;
                     instance.bNewState = true;
@@ -243,11 +243,11 @@ namespace bonusdigits
             }
             else
             {
-                data.instances[0].fFadeState = 2;
-                data.instances[1].fFadeState = 2;
-                data.instances[2].fFadeState = 2;
-                data.instances[3].fFadeState = 2;
-                data.instances[4].fFadeState = 2;
+                data.instances[0].fFadeState = (int)FadeState.FadeOff;
+                data.instances[1].fFadeState = (int)FadeState.FadeOff;
+                data.instances[2].fFadeState = (int)FadeState.FadeOff;
+                data.instances[3].fFadeState = (int)FadeState.FadeOff;
+                data.instances[4].fFadeState = (int)FadeState.FadeOff;
 
                 instance.currState = State_FadeDigitsOff;
                 instance.bNewState = true;
@@ -268,7 +268,7 @@ namespace bonusdigits
 
             // When the fade ends, the frames and counters are reset for the next bonus. Then the
             // wave banner and wave digits are started together.
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 data.instances[0].bVisible = false;
                 data.instances[0].nFrame = 0;

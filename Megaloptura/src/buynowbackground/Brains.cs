@@ -16,7 +16,7 @@ namespace buynowbackground
             // Starts fully transparent with fFadeState 1, so the fade-on begins from nothing.
             // State_FadeOn moves on once the fade reports 0.
             data.instances[0].SetAlphaTint(0, 0, 0, 0);
-            data.instances[0].fFadeState = 1; //fade on
+            data.instances[0].fFadeState = (int)FadeState.FadeOn;
             data.instances[0].currState = State_FadeOn;
             data.instances[0].bNewState = true;
         }
@@ -48,7 +48,7 @@ namespace buynowbackground
         }
         private void State_FadeOn(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 instance.currState = State_FadingOn;
                 instance.bNewState = true;
@@ -57,7 +57,7 @@ namespace buynowbackground
 
         private void State_FadingOn(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 instance.currState = State_Neutral;
                 instance.bNewState = true;

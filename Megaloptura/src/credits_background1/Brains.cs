@@ -57,7 +57,7 @@ namespace credits_background1
         {
             // Tint is reset again here so the fade always begins from transparent.
             instance.SetAlphaTint(0, 0, 0, 0);
-            instance.fFadeState = 1;
+            instance.fFadeState = (int)FadeState.FadeOn;
 
             instance.currState = State_FadeOn;
             instance.bNewState = true;
@@ -65,7 +65,7 @@ namespace credits_background1
 
         private void State_FadeOn(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {//Wait for fade in to complete
                 instance.currState = State_Waiting;
                 instance.bNewState = true;
@@ -81,7 +81,7 @@ namespace credits_background1
             }
             else
             {
-                instance.fFadeState = 2;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = State_FadeOff;
                 instance.bNewState = true;
                 // Zeroing before leaving lets this screen be shown again with the full 400-frame
@@ -92,7 +92,7 @@ namespace credits_background1
 
         private void State_FadeOff(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 instance.bVisible = false;
                 // Handing off in the fade-out step, not on entry, means the next screen starts

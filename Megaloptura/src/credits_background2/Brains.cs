@@ -60,7 +60,7 @@ namespace credits_background2
             // Tint is cleared again so a second run does not start from whatever the last fade
             // left.
             instance.SetAlphaTint(0, 0, 0, 0);
-            instance.fFadeState = 1;
+            instance.fFadeState = (int)FadeState.FadeOn;
 
             instance.currState = State_FadeOn;
             instance.bNewState = true;
@@ -68,7 +68,7 @@ namespace credits_background2
 
         private void State_FadeOn(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {//Wait for fade in to complete
                 instance.currState = State_Waiting;
                 instance.bNewState = true;
@@ -84,7 +84,7 @@ namespace credits_background2
             }
             else
             {
-                instance.fFadeState = 2;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = State_FadeOff;
                 instance.bNewState = true;
                 // Counter goes back to 0 so the next run holds for the full time again.
@@ -96,7 +96,7 @@ namespace credits_background2
         {
             // The third screen is mailed only once this one has fully faded, so the two never
             // overlap on screen.
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 instance.bVisible = false;
                 CortexPostOffice.SendMail("credits3_inst", "credits_background2", 0, 0, "load 3rd screen of credits", null, 0, 0, 0, 0);

@@ -57,7 +57,7 @@ namespace credits_background3
         {
             // Forcing alpha to 0 again means every run fades in from nothing.
             instance.SetAlphaTint(0, 0, 0, 0);
-            instance.fFadeState = 1;
+            instance.fFadeState = (int)FadeState.FadeOn;
 
             instance.currState = State_FadeOn;
             instance.bNewState = true;
@@ -65,7 +65,7 @@ namespace credits_background3
 
         private void State_FadeOn(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {//Wait for fade in to complete
                 instance.currState = State_Waiting;
                 instance.bNewState = true;
@@ -81,7 +81,7 @@ namespace credits_background3
             }
             else
             {
-                instance.fFadeState = 2;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = State_FadeOff;
                 instance.bNewState = true;
                 // Reset so a repeat run of the credits holds for the full 400 frames again.
@@ -92,7 +92,7 @@ namespace credits_background3
         private void State_FadeOff(ref SpriteData data, ref SpriteInstance instance)
         {
             // After the fade-out "intro" is mailed once, and the state goes to Neutral.
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 instance.bVisible = false;
                 CortexPostOffice.SendMail("cortex", "credits_background2", (int)MessageType.Command, (int)CommandFunc.LoadPlayArea, "intro", null, 0, 0, 0, 0);

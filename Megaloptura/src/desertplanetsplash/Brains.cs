@@ -26,7 +26,7 @@ namespace desertplanetsplash
             GameGuts.nSelectedZone = 0;
             // Begins fully transparent so the fade raises alpha from zero rather than popping in.
             data.instances[0].SetAlphaTint(0, 0, 0, 0);
-            data.instances[0].fFadeState = 1;
+            data.instances[0].fFadeState = (int)FadeState.FadeOn;
             // The splash only moves on once the fade reports zero, so fFadeState must be set to 1
             // before this state runs.
             data.instances[0].currState = State_FadeOn;
@@ -63,7 +63,7 @@ namespace desertplanetsplash
 
         void State_FadeOn(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 instance.currState = State_FadingOn;
                 instance.bNewState = true;
@@ -72,7 +72,7 @@ namespace desertplanetsplash
 
         private void State_FadingOn(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 instance.currState = State_TimerTilNameState;
                 instance.bNewState = true;
@@ -126,7 +126,7 @@ namespace desertplanetsplash
         {
             // The title is told to fade at the same moment so both sprites fade out together.
             CortexPostOffice.SendMail("desertplanettitle", "desertplanetsplash", (int)MessageType.Command, 0, "Fade Off");
-            instance.fFadeState = 2;
+            instance.fFadeState = (int)FadeState.FadeOff;
             instance.currState = State_FadingOff;
             instance.bNewState = true;
         }
@@ -134,7 +134,7 @@ namespace desertplanetsplash
         private void State_FadingOff(ref SpriteData data, ref SpriteInstance instance)
         {
            
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 // The next zone is requested only after the fade ends, so the screen change never
                 // cuts off a fade that is still running.

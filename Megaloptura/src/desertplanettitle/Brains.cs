@@ -39,7 +39,7 @@ namespace desertplanettitle
             {
                 // Setting 2 starts the fade-out, which the FadingOff state then waits to see
                 // return to zero.
-                data.instances[0].fFadeState = 2;
+                data.instances[0].fFadeState = (int)FadeState.FadeOff;
                 data.instances[0].currState = State_FadingOff;
                 data.instances[0].bNewState = true;
             }
@@ -61,14 +61,14 @@ namespace desertplanettitle
         void State_FadeOn(ref SpriteData data, ref SpriteInstance instance)
         {
             // Setting 1 starts the fade-in, and FadingOn waits for it to return to zero.
-            instance.fFadeState = 1;
+            instance.fFadeState = (int)FadeState.FadeOn;
             instance.currState = State_FadingOn;
             instance.bNewState = true;
         }
 
         private void State_FadingOn(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 // Replying only after the fade ends means the splash's pause starts counting from
                 // a fully visible title.
@@ -80,7 +80,7 @@ namespace desertplanettitle
 
         private void State_FadingOff(ref SpriteData data, ref SpriteInstance instance)
         {
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 instance.currState = State_Neutral;
                 instance.bNewState = true;

@@ -77,7 +77,7 @@ namespace doublewall
             // Waiting.
             instance.Scale(20, 20);
             instance.SetAlphaTint(0, 0, 0, 0);
-            instance.fFadeState = 1;
+            instance.fFadeState = (int)FadeState.FadeOn;
             instance.nHealth = 30;
             Double.PlayCue("Double");
             instance.currState = FadeDoubleWallOn;
@@ -97,7 +97,7 @@ namespace doublewall
                 instance.Scale(1, 1);
             }
             // This also waits for fFadeState to return to 0. This class never sets it to 0 itself.
-            if (instance.fFadeState == 0 && instance.scale.X == 1)
+            if (instance.fFadeState == (int)FadeState.None && instance.scale.X == 1)
             {
                 instance.currState = Waiting;
                 instance.bNewState = true;
@@ -113,7 +113,7 @@ namespace doublewall
             }
             else
             {
-                instance.fFadeState = 2;
+                instance.fFadeState = (int)FadeState.FadeOff;
                 instance.currState = FadeDoubleWallOff;
                 instance.bNewState = true;
             }
@@ -126,7 +126,7 @@ namespace doublewall
 
             // The scale keeps growing until fFadeState is back at 0. Only then is the banner
             // hidden and returned to Neutral.
-            if (instance.fFadeState == 0)
+            if (instance.fFadeState == (int)FadeState.None)
             {
                 instance.currState = Neutral;
                 instance.bNewState = true;
