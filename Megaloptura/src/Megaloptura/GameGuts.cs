@@ -499,30 +499,30 @@ namespace Megaloptura
             // returns before setting bSpawnedPU.
             switch (nSelectedPU)
             {//Select which power-up animation to fire
-                case 1:
+                case (int)PowerUpType.Crippler:
                     sPUName = "crippler";
                     bSpawnedCrippler = true;//Because a crippler goes random
                     break;
-                case 2:
+                case (int)PowerUpType.SpeedUp:
                     sPUName = "speedup";
                     break;
-                case 3:
+                case (int)PowerUpType.ExtraNuke:
                     sPUName = "extranuke";
                     break;
-                case 4:
+                case (int)PowerUpType.ExtraLife:
                     sPUName = "extralife";
                     break;
-                case 5:
+                case (int)PowerUpType.Guns:
                     sPUName = "guns";
                     break;
-                case 6:
+                case (int)PowerUpType.DoublePusher:
                     sPUName = "doublepusher";
                     bSpawnedDblPusher = true;
                     break;
-                case 7:
+                case (int)PowerUpType.RandomPU:
                     sPUName = "randompu";
                     break;
-                case 8:
+                case (int)PowerUpType.SlowedDown:
                     sPUName = "sloweddown";
                     break;
                 default:
@@ -553,11 +553,11 @@ namespace Megaloptura
                     nSelectedPU = i;//Global variable with the proper power-up
                     // An ExtraLife roll is dropped when lives are over 3; ExtraNuke is dropped at
                     // 3 or more nukes.
-                    if (nSelectedPU == 4 && nLives > 3) { nSelectedPU = 0; }//Guarantee max lives is 3
-                    if (nSelectedPU == 3 && nNukes >= 3) { nSelectedPU = 0; }
+                    if (nSelectedPU == (int)PowerUpType.ExtraLife && nLives > 3) { nSelectedPU = (int)PowerUpType.None; }//Guarantee max lives is 3
+                    if (nSelectedPU == (int)PowerUpType.ExtraNuke && nNukes >= 3) { nSelectedPU = (int)PowerUpType.None; }
                     // DoublePusher cannot be picked while the pusher is crippled.
-                    if ((nSelectedPU == 6) && (bCrippledPusher == true)) { nSelectedPU = 0; } //can't have ds's and con
-                    if (nSelectedPU == 0) { return; }//Don't spawn none power-up
+                    if ((nSelectedPU == (int)PowerUpType.DoublePusher) && (bCrippledPusher == true)) { nSelectedPU = (int)PowerUpType.None; } //can't have ds's and con
+                    if (nSelectedPU == (int)PowerUpType.None) { return; }//Don't spawn none power-up
                     bPowerUpSpawned[nSelectedPU] = true;//This keeps track of which power-ups have been spawned this level
                     bSpawnedPU = true;//Ok to spawn at end of function
                     return; 

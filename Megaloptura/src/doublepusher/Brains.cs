@@ -19,7 +19,7 @@ namespace doublepusher
                 GameGuts.nPowerUpTimer = 1800;
                 CortexPostOffice.SendMail("powerupmeter", "powerupbrain", (int)MessageType.Command, 0, "Show Meter", null, 0, 0, 0, 0);
                 GameGuts.bPowerUpMeter = true;
-                GameGuts.bPowerUpSpawned[2] = false;
+                GameGuts.bPowerUpSpawned[(int)GameGuts.PowerUpType.SpeedUp] = false;
                 GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.SpeedUp;
             }
             else
@@ -45,7 +45,7 @@ namespace doublepusher
                 CortexPostOffice.SendMail("powerupmeter", "powerupbrain", (int)MessageType.Command, 0, "Show Meter", null, 0, 0, 0, 0);
                 GameGuts.bPowerUpMeter = true;
                 GameGuts.bSpawnedDblPusher = false;
-                GameGuts.bPowerUpSpawned[6] = false;
+                GameGuts.bPowerUpSpawned[(int)GameGuts.PowerUpType.DoublePusher] = false;
                 // Set last, so the check above still sees the power-up that was active before.
                 GameGuts.nCurrentPowerUp = GameGuts.PowerUpType.DoublePusher;
             }
