@@ -334,7 +334,7 @@ namespace Megaloptura
                 nRandom = new Random(Guid.NewGuid().GetHashCode());
                 int nGenerate = nRandom.Next(1, 101);
 
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < nTotalBugTypes; i++)
                 {//Find out which bug gets generated based on the frequency table
                     // Rolls are matched against running sums, so a roll of 60 lands at i == 1 (47
                     // < 60 ≤ 85).

@@ -196,7 +196,7 @@ namespace Megaloptura
         private void HaveIBeenHit(ref SpriteData data, ref SpriteInstance instance)
         {
             // Convert my x to column
-            nInstColumn = ((int)instance.position.X - 111) / 79;
+            nInstColumn = ((int)instance.position.X - GameGuts.nStartColumn) / GameGuts.nColumnWidth;
             // A lost or finished wave clears all spawn flags and the active power-up, then fades
             // this instance out over 30 updates. The hit checks below are skipped.
             if ((GameGuts.bPlayerLost) || (GameGuts.bWaveComplete))

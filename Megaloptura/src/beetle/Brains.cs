@@ -373,7 +373,7 @@ namespace beetle
             {
                 //free up spot on screen
                 GameGuts.bSpawnedCol[((BeetleData)instance.extra).nSpawnColumn] = false;
-                GameGuts.nScore += (uint)GameGuts.nBugPoints[0];
+                GameGuts.nScore += (uint)GameGuts.nBugPoints[(int)GameGuts.BugType.Beetle];
                 GameGuts.nKilledBugs++;
                 // nHealth is reused as a 30-update pause before the fade-off.
                 instance.nHealth = 30;
