@@ -376,7 +376,7 @@ namespace beetle
                 GameGuts.nScore += (uint)GameGuts.nBugPoints[(int)GameGuts.BugType.Beetle];
                 GameGuts.nKilledBugs++;
                 // nHealth is reused as a 30-update pause before the fade-off.
-                instance.nHealth = 30;
+                instance.nHealth = GameGuts.nBugLingerFrames;
                 // The bonus depends on distance from the pusher start line. For example, 200
                 // pixels falls between 160 and 240 and adds 20. Up to 80 pixels, or 480 and
                 // beyond, adds nothing.
@@ -434,7 +434,7 @@ namespace beetle
             if (instance.bNewState == true)
             {
                 // The same 30-update pause as dying, but with no score or bonus.
-                instance.nHealth = 30;
+                instance.nHealth = GameGuts.nBugLingerFrames;
                 instance.bNewState = false;
             }
             instance.nHealth--;

@@ -64,7 +64,7 @@ namespace bonus
             instance.Scale(20, 20);
             instance.SetAlphaTint(0, 0, 0, 0);
             instance.fFadeState = (int)FadeState.FadeOn;
-            instance.nHealth = 60;
+            instance.nHealth = GameGuts.nBonusLingerFrames;
             instance.currState = State_FadeBonusOn;
             instance.bNewState = true;
         }
@@ -92,7 +92,7 @@ namespace bonus
             else
             {
                 instance.fFadeState = (int)FadeState.FadeOff;
-                instance.nHealth = 60;
+                instance.nHealth = GameGuts.nBonusLingerFrames;
                 instance.currState = State_FadeBonusOff;
                 instance.bNewState = true;
             }

@@ -92,7 +92,7 @@ namespace bonusdigits
             data.instances[3].bVisible = false;
             data.instances[4].bVisible = false;
             data.instances[0].fFadeState = (int)FadeState.FadeOn;
-            data.instances[0].nHealth = 60;
+            data.instances[0].nHealth = GameGuts.nBonusLingerFrames;
 
             instance.currState = State_FadeDigitsOn;
             instance.bNewState = true;
@@ -280,7 +280,7 @@ namespace bonusdigits
                 data.instances[3].nFrame = 0;
                 data.instances[4].bVisible = false;
                 data.instances[4].nFrame = 0;
-                data.instances[0].nHealth = 60;
+                data.instances[0].nHealth = GameGuts.nBonusLingerFrames;
                 GameGuts.bWaveComplete = false;
                 GameGuts.nBonus = 0;
                 nDisplayBonus = 0;
