@@ -33,7 +33,7 @@ namespace bullets
                 myNewInst.bNewState = true;
                 myNewInst.fSortDepth = .85f;
                 myNewInst.origin.X = 36;
-                myNewInst.origin.Y = data.nFrameHeight - 5;
+                myNewInst.origin.Y = data.nFrameHeight - nMyHeight;
                 BulletsData animVars = new BulletsData();
                 myNewInst.extra = animVars;
                 ((BulletsData)myNewInst.extra).nFadeTimer = nTopOfScreen;
