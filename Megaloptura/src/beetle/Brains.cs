@@ -380,26 +380,26 @@ namespace beetle
                 // The bonus depends on distance from the pusher start line. For example, 200
                 // pixels falls between 160 and 240 and adds 20. Up to 80 pixels, or 480 and
                 // beyond, adds nothing.
-                int bonus = (int)(GameGuts.fPusherStartPos - instance.position.Y);
-                if (bonus > nLengthOfPushPhase)
+                int nDistance = (int)(GameGuts.fPusherStartPos - instance.position.Y);
+                if (nDistance > nLengthOfPushPhase)
                 {
-                    if (bonus < nLengthOfPushPhase*2)
+                    if (nDistance < nLengthOfPushPhase*2)
                     {
                         GameGuts.nBonus += 10;
                     }
-                    else if (bonus < nLengthOfPushPhase*3)
+                    else if (nDistance < nLengthOfPushPhase*3)
                     {
                         GameGuts.nBonus += 20;
                     }
-                    else if (bonus < nLengthOfPushPhase*4)
+                    else if (nDistance < nLengthOfPushPhase*4)
                     {
                         GameGuts.nBonus += 30;
                     }
-                    else if (bonus < nLengthOfPushPhase*5)
+                    else if (nDistance < nLengthOfPushPhase*5)
                     {
                         GameGuts.nBonus += 40;
                     }
-                    else if (bonus < nLengthOfPushPhase*6)
+                    else if (nDistance < nLengthOfPushPhase*6)
                     {
                         GameGuts.nBonus += 50;
                     }
