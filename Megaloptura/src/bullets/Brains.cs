@@ -7,14 +7,6 @@ namespace bullets
         const int nMyHeight = 5;
         const int nTopOfScreen = 30;
 
-        /// <summary>
-        /// Message types of the mail sent to the bullets.
-        /// </summary>
-        public enum MuteList
-        {
-            Pusher = 1
-        }
-
         public override void Initialize(ref SpriteData data)
         {
         }
