@@ -441,8 +441,7 @@ namespace Megaloptura
             if (!bSpawnedPU) { return; }//Don't spawn another power-up
 
             //Power-up is viable for spawn and should get generated
-            Guid guid = Guid.NewGuid();
-            nRandom = new Random(guid.GetHashCode());//Using a new seed is intentional to avoid having the same random number repeated
+            nRandom = new Random(Guid.NewGuid().GetHashCode());//Using a new seed is intentional to avoid having the same random number repeated
             // Random column from 0 to 6; column 7 is reached only by the fallback search.
             nPUSpawnCol = nRandom.Next(0, 7);
 
@@ -489,8 +488,7 @@ namespace Megaloptura
 
             int nSpawnX = nStartColumn + (nPUSpawnCol * nColumnWidth);//Where the spawn starts at
 
-            Guid guid2 = Guid.NewGuid();
-            nRandom = new Random(guid2.GetHashCode());//Using a new seed is intentional to avoid having the same random number repeated
+            nRandom = new Random(Guid.NewGuid().GetHashCode());//Using a new seed is intentional to avoid having the same random number repeated
             // Start height between 100 and 449.
             int nSpawnY = nRandom.Next(100, 450);
             string sPUName = "";
@@ -539,8 +537,7 @@ namespace Megaloptura
         {
             int nRandNum;
 
-             Guid guid = Guid.NewGuid();
-             nRandom = new Random(guid.GetHashCode()); 
+             nRandom = new Random(Guid.NewGuid().GetHashCode()); 
             // The first roll is 1–99 but rerolls are 0–99, so only rerolls can give 0.
             nRandNum = nRandom.Next(1, 100);   
 
@@ -566,8 +563,7 @@ namespace Megaloptura
                 {//try again
                     if ((i + 1) < GameGuts.nTotalPUTypes)  
                     {
-                        Guid guid2 = Guid.NewGuid();
-                        nRandom = new Random(guid2.GetHashCode());
+                        nRandom = new Random(Guid.NewGuid().GetHashCode());
                         nRandNum = nRandom.Next(0, 100);
                     }
                 }

@@ -123,8 +123,7 @@ namespace beetle
             {
                 // Seeded from a new Guid hash, so beetles spawned in the same tick differ.
                 // Time-seeded Random objects created close together can produce the same sequence.
-                System.Guid guid = System.Guid.NewGuid();
-                Random rand = new Random(guid.GetHashCode());
+                Random rand = new Random(System.Guid.NewGuid().GetHashCode());
                 // Spawns 1 to 99 pixels above the given Y, so beetles in one lane are staggered.
                 int nDistToPusher = rand.Next(1, 100);
                 SpriteInstance creature = data.CreateInstance("beetle_inst", currMessage.fParamA, currMessage.fParamB - nDistToPusher, 0, 0);
@@ -157,8 +156,7 @@ namespace beetle
                 creature.origin.Y = data.nFrameHeight - nMyHeight;
 
                 /*set up  random frame that a beetle will start at*/
-                System.Guid guid2 = System.Guid.NewGuid();
-                GameGuts.nRandom = new Random(guid2.GetHashCode());
+                GameGuts.nRandom = new Random(System.Guid.NewGuid().GetHashCode());
                    // The start frame is 0 to 9 and the direction is 1 or 2, because the upper
                    // bound of Next is exclusive.
                    creature.nFrame = rand.Next(10);
