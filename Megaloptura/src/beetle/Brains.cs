@@ -236,7 +236,7 @@ namespace beetle
                 // Steps the frame only on even Y, which means every second update.
                 if (instance.position.Y % 2 == 0)
                 {
-                    if (instance.nAnimDirection == 1)
+                    if (instance.nAnimDirection == (int)AnimaDirection.forword)
                     {
                         instance.nFrame++;
                         Random rand = new Random(System.Guid.NewGuid().GetHashCode());
@@ -257,7 +257,7 @@ namespace beetle
                         {
                             // Bounces the animation: past 9 it turns back to 8, and below 0 it
                             // turns to 1. The cycle is 0..9..0 without showing an end frame twice.
-                            instance.nAnimDirection = 2;
+                            instance.nAnimDirection = (int)AnimaDirection.reverse;
                             instance.nFrame = 8;
                         }
                     }
@@ -271,7 +271,7 @@ namespace beetle
 
                         if (instance.nFrame < 0)
                         {
-                            instance.nAnimDirection = 1;
+                            instance.nAnimDirection = (int)AnimaDirection.forword;
                             instance.nFrame = 1;
                         }
                     }

@@ -35,7 +35,7 @@ namespace explodingbullets
                 myNewInst.origin.Y = data.nFrameHeight;
                 // Starts at -1 so the first update lands on frame 0 and plays the strike sound.
                 myNewInst.nFrame = -1;
-                myNewInst.nAnimDirection = 1;
+                myNewInst.nAnimDirection = (int)AnimaDirection.forword;
                 myNewInst.extra = new ExplosionBulletsData();
                 myNewInst.currState = State_Exploding;
                 myNewInst.bNewState = true;

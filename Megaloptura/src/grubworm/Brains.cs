@@ -118,7 +118,7 @@ namespace grubworm
 
                 ActiveBugWorm.nID = currMessage.nParamA;             
                 // Overrides the random direction picked just above; direction is always 2.
-                ActiveBugWorm.nAnimDirection = 2;
+                ActiveBugWorm.nAnimDirection = (int)AnimaDirection.reverse;
             }
             
 

@@ -202,7 +202,7 @@ namespace megabug
 
                 if (instance.position.Y % 8 == 0)
                 {
-                    if (instance.nAnimDirection == 1)
+                    if (instance.nAnimDirection == (int)AnimaDirection.forword)
                     {
                         instance.nFrame++;
                         if (instance.nFrame == 14 || instance.nFrame == 7)
@@ -211,7 +211,7 @@ namespace megabug
                         }
                         if (instance.nFrame > 14)
                         {
-                            instance.nAnimDirection = 2;
+                            instance.nAnimDirection = (int)AnimaDirection.reverse;
                             instance.nFrame = 14;
                         }
                     }
@@ -224,7 +224,7 @@ namespace megabug
                         }
                         if (instance.nFrame < 0)
                         {
-                            instance.nAnimDirection = 1;
+                            instance.nAnimDirection = (int)AnimaDirection.forword;
                             instance.nFrame = 1;
                         }
                     }

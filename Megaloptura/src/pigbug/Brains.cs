@@ -225,7 +225,7 @@ namespace pigbug
                 if (instance.position.Y % 4 == 0)
                 {
                     //Animate the Pigbug
-                    if (instance.nAnimDirection == 1)
+                    if (instance.nAnimDirection == (int)AnimaDirection.forword)
                     {
                         // With direction 1 the frame climbs to 10, then the direction flips and
                         // the frame is clamped back to 10.
@@ -234,7 +234,7 @@ namespace pigbug
                         //If we've hit 10, switch directions
                         if (instance.nFrame > 10)
                         {
-                            instance.nAnimDirection = 2;
+                            instance.nAnimDirection = (int)AnimaDirection.reverse;
                             instance.nFrame = 10;
                             // This early return skips the rest of the tick once the animation has
                             // turned around.
@@ -250,7 +250,7 @@ namespace pigbug
                         //If we've hit 0, switch directions
                         if (instance.nFrame < 0)
                         {
-                            instance.nAnimDirection = 1;
+                            instance.nAnimDirection = (int)AnimaDirection.forword;
                             instance.nFrame = 1;
                             return;
                         }

@@ -88,7 +88,7 @@ namespace squishedbeetle
                 // The frame starts at -1 because State_Splatting increments it before checking for
                 // frame 0, so the scream plays on the first tick.
                 NewSquishedBeetle.nFrame = -1;
-                NewSquishedBeetle.nAnimDirection = 1;
+                NewSquishedBeetle.nAnimDirection = (int)AnimaDirection.forword;
 
                 data.instances.Add(NewSquishedBeetle);
 

@@ -80,7 +80,7 @@ namespace squishedgrubworm
 
                 // Starts at -1 because the prepare state steps it to 0 before splatting begins.
                 newInstance.nFrame = -1;
-                newInstance.nAnimDirection = 1;
+                newInstance.nAnimDirection = (int)AnimaDirection.forword;
                 
                 data.instances.Add(newInstance);
 
