@@ -633,7 +633,7 @@ namespace grubworm
             if (instance.bNewState)
             {
                 // nHealth is used as a 30-tick countdown before the fade.
-                instance.nHealth = 30;
+                instance.nHealth = GameGuts.nBugLingerFrames;
                 instance.bNewState = false;
             }
             instance.nHealth--;

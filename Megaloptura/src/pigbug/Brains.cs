@@ -495,7 +495,7 @@ namespace pigbug
             // The bug lingers for 30 ticks and then fades out.
             if (instance.bNewState == true)
             {
-                instance.nHealth = 30;
+                instance.nHealth = Megaloptura.GameGuts.nBugLingerFrames;
                 instance.bNewState = false;
             }
 
