@@ -9,7 +9,8 @@ namespace Cortex{
     /// <summary>
     /// Drives one sprite group each frame. It registers mailboxes once, applies group messages to
     /// every instance, then handles each instance's own messages, fades and Update. Subclasses
-    /// supply setup, per-instance logic and handling for message types other than 1 to 9.
+    /// supply setup, per-instance logic and handling for function types that are not a
+    /// SpriteCommand.
     /// </summary>
     public abstract class CortexBrain{
         #region -=-=-=-=-=- CONSTRUCTORS -=-=-=-=-=-
@@ -31,8 +32,8 @@ namespace Cortex{
         public abstract void Update(ref SpriteData data, ref SpriteInstance instance);
 
         /// <summary>
-        /// Receives every message whose type is not 1 to 9. For group-level messages the instance
-        /// is null, so overrides must check it before use.
+        /// Receives every message whose function type is not a SpriteCommand. For group-level
+        /// messages the instance is null, so overrides must check it before use.
         /// </summary>
         public abstract void ProcessMessage(CortexMessage currMessage, ref SpriteData data, ref SpriteInstance instance);
 
